@@ -1,0 +1,11 @@
+namespace GameAnalyticsSDK
+{
+    public enum GAPlatformSignUp
+    {
+        /// <summary>
+        /// Only the two mobile platforms can be chosen for sign-up.
+        /// </summary>
+        iOS,
+        Android
+    }
+}

@@ -1,0 +1,43 @@
+using Soccer.SampleClassLibrary.Model;
+using UnityEngine;
+
+/**
+ * Handles the girlfriend hook up dialog in game view
+ * */
+public class GfDialogManager : MonoBehaviour {
+    // Use this for initialization
+    void Start() {
+
+    }
+
+    // Update is called once per frame
+    void Update() {
+
+    }
+
+    public void onYesClick() {
+        GameStateManager.instance.getGameData().Player.PlayerRelationships[(int)PlayerRelation.Relation.GIRLFRIEND].RelationshipValue = 80;
+        GameStateManager.instance.getGameData().Player.savePlayer();
+        // launch a new girlfriend message
+        NewsItemManager.initNewsItemDialog(NewsItem.loadNewsItemOfTitle(NewsItem.News_Title.gf_new,
+            GameStateManager.instance.getGameData().Player.PlayerId));
+        // Accepting falls through to the decline path, so both choices record the outing, save the
+        // game state and close the dialog.
+        onNoClick();
+    }
+    /// <summary>
+    /// Declining still records a go-out-with-friend activity at the current week.
+    /// </summary>
+    public void onNoClick() {
+        // update the activity tracking
+        GameStateManager.instance.getGameData().updatePlayerActivityTrackingValue(
+                GameStateManager.instance.getGameData().Player.PlayerId,
+                (int)PlayerActivityTracking.Activity_Type.Go_Out_Friend,
+                GameStateManager.instance.getGameData().Player.GameTime.getTimeInWeeks()
+            );
+
+        GameStateManager.instance.saveGameState();
+        // Saving comes first because destroying the object ends this dialog.
+        Destroy(gameObject);
+    }
+}

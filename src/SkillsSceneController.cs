@@ -1,0 +1,93 @@
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+
+
+/// <summary>
+/// Shows each skill's bar and number, plus an overall bar against the summed maximum of skills 1 to
+/// 4.
+/// </summary>
+public class SkillsSceneController : MonoBehaviour
+{
+	public GameObject skillsBarImage;
+	public GameObject powerBarImage;
+	public GameObject passingBarImage;
+	public GameObject dribblingBarImage;
+	public GameObject defendingBarImage;
+	public GameObject headingBarImage;
+
+	public Text powerText;
+	public Text passingText;
+	public Text dribblingText;
+	public Text defendingText;
+	public Text headingText;
+
+    public TutorialController skillsTutorial;
+
+	bool tutorialInProgress;
+
+	void Awake()
+    {
+	}
+
+	void Start()
+	{
+		// Any exception is logged and leaves the remaining bars unset instead of stopping the
+		// scene.
+		try{
+			GameAnalyticsSDK.GameAnalytics.NewDesignEvent("Skills");
+
+			// The player id is appended so completion is tracked per player; this runs on every
+			// Start, so repeated Starts on the same object keep appending.
+			skillsTutorial.tutorialName += GameStateManager.instance.getGameData().Player.PlayerId;
+			if(!skillsTutorial.isCompleted()){
+				skillsTutorial.startTutorial(tutorialFinishedDelegate);
+				tutorialInProgress = true;
+			} else {
+				tutorialFinishedDelegate();
+			}
+			// A skill's maximum is three times its activity count; skill ids 1 to 4 are used here.
+			float maximumSkillValue = PlayerSkillActivity.numberOfPlayerSkillActivitiesOfSkillType(GameStateManager.instance.getGameData().Player.PlayerId, 1) * 3.0f;
+			float totalMaximumSkillValue = maximumSkillValue;
+			powerBarImage.GetComponent<Image>().fillAmount = GameStateManager.instance.getGameData().Player.PlayerSkills[1].SkillValue/maximumSkillValue;
+			powerBarImage.GetComponent<StatusBarController>().updateStatusBarColor();
+			powerText.text = LanguageManager.instance.formatString(GameStateManager.instance.getGameData().Player.PlayerSkills[1].SkillValue.ToString());
+
+			maximumSkillValue = PlayerSkillActivity.numberOfPlayerSkillActivitiesOfSkillType(GameStateManager.instance.getGameData().Player.PlayerId, 2) * 3.0f;
+			totalMaximumSkillValue += maximumSkillValue;
+			passingBarImage.GetComponent<Image>().fillAmount = GameStateManager.instance.getGameData().Player.PlayerSkills[2].SkillValue/maximumSkillValue;
+			passingBarImage.GetComponent<StatusBarController>().updateStatusBarColor();
+			passingText.text = LanguageManager.instance.formatString(GameStateManager.instance.getGameData().Player.PlayerSkills[2].SkillValue.ToString());
+
+			maximumSkillValue = PlayerSkillActivity.numberOfPlayerSkillActivitiesOfSkillType(GameStateManager.instance.getGameData().Player.PlayerId, 3) * 3.0f;
+			totalMaximumSkillValue += maximumSkillValue;
+			dribblingBarImage.GetComponent<Image>().fillAmount = GameStateManager.instance.getGameData().Player.PlayerSkills[3].SkillValue/maximumSkillValue;
+			dribblingBarImage.GetComponent<StatusBarController>().updateStatusBarColor();
+			dribblingText.text = LanguageManager.instance.formatString(GameStateManager.instance.getGameData().Player.PlayerSkills[3].SkillValue.ToString());
+
+			maximumSkillValue = PlayerSkillActivity.numberOfPlayerSkillActivitiesOfSkillType(GameStateManager.instance.getGameData().Player.PlayerId, 4) * 3.0f;
+			totalMaximumSkillValue += maximumSkillValue;
+			defendingBarImage.GetComponent<Image>().fillAmount = GameStateManager.instance.getGameData().Player.PlayerSkills[4].SkillValue/maximumSkillValue;
+			defendingBarImage.GetComponent<StatusBarController>().updateStatusBarColor();
+			defendingText.text = LanguageManager.instance.formatString(GameStateManager.instance.getGameData().Player.PlayerSkills[4].SkillValue.ToString());
+
+			// The overall rating is divided by the sum of the four maximums, e.g. maximums 30, 30,
+			// 30, 30 give 120.
+			skillsBarImage.GetComponent<Image>().fillAmount = GameStateManager.instance.getGameData().Player.SkillRating/(totalMaximumSkillValue);
+			skillsBarImage.GetComponent<StatusBarController>().updateStatusBarColor();
+		}catch(Exception e){
+			LoggingUtils.LogException(e);
+		}
+
+
+	}
+
+	void Update()
+	{
+	}
+
+	public void tutorialFinishedDelegate()
+	{
+		tutorialInProgress = false;
+	}
+}
