@@ -70,7 +70,7 @@ public class AchivementSceneController: MonoBehaviour
             claimButton.GetComponent<Button>().interactable = true;
             newRow.transform.FindChild("AchievementClaimedImage").gameObject.SetActive(false);
         }
-        else if (playerAchievement.AchievementStatus == PlayerAchievement.PlayerAchievementStatus.PENDING)
+        else if (playerAchievement.AchievementStatus == PlayerAchievement.PlayerAchievementStatus.NOT_ACHIEVED)
         {
             var claimButton = newRow.transform.FindChild("AchievementRewardPanel").gameObject;
             claimButton.SetActive(true);

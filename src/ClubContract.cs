@@ -171,8 +171,8 @@ public class ClubContract {
 		string query = string.Format ("SELECT * FROM Club_Contract where player_id = {0} AND " +
 		"(contract_status = {1} OR contract_status = {2});",
 			playerId, 
-			ClubContractStatus.OFFERED,
-			ClubContractStatus.NEGOTIATION_SUCCESSFUL);
+			Constants.Contract.ContractStatus.OFFERED,
+			Constants.Contract.ContractStatus.NEGOTIATED);
 		DataTable clubContracts = Model.sqlDB.ExecuteQuery (query);
 		foreach (DataRow dataRow in clubContracts.Rows) {
 			clubContractList.Add (new ClubContract (dataRow));
@@ -185,8 +185,8 @@ public class ClubContract {
 		string query = string.Format ("SELECT COUNT(*) contract_count FROM Club_Contract where player_id = {0} AND " +
 		"(contract_status = {1} OR contract_status = {2});",
 			playerId, 
-			ClubContractStatus.OFFERED,
-			ClubContractStatus.NEGOTIATION_SUCCESSFUL);
+			Constants.Contract.ContractStatus.OFFERED,
+			Constants.Contract.ContractStatus.NEGOTIATED);
 		DataTable clubContracts = Model.sqlDB.ExecuteQuery (query);
 		// COUNT(*) always yields one row; the zero branch covers an empty result table.
 		return clubContracts.Rows.Count>0?(int) clubContracts.Rows[0]["contract_count"]:0;
@@ -202,7 +202,7 @@ public class ClubContract {
 		// The placeholders are out of order: {2} is the team id and {3} the second status,
 		// matching the argument order.
 		string query = string.Format ("SELECT * FROM Club_Contract where player_id = {0} AND (contract_status = {1} OR "+
-            "contract_status = {3}) AND team_id <> {2};", playerId, ClubContractStatus.OFFERED, myTeamId, ClubContractStatus.NEGOTIATION_SUCCESSFUL);
+            "contract_status = {3}) AND team_id <> {2};", playerId, Constants.Contract.ContractStatus.OFFERED, myTeamId, Constants.Contract.ContractStatus.NEGOTIATED);
 		DataTable clubContracts = Model.sqlDB.ExecuteQuery (query);
 		foreach (DataRow dataRow in clubContracts.Rows) {
 			clubContractList.Add (new ClubContract (dataRow));
@@ -213,7 +213,7 @@ public class ClubContract {
 	public static List<ClubContract> getOfferedContractMyTeam(int playerId, int myTeamId) {
 		List<ClubContract> clubContractList = new List<ClubContract> ();
 		string query = string.Format ("SELECT * FROM Club_Contract where player_id = {0} AND (contract_status = {1} OR "+
-            "contract_status = {3}) AND team_id = {2};", playerId, ClubContractStatus.OFFERED, myTeamId, ClubContractStatus.NEGOTIATION_SUCCESSFUL);
+            "contract_status = {3}) AND team_id = {2};", playerId, Constants.Contract.ContractStatus.OFFERED, myTeamId, Constants.Contract.ContractStatus.NEGOTIATED);
 		DataTable clubContracts = Model.sqlDB.ExecuteQuery (query);
 		foreach (DataRow dataRow in clubContracts.Rows) {
 			clubContractList.Add (new ClubContract (dataRow));
@@ -226,7 +226,7 @@ public class ClubContract {
 	/// </summary>
 	public static ClubContract getCurrentContract(int playerId) {
 	string query = string.Format ("SELECT * FROM Club_Contract\n\t\t\t\t\t\t\t\t\t\t" +
-		"where contract_status = {0} AND player_id = {1};", ClubContractStatus.ACCEPTED, playerId);
+		"where contract_status = {0} AND player_id = {1};", Constants.Contract.ContractStatus.CURRENT, playerId);
 		DataTable clubContracts = Model.sqlDB.ExecuteQuery (query);
 		return clubContracts.Rows.Count>0?new ClubContract (clubContracts.Rows [0]):null;
 	}
@@ -308,7 +308,7 @@ public class ClubContract {
 		// The offer starts the year after the previous contract's start year, whatever that
 		// contract's duration was.
 		clubContractOffer.startYear = prevClubContract.startYear+1;
-		clubContractOffer.contractStatus = ClubContractStatus.OFFERED;
+		clubContractOffer.contractStatus = Constants.Contract.ContractStatus.OFFERED;
 		clubContractOffer.insertNewContract ();
 		// Reads the id back as the table's max, which assumes no other insert happened in between.
 		clubContractOffer.contractId = Model.getMaxValue ("Club_Contract", "contract_id");
@@ -331,13 +331,13 @@ public class ClubContract {
     /// </summary>
     public static void rejectAllClubContracts(int playerId) {
 		string updateClubContractNegotiationQry = string.Format("UPDATE Club_Contract SET "+
-            "contract_status={0} WHERE player_id={1}  AND (contract_status = {2} OR contract_status = {3});", ClubContractStatus.REJECTED,
-            playerId,ClubContractStatus.OFFERED,ClubContractStatus.NEGOTIATION_SUCCESSFUL);
+            "contract_status={0} WHERE player_id={1}  AND (contract_status = {2} OR contract_status = {3});", Constants.Contract.ContractStatus.DECLINED,
+            playerId,Constants.Contract.ContractStatus.OFFERED,Constants.Contract.ContractStatus.NEGOTIATED);
 		Model.sqlDB.ExecuteNonQuery(updateClubContractNegotiationQry);
 	}
 
 	public void rejectClubContract() {
-		this.updateContractStatus(ClubContractStatus.REJECTED);
+		this.updateContractStatus(Constants.Contract.ContractStatus.DECLINED);
 	}
 
 	/// <summary>
@@ -356,9 +356,9 @@ public class ClubContract {
 		}
 		// This must happen before the new offer is inserted so that the rejected row and the new
 		// one are never both open.
-		this.updateContractStatus(ClubContractStatus.REJECTED);
+		this.updateContractStatus(Constants.Contract.ContractStatus.DECLINED);
 		ClubContract negotitatedClubContract = newClubContractOffer(this, avgRating, this.team);
-		negotitatedClubContract.updateContractStatus(ClubContractStatus.NEGOTIATION_SUCCESSFUL);
+		negotitatedClubContract.updateContractStatus(Constants.Contract.ContractStatus.NEGOTIATED);
 		GameStateManager.instance.getGameData().negotiatedContract = negotitatedClubContract;
 	}
 
@@ -367,7 +367,7 @@ public class ClubContract {
 	/// NEGOTIATION_SUCCESSFUL, which getAllOfferedContracts still returns.
 	/// </summary>
 	public void negotiationFailed() {
-		this.updateContractStatus(ClubContractStatus.NEGOTIATION_SUCCESSFUL);
+		this.updateContractStatus(Constants.Contract.ContractStatus.NEGOTIATED);
 	}
 
 	/// <summary>
@@ -378,11 +378,11 @@ public class ClubContract {
 	public void acceptClubContract() {
 		List<ClubContract> offeredContracts = getAllOfferedContracts(player.PlayerId);
 		foreach (ClubContract c in offeredContracts) {
-			c.updateContractStatus(ClubContractStatus.REJECTED);
+			c.updateContractStatus(Constants.Contract.ContractStatus.DECLINED);
 		}
 		ClubContract currentContract = getCurrentContract(player.PlayerId);
-		currentContract.updateContractStatus(ClubContractStatus.CONTRACT_TERMINATED);
-		this.updateContractStatus(ClubContractStatus.ACCEPTED);
+		currentContract.updateContractStatus(Constants.Contract.ContractStatus.PREVIOUS);
+		this.updateContractStatus(Constants.Contract.ContractStatus.CURRENT);
 
         //Check if agent is bought and reward signing bonus
         PlayerStoreItem equippedAgent = PlayerStoreItem.playerBoughtItemByCategory(GameStateManager.instance.getGameData().Player.PlayerId, ItemCategories.agent);

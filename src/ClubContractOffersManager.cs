@@ -314,7 +314,7 @@ public class ClubContractOffersManager : MonoBehaviour {
 			acceptButton.GetComponent<Button> ().interactable = true;
 			rejectButton.GetComponent<Button> ().interactable = true;
 			//cant negotiate contracts with your teams - there is a renew button for that.
-			if(clubContractsOffered[currentContractNumber].ContractStatus != ClubContract.ContractStatusForUser.RENEW) {
+			if(!GameStateManager.instance.getGameData().isRenewRequest) {
 				negotiateButton.GetComponent<Button> ().interactable = true;
 			} else {
 				negotiateButton.GetComponent<Button> ().interactable = false;

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 
-using SampleClassLibrary;
 using Newtonsoft.Json;
 
 using OnePF;
@@ -257,7 +256,7 @@ public class GameData : BaseGameData {
     }
 
     // Mehods related to purchase of In-App Items
-    public void itemPurchased(SampleClassLibrary.Item item, Purchase purchase = null) {		
+    public void itemPurchased(Item item, Purchase purchase = null) {		
 		base.itemPurchased(item);
 
         LoggingUtils.Log("GameData::itemPurchased() - " + item.ToString());

@@ -1,4 +1,3 @@
-using Soccer.SampleClassLibrary.Model;
 using UnityEngine;
 
 /**
@@ -16,7 +15,7 @@ public class GfDialogManager : MonoBehaviour {
     }
 
     public void onYesClick() {
-        GameStateManager.instance.getGameData().Player.PlayerRelationships[(int)PlayerRelation.Relation.GIRLFRIEND].RelationshipValue = 80;
+        GameStateManager.instance.getGameData().Player.PlayerRelationships[Constants.DB.Relationships.GIRLFRIEND_RELATIONSHIP_ID].RelationshipValue = 80;
         GameStateManager.instance.getGameData().Player.savePlayer();
         // launch a new girlfriend message
         NewsItemManager.initNewsItemDialog(NewsItem.loadNewsItemOfTitle(NewsItem.News_Title.gf_new,
@@ -32,7 +31,7 @@ public class GfDialogManager : MonoBehaviour {
         // update the activity tracking
         GameStateManager.instance.getGameData().updatePlayerActivityTrackingValue(
                 GameStateManager.instance.getGameData().Player.PlayerId,
-                (int)PlayerActivityTracking.Activity_Type.Go_Out_Friend,
+                (int)Constants.PlayerActivityIdentifier.lastAskedForGfInWeeks,
                 GameStateManager.instance.getGameData().Player.GameTime.getTimeInWeeks()
             );
 

@@ -3,9 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using System;
-using GameObjects;
-using GameObjectsData;
-using MiniJSON;
 using OneSignalPush.MiniJSON;
 using GameAnalyticsSDK;
 
@@ -290,14 +287,14 @@ public class HomeSceneController : MonoBehaviour
                                 GCSceneManager.switchSceneStatic("Relationships_Lifestyle");
                             });
                 }
-                else if (rollDice(0, 3) == 0 && GameStateManager.instance.getGameData().Player.GameTime.getTimeInWeeks() - GameStateManager.instance.getGameData().getPlayerActivityTrackingValue(GameStateManager.instance.getGameData().Player.PlayerId, (int)TRACKING_TYPES.ACTIVITY) > 4)
+                else if (rollDice(0, 3) == 0 && GameStateManager.instance.getGameData().Player.GameTime.getTimeInWeeks() - GameStateManager.instance.getGameData().getPlayerActivityTrackingValue(GameStateManager.instance.getGameData().Player.PlayerId, (int)Constants.PlayerActivityIdentifier.lastDilemmaActivityShownTime) > 4)
                 {
                     bool isActivityAvaliable = loadRelationshipActivity();
                     if (isActivityAvaliable)
                     {
                         // The tracking time is updated only when an activity was actually shown,
                         // so a failed attempt can retry on the next visit.
-                        GameStateManager.instance.getGameData().updatePlayerActivityTrackingValue(GameStateManager.instance.getGameData().Player.PlayerId, (int)TRACKING_TYPES.ACTIVITY, GameStateManager.instance.getGameData().Player.GameTime.getTimeInWeeks());
+                        GameStateManager.instance.getGameData().updatePlayerActivityTrackingValue(GameStateManager.instance.getGameData().Player.PlayerId, (int)Constants.PlayerActivityIdentifier.lastDilemmaActivityShownTime, GameStateManager.instance.getGameData().Player.GameTime.getTimeInWeeks());
                     }
                 }
                 else
@@ -437,7 +434,7 @@ public class HomeSceneController : MonoBehaviour
         int lifestyleRating = GameStateManager.instance.getGameData().Player.LifestyleRating;
         int gfRelationValue = GameStateManager.instance.getGameData().Player.PlayerRelationships[4].RelationshipValue;
         int time = GameStateManager.instance.getGameData().Player.GameTime.getTimeInWeeks();
-        int time1 = GameStateManager.instance.getGameData().getPlayerActivityTrackingValue(GameStateManager.instance.getGameData().Player.PlayerId, (int)TRACKING_TYPES.GF_OFFER);
+        int time1 = GameStateManager.instance.getGameData().getPlayerActivityTrackingValue(GameStateManager.instance.getGameData().Player.PlayerId, (int)Constants.PlayerActivityIdentifier.lastAskedForGfInWeeks);
         // A relationship value of -1 means there is no girlfriend. An offer needs a lifestyle
         // rating above 80 and more than 30 weeks since the last offer.
         if (lifestyleRating > 80 && gfRelationValue == -1 && time - time1 > 30 && !newsGiven)
@@ -970,7 +967,7 @@ public class HomeSceneController : MonoBehaviour
         }
         // Girlfriend news needs 40 or more matches and more than 30 weeks since the last
         // girlfriend offer. With no girlfriend (-1), the pre-girlfriend item is queued instead.
-        if ((GameStateManager.instance.getGameData().Player.GameTime.getTimeInWeeks() - GameStateManager.instance.getGameData().getPlayerActivityTrackingValue(GameStateManager.instance.getGameData().Player.PlayerId, (int)TRACKING_TYPES.GF_OFFER) > 30)
+        if ((GameStateManager.instance.getGameData().Player.GameTime.getTimeInWeeks() - GameStateManager.instance.getGameData().getPlayerActivityTrackingValue(GameStateManager.instance.getGameData().Player.PlayerId, (int)Constants.PlayerActivityIdentifier.lastAskedForGfInWeeks) > 30)
             && player.matchesPlayed() >= 40)
         {
             if (player.PlayerRelationships[4].RelationshipValue < 60 && player.PlayerRelationships[4].RelationshipValue != -1)

@@ -49,10 +49,10 @@ public class MatchEndManager : MonoBehaviour {
 
     // Use this for initialization
     void Start () {
-        chances.GetComponent<UnityEngine.UI.Text>().text = LanguageManager.instance.formatString(GameStateManager.instance.getGameData().MyMatchData.myMatchActivities[(int)Activities.Chance].ToString());
-        passes.GetComponent<UnityEngine.UI.Text>().text = LanguageManager.instance.formatString(GameStateManager.instance.getGameData().MyMatchData.myMatchActivities[(int)Activities.Passes].ToString());
-        goals.GetComponent<UnityEngine.UI.Text>().text = LanguageManager.instance.formatString(GameStateManager.instance.getGameData().MyMatchData.myMatchActivities[(int)Activities.Goal].ToString());
-        assists.GetComponent<UnityEngine.UI.Text>().text = LanguageManager.instance.formatString(GameStateManager.instance.getGameData().MyMatchData.myMatchActivities[(int)Activities.Assists].ToString());
+        chances.GetComponent<UnityEngine.UI.Text>().text = LanguageManager.instance.formatString(GameStateManager.instance.getGameData().MyMatchData.myMatchActivities[Constants.Simulation.MatchActivities.TOTAL].ToString());
+        passes.GetComponent<UnityEngine.UI.Text>().text = LanguageManager.instance.formatString(GameStateManager.instance.getGameData().MyMatchData.myMatchActivities[Constants.Simulation.MatchActivities.PASSES].ToString());
+        goals.GetComponent<UnityEngine.UI.Text>().text = LanguageManager.instance.formatString(GameStateManager.instance.getGameData().MyMatchData.myMatchActivities[Constants.Simulation.MatchActivities.GOALS].ToString());
+        assists.GetComponent<UnityEngine.UI.Text>().text = LanguageManager.instance.formatString(GameStateManager.instance.getGameData().MyMatchData.myMatchActivities[Constants.Simulation.MatchActivities.ASSISTS].ToString());
 
         // No activity, or a player who neither played nor came on as a sub, gets all ratings at 0.
         // This also prevents division by totalActivities of zero below.
@@ -85,9 +85,9 @@ public class MatchEndManager : MonoBehaviour {
 
         // The floored rating is subtracted from the stored relationship only for the bar preview.
         // The stored value is not changed here.
-        float updatedBossRel = GameStateManager.instance.getGameData().Player.PlayerRelationships[(int)RelationShipTypes.Boss].RelationshipValue - (int)System.Math.Floor(finalManagerRating);
-        float updatedTeamRel = GameStateManager.instance.getGameData().Player.PlayerRelationships[(int)RelationShipTypes.Team].RelationshipValue - (int)System.Math.Floor(finalTeamRating);
-        float updatedFansRel = GameStateManager.instance.getGameData().Player.PlayerRelationships[(int)RelationShipTypes.Fans].RelationshipValue - (int)System.Math.Floor(finalFansRating);
+        float updatedBossRel = GameStateManager.instance.getGameData().Player.PlayerRelationships[Constants.DB.Relationships.MANAGER_RELATIONSHIP_ID].RelationshipValue - (int)System.Math.Floor(finalManagerRating);
+        float updatedTeamRel = GameStateManager.instance.getGameData().Player.PlayerRelationships[Constants.DB.Relationships.TEAM_RELATIONSHIP_ID].RelationshipValue - (int)System.Math.Floor(finalTeamRating);
+        float updatedFansRel = GameStateManager.instance.getGameData().Player.PlayerRelationships[Constants.DB.Relationships.FANS_RELATIONSHIP_ID].RelationshipValue - (int)System.Math.Floor(finalFansRating);
 
         // Relationships are treated as 0 to 100. A value of 72 fills the bar to 0.72.
         bossRelBar.GetComponent<UnityEngine.UI.Image>().fillAmount = updatedBossRel / 100.0f;
@@ -203,7 +203,7 @@ public class MatchEndManager : MonoBehaviour {
 
             MyMatchData finalMatchData = GameStateManager.instance.getGameData().MyMatchData;
             // Only exactly three goals counts; four or more adds nothing.
-            if (finalMatchData.myMatchActivities[(int)Activities.Goal] == 3) {
+            if (finalMatchData.myMatchActivities[Constants.Simulation.MatchActivities.GOALS] == 3) {
                 addNewsItemToList(newsItems, NewsItem.loadNewsItemOfTitle(NewsItem.News_Title.score_a_hattrick, GameStateManager.instance.getGameData().Player.PlayerId));
             }
 

@@ -199,15 +199,15 @@ public class MyMatchData{
 		// Counters start at zero for each tracked action id; Add throws if two of these ids share
 		// a value.
 		myMatchActivities = new Dictionary<int, int>();
-		myMatchActivities.Add((int)ActionTaken.Action_ID.ASSIST, 0);
-		myMatchActivities.Add((int)ActionTaken.Action_ID.FALSE_SPIN, 0);
-		myMatchActivities.Add((int)ActionTaken.Action_ID.KNOW_WHO, 0);
-		myMatchActivities.Add((int)ActionTaken.Action_ID.ONE_TWO, 0);
+		myMatchActivities.Add(Constants.Simulation.MatchActivities.ASSISTS, 0);
+		myMatchActivities.Add(Constants.Simulation.MatchActivities.TOTAL, 0);
+		myMatchActivities.Add(Constants.Simulation.MatchActivities.GOOD_PASSES, 0);
+		myMatchActivities.Add(Constants.Simulation.MatchActivities.WEAK_PASSES, 0);
 		
-		myMatchActivities.Add((int)ActionTaken.Action_ID.ONE_TWO_GOAL, 0);
-		myMatchActivities.Add((int)ActionTaken.Action_ID.PASS, 0);
+		myMatchActivities.Add(Constants.Simulation.MatchActivities.GOALS, 0);
+		myMatchActivities.Add(Constants.Simulation.MatchActivities.PASSES, 0);
 		
-		myMatchActivities.Add((int)ActionTaken.Action_ID.PREDICT, 0);
+		myMatchActivities.Add(Constants.Simulation.MatchActivities.TOTAL_ATT, 0);
 		
 		matchActivityRating = 0;
 		managerRating = 0;
@@ -241,9 +241,9 @@ public class MyMatchData{
 		
 		// Skill caps replace the field defaults of 100 with three per skill activity of that type,
 		// so a player with no activities of a type gets a cap of 0.
-		maxPowerSkillLevel = PlayerSkillActivity.numberOfPlayerSkillActivitiesOfSkillType(GameStateManager.instance.getGameData().Player.PlayerId, (int)PlayerSkill.Skill_ID.POWER)*3;
-		maxDribblingSkillLevel = PlayerSkillActivity.numberOfPlayerSkillActivitiesOfSkillType(GameStateManager.instance.getGameData().Player.PlayerId, (int)PlayerSkill.Skill_ID.DRIBBLING)*3;
-		maxPassSkillLevel = PlayerSkillActivity.numberOfPlayerSkillActivitiesOfSkillType(GameStateManager.instance.getGameData().Player.PlayerId, (int)PlayerSkill.Skill_ID.PASSING)*3;
+		maxPowerSkillLevel = PlayerSkillActivity.numberOfPlayerSkillActivitiesOfSkillType(GameStateManager.instance.getGameData().Player.PlayerId, Constants.DB.Skills.POWER_SKILL_ID)*3;
+		maxDribblingSkillLevel = PlayerSkillActivity.numberOfPlayerSkillActivitiesOfSkillType(GameStateManager.instance.getGameData().Player.PlayerId, Constants.DB.Skills.DRIBBLING_SKILL_ID)*3;
+		maxPassSkillLevel = PlayerSkillActivity.numberOfPlayerSkillActivitiesOfSkillType(GameStateManager.instance.getGameData().Player.PlayerId, Constants.DB.Skills.PASSING_SKILL_ID)*3;
 		
 	}
 	

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Data;
 using System.Collections.Generic;
 using System;
-using System.Data.SqlClient;
 
 public class NewsItem {
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using ClasslibCSharp;
 public class PlayerManager : MonoBehaviour {
 	public enum RunDirection {Up, Down, Right, Left, Stop};
 	public bool isPlayer;

@@ -177,7 +177,7 @@ public class PlayerShoppingItem {
 		    Model.sqlDB.ExecuteNonQuery (query);
 		    this.boughtTime.saveTime ();
         }
-        catch(Mono.Data.Sqlite.SqliteException ex){
+        catch(SqliteException ex){
             LoggingUtils.LogException(ex);
         }
         catch(Exception ex){

@@ -66,10 +66,10 @@ public class RelationshipSceneController : MonoBehaviour
         // controller only handle clicks.
         if (gameObject.name.Equals("RelationshipsLifestyleContainerPanel"))
         {
-            int GfCurrentRating = GameStateManager.instance.getGameData().Player.PlayerRelationships[(int)Constants.Relationships.Girlfriend].RelationshipValue;
+            int GfCurrentRating = GameStateManager.instance.getGameData().Player.PlayerRelationships[Constants.DB.Relationships.GIRLFRIEND_RELATIONSHIP_ID].RelationshipValue;
             // A value of -1 means there is no girlfriend, so the bar is masked and the dump button
             // hidden.
-            if (GameStateManager.instance.getGameData().Player.PlayerRelationships[(int)Constants.Relationships.Girlfriend].RelationshipValue != -1)
+            if (GameStateManager.instance.getGameData().Player.PlayerRelationships[Constants.DB.Relationships.GIRLFRIEND_RELATIONSHIP_ID].RelationshipValue != -1)
             {
                 dumpGfButton.SetActive(true);
             }
@@ -81,39 +81,39 @@ public class RelationshipSceneController : MonoBehaviour
 
             // Relationship values run from 0 to 100, so dividing by 100 gives the 0 to 1 fill
             // amount, e.g. 45 fills 0.45 of the bar.
-            managerBarImage.GetComponent<UnityEngine.UI.Image>().fillAmount = (float) GameStateManager.instance.getGameData().Player.PlayerRelationships[(int) Constants.Relationships.Manager].RelationshipValue / 100;
+            managerBarImage.GetComponent<UnityEngine.UI.Image>().fillAmount = (float) GameStateManager.instance.getGameData().Player.PlayerRelationships[Constants.DB.Relationships.MANAGER_RELATIONSHIP_ID].RelationshipValue / 100;
             managerBarImage.GetComponent<StatusBarController>().updateStatusBarColor();
 
             LoggingUtils.Log(managerBarImage.GetComponent<UnityEngine.UI.Image>().fillAmount);
 
-            LoggingUtils.Log("MgrRel Rating prev: " + GameStateManager.instance.getGameData().getStatusBarsPreviousValue(Constants.StatusKeys.managerRelationship) + ", Now: " + GameStateManager.instance.getGameData().Player.PlayerRelationships[(int)Constants.Relationships.Manager].RelationshipValue);
+            LoggingUtils.Log("MgrRel Rating prev: " + GameStateManager.instance.getGameData().getStatusBarsPreviousValue(Constants.StatusKeys.managerRelationship) + ", Now: " + GameStateManager.instance.getGameData().Player.PlayerRelationships[Constants.DB.Relationships.MANAGER_RELATIONSHIP_ID].RelationshipValue);
 
-            teamBarImage.GetComponent<UnityEngine.UI.Image>().fillAmount = (float) GameStateManager.instance.getGameData().Player.PlayerRelationships[(int) Constants.Relationships.Team].RelationshipValue / 100;
+            teamBarImage.GetComponent<UnityEngine.UI.Image>().fillAmount = (float) GameStateManager.instance.getGameData().Player.PlayerRelationships[Constants.DB.Relationships.TEAM_RELATIONSHIP_ID].RelationshipValue / 100;
             teamBarImage.GetComponent<StatusBarController>().updateStatusBarColor();
 
             LoggingUtils.Log(teamBarImage.GetComponent<UnityEngine.UI.Image>().fillAmount);
 
-            LoggingUtils.Log("TeamRel Rating prev: " + GameStateManager.instance.getGameData().getStatusBarsPreviousValue(Constants.StatusKeys.teamRelationship) + ", Now: " + GameStateManager.instance.getGameData().Player.PlayerRelationships[(int)Constants.Relationships.Team].RelationshipValue);
+            LoggingUtils.Log("TeamRel Rating prev: " + GameStateManager.instance.getGameData().getStatusBarsPreviousValue(Constants.StatusKeys.teamRelationship) + ", Now: " + GameStateManager.instance.getGameData().Player.PlayerRelationships[Constants.DB.Relationships.TEAM_RELATIONSHIP_ID].RelationshipValue);
 
-            fansBarImage.GetComponent<UnityEngine.UI.Image>().fillAmount = (float) GameStateManager.instance.getGameData().Player.PlayerRelationships[(int) Constants.Relationships.Fans].RelationshipValue / 100;
+            fansBarImage.GetComponent<UnityEngine.UI.Image>().fillAmount = (float) GameStateManager.instance.getGameData().Player.PlayerRelationships[Constants.DB.Relationships.FANS_RELATIONSHIP_ID].RelationshipValue / 100;
             fansBarImage.GetComponent<StatusBarController>().updateStatusBarColor();
 
             LoggingUtils.Log(fansBarImage.GetComponent<UnityEngine.UI.Image>().fillAmount);
 
-            LoggingUtils.Log("FansRel Rating prev: " + GameStateManager.instance.getGameData().getStatusBarsPreviousValue(Constants.StatusKeys.fanRelationship) + ", Now: " + GameStateManager.instance.getGameData().Player.PlayerRelationships[(int)Constants.Relationships.Fans].RelationshipValue);
+            LoggingUtils.Log("FansRel Rating prev: " + GameStateManager.instance.getGameData().getStatusBarsPreviousValue(Constants.StatusKeys.fanRelationship) + ", Now: " + GameStateManager.instance.getGameData().Player.PlayerRelationships[Constants.DB.Relationships.FANS_RELATIONSHIP_ID].RelationshipValue);
 
-            girlfriendBarImage.GetComponent<UnityEngine.UI.Image>().fillAmount = (float) GameStateManager.instance.getGameData().Player.PlayerRelationships[(int) Constants.Relationships.Girlfriend].RelationshipValue / 100;
+            girlfriendBarImage.GetComponent<UnityEngine.UI.Image>().fillAmount = (float) GameStateManager.instance.getGameData().Player.PlayerRelationships[Constants.DB.Relationships.GIRLFRIEND_RELATIONSHIP_ID].RelationshipValue / 100;
             girlfriendBarImage.GetComponent<StatusBarController>().updateStatusBarColor();
-            LoggingUtils.Log("GfRel Rating prev: " + GameStateManager.instance.getGameData().getStatusBarsPreviousValue(Constants.StatusKeys.gfRelationship) + ", Now: " + GameStateManager.instance.getGameData().Player.PlayerRelationships[(int)Constants.Relationships.Girlfriend].RelationshipValue);
+            LoggingUtils.Log("GfRel Rating prev: " + GameStateManager.instance.getGameData().getStatusBarsPreviousValue(Constants.StatusKeys.gfRelationship) + ", Now: " + GameStateManager.instance.getGameData().Player.PlayerRelationships[Constants.DB.Relationships.GIRLFRIEND_RELATIONSHIP_ID].RelationshipValue);
 
-            sponsorsBarImage.GetComponent<UnityEngine.UI.Image>().fillAmount = (float) GameStateManager.instance.getGameData().Player.PlayerRelationships[(int) Constants.Relationships.Sponsors].RelationshipValue / 100;
+            sponsorsBarImage.GetComponent<UnityEngine.UI.Image>().fillAmount = (float) GameStateManager.instance.getGameData().Player.PlayerRelationships[Constants.DB.Relationships.SPONSORS_RELATIONSHIP_ID].RelationshipValue / 100;
             sponsorsBarImage.GetComponent<StatusBarController>().updateStatusBarColor();
             // Sponsors use the same -1 marker for having none, which masks the bar.
-            if (GameStateManager.instance.getGameData().Player.PlayerRelationships[(int)Constants.Relationships.Sponsors].RelationshipValue == -1)
+            if (GameStateManager.instance.getGameData().Player.PlayerRelationships[Constants.DB.Relationships.SPONSORS_RELATIONSHIP_ID].RelationshipValue == -1)
             {
                 sponsorsBarMask.SetActive(true);
             }
-            LoggingUtils.Log("SponsorRel Rating prev: " + GameStateManager.instance.getGameData().getStatusBarsPreviousValue(Constants.StatusKeys.sponsorRelationship) + ", Now: " + GameStateManager.instance.getGameData().Player.PlayerRelationships[(int)Constants.Relationships.Sponsors].RelationshipValue);
+            LoggingUtils.Log("SponsorRel Rating prev: " + GameStateManager.instance.getGameData().getStatusBarsPreviousValue(Constants.StatusKeys.sponsorRelationship) + ", Now: " + GameStateManager.instance.getGameData().Player.PlayerRelationships[Constants.DB.Relationships.SPONSORS_RELATIONSHIP_ID].RelationshipValue);
 
             // Lifestyle is scaled against 296 rather than 100, e.g. a rating of 148 fills half the
             // bar.
@@ -154,7 +154,7 @@ public class RelationshipSceneController : MonoBehaviour
             {
                 initImproveDialog(GameStateManager.instance.getGameData().Player.PlayerRelationships[relationshipId].Relationship.RelationshipName, true);
             }
-            else if (relationshipId == (int)Constants.Relationships.Manager)
+            else if (relationshipId == Constants.DB.Relationships.MANAGER_RELATIONSHIP_ID)
             {
                 // Manager and fan meetings need 15 energy and load a minigame scene instead of the
                 // coin dialog.
@@ -162,22 +162,22 @@ public class RelationshipSceneController : MonoBehaviour
                 {
                     // Within the same game week, at most two meetings are allowed: the counter is
                     // raised only while it is below 2.
-                    if (GameStateManager.instance.getGameData().getPlayerActivityTrackingValue(GameStateManager.instance.getGameData().Player.PlayerId, (int)Constants.PlayerActivityTracking.RelRmanLastActivityTime) == GameStateManager.instance.getGameData().Player.GameTime.getTimeInWeeks() &&
-                        GameStateManager.instance.getGameData().getPlayerActivityTrackingValue(GameStateManager.instance.getGameData().Player.PlayerId, (int)Constants.PlayerActivityTracking.RelRmanCounter) < 2)
+                    if (GameStateManager.instance.getGameData().getPlayerActivityTrackingValue(GameStateManager.instance.getGameData().Player.PlayerId, (int)Constants.PlayerActivityIdentifier.managerActivityLastPlayedInWeeks) == GameStateManager.instance.getGameData().Player.GameTime.getTimeInWeeks() &&
+                        GameStateManager.instance.getGameData().getPlayerActivityTrackingValue(GameStateManager.instance.getGameData().Player.PlayerId, (int)Constants.PlayerActivityIdentifier.managerActivityPlayedTimes) < 2)
                     {
 
-                        int counterValue = GameStateManager.instance.getGameData().getPlayerActivityTrackingValue(GameStateManager.instance.getGameData().Player.PlayerId, (int)Constants.PlayerActivityTracking.RelRmanCounter) + 1;
-                        GameStateManager.instance.getGameData().updatePlayerActivityTrackingValue(GameStateManager.instance.getGameData().Player.PlayerId, (int)Constants.PlayerActivityTracking.RelRmanCounter, counterValue);
+                        int counterValue = GameStateManager.instance.getGameData().getPlayerActivityTrackingValue(GameStateManager.instance.getGameData().Player.PlayerId, (int)Constants.PlayerActivityIdentifier.managerActivityPlayedTimes) + 1;
+                        GameStateManager.instance.getGameData().updatePlayerActivityTrackingValue(GameStateManager.instance.getGameData().Player.PlayerId, (int)Constants.PlayerActivityIdentifier.managerActivityPlayedTimes, counterValue);
                         // State is saved before switching scene so the counter increase is kept
                         // once this scene unloads.
                         GameStateManager.instance.saveGameState();
                         GameAnalyticsSDK.GameAnalytics.NewDesignEvent("PlayerRelationshipActivity:Manager");
                         GCSceneManager.switchSceneStatic("KeepBallInAir");
                     }
-                    else if (GameStateManager.instance.getGameData().getPlayerActivityTrackingValue(GameStateManager.instance.getGameData().Player.PlayerId, (int)Constants.PlayerActivityTracking.RelRmanLastActivityTime) < GameStateManager.instance.getGameData().Player.GameTime.getTimeInWeeks())
+                    else if (GameStateManager.instance.getGameData().getPlayerActivityTrackingValue(GameStateManager.instance.getGameData().Player.PlayerId, (int)Constants.PlayerActivityIdentifier.managerActivityLastPlayedInWeeks) < GameStateManager.instance.getGameData().Player.GameTime.getTimeInWeeks())
                     {
-                        GameStateManager.instance.getGameData().updatePlayerActivityTrackingValue(GameStateManager.instance.getGameData().Player.PlayerId, (int)Constants.PlayerActivityTracking.RelRmanLastActivityTime, GameStateManager.instance.getGameData().Player.GameTime.getTimeInWeeks());
-                        GameStateManager.instance.getGameData().updatePlayerActivityTrackingValue(GameStateManager.instance.getGameData().Player.PlayerId, (int)Constants.PlayerActivityTracking.RelRmanCounter, 1);
+                        GameStateManager.instance.getGameData().updatePlayerActivityTrackingValue(GameStateManager.instance.getGameData().Player.PlayerId, (int)Constants.PlayerActivityIdentifier.managerActivityLastPlayedInWeeks, GameStateManager.instance.getGameData().Player.GameTime.getTimeInWeeks());
+                        GameStateManager.instance.getGameData().updatePlayerActivityTrackingValue(GameStateManager.instance.getGameData().Player.PlayerId, (int)Constants.PlayerActivityIdentifier.managerActivityPlayedTimes, 1);
                         GameStateManager.instance.saveGameState();
                         GameAnalyticsSDK.GameAnalytics.NewDesignEvent("PlayerRelationshipActivity:Manager");
                         GCSceneManager.switchSceneStatic("KeepBallInAir");
@@ -194,24 +194,24 @@ public class RelationshipSceneController : MonoBehaviour
                     GameStateManager.instance.getGameData().Player.spendEnergy(15);
                 }
             }
-            else if (relationshipId == (int)Constants.Relationships.Fans)
+            else if (relationshipId == Constants.DB.Relationships.FANS_RELATIONSHIP_ID)
             {
                 if (GameStateManager.instance.getGameData().Player.Energy >= 15)
                 {
-                    if (GameStateManager.instance.getGameData().getPlayerActivityTrackingValue(GameStateManager.instance.getGameData().Player.PlayerId, (int)Constants.PlayerActivityTracking.RelFansLastActivityTime) == GameStateManager.instance.getGameData().Player.GameTime.getTimeInWeeks() &&
-                        GameStateManager.instance.getGameData().getPlayerActivityTrackingValue(GameStateManager.instance.getGameData().Player.PlayerId, (int)Constants.PlayerActivityTracking.RelFansCounter) < 2)
+                    if (GameStateManager.instance.getGameData().getPlayerActivityTrackingValue(GameStateManager.instance.getGameData().Player.PlayerId, (int)Constants.PlayerActivityIdentifier.fansActivityLastPlayedInWeeks) == GameStateManager.instance.getGameData().Player.GameTime.getTimeInWeeks() &&
+                        GameStateManager.instance.getGameData().getPlayerActivityTrackingValue(GameStateManager.instance.getGameData().Player.PlayerId, (int)Constants.PlayerActivityIdentifier.fansActivityPlayedTimes) < 2)
                     {
 
-                        int counterValue = GameStateManager.instance.getGameData().getPlayerActivityTrackingValue(GameStateManager.instance.getGameData().Player.PlayerId, (int)Constants.PlayerActivityTracking.RelFansCounter) + 1;
-                        GameStateManager.instance.getGameData().updatePlayerActivityTrackingValue(GameStateManager.instance.getGameData().Player.PlayerId, (int)Constants.PlayerActivityTracking.RelFansCounter, counterValue);
+                        int counterValue = GameStateManager.instance.getGameData().getPlayerActivityTrackingValue(GameStateManager.instance.getGameData().Player.PlayerId, (int)Constants.PlayerActivityIdentifier.fansActivityPlayedTimes) + 1;
+                        GameStateManager.instance.getGameData().updatePlayerActivityTrackingValue(GameStateManager.instance.getGameData().Player.PlayerId, (int)Constants.PlayerActivityIdentifier.fansActivityPlayedTimes, counterValue);
                         GameStateManager.instance.saveGameState();
                         GameAnalyticsSDK.GameAnalytics.NewDesignEvent("PlayerRelationshipActivity:Fans");
                         GCSceneManager.switchSceneStatic("BallControl");
                     }
-                    else if (GameStateManager.instance.getGameData().getPlayerActivityTrackingValue(GameStateManager.instance.getGameData().Player.PlayerId, (int)Constants.PlayerActivityTracking.RelFansLastActivityTime) < GameStateManager.instance.getGameData().Player.GameTime.getTimeInWeeks())
+                    else if (GameStateManager.instance.getGameData().getPlayerActivityTrackingValue(GameStateManager.instance.getGameData().Player.PlayerId, (int)Constants.PlayerActivityIdentifier.fansActivityLastPlayedInWeeks) < GameStateManager.instance.getGameData().Player.GameTime.getTimeInWeeks())
                     {
-                        GameStateManager.instance.getGameData().updatePlayerActivityTrackingValue(GameStateManager.instance.getGameData().Player.PlayerId, (int)Constants.PlayerActivityTracking.RelFansLastActivityTime, GameStateManager.instance.getGameData().Player.GameTime.getTimeInWeeks());
-                        GameStateManager.instance.getGameData().updatePlayerActivityTrackingValue(GameStateManager.instance.getGameData().Player.PlayerId, (int)Constants.PlayerActivityTracking.RelFansCounter, 1);
+                        GameStateManager.instance.getGameData().updatePlayerActivityTrackingValue(GameStateManager.instance.getGameData().Player.PlayerId, (int)Constants.PlayerActivityIdentifier.fansActivityLastPlayedInWeeks, GameStateManager.instance.getGameData().Player.GameTime.getTimeInWeeks());
+                        GameStateManager.instance.getGameData().updatePlayerActivityTrackingValue(GameStateManager.instance.getGameData().Player.PlayerId, (int)Constants.PlayerActivityIdentifier.fansActivityPlayedTimes, 1);
                         GameStateManager.instance.saveGameState();
                         GameAnalyticsSDK.GameAnalytics.NewDesignEvent("PlayerRelationshipActivity:Fans");
                         GCSceneManager.switchSceneStatic("BallControl");
@@ -294,14 +294,14 @@ public class RelationshipSceneController : MonoBehaviour
     public void onDumpGfConfirmation()
     {
         // Setting -1 marks the girlfriend as gone, and the week of the break-up is recorded.
-        GameStateManager.instance.getGameData().Player.PlayerRelationships[(int)Constants.Relationships.Girlfriend].RelationshipValue = -1;
+        GameStateManager.instance.getGameData().Player.PlayerRelationships[Constants.DB.Relationships.GIRLFRIEND_RELATIONSHIP_ID].RelationshipValue = -1;
         GameStateManager.instance.getGameData().Player.savePlayerRelationships();
         GameStateManager.instance.getGameData().Player.savePlayer();
-        GameStateManager.instance.getGameData().updatePlayerActivityTrackingValue(GameStateManager.instance.getGameData().Player.PlayerId, (int)Constants.PlayerActivityTracking.LastGfDumpTime, GameStateManager.instance.getGameData().Player.GameTime.getTimeInWeeks());
+        GameStateManager.instance.getGameData().updatePlayerActivityTrackingValue(GameStateManager.instance.getGameData().Player.PlayerId, (int)Constants.PlayerActivityIdentifier.lastAskedForGfInWeeks, GameStateManager.instance.getGameData().Player.GameTime.getTimeInWeeks());
         // With -1 the fill becomes negative, and Unity clamps it to an empty bar.
-        girlfriendBarImage.GetComponent<UnityEngine.UI.Image>().fillAmount = (float)GameStateManager.instance.getGameData().Player.PlayerRelationships[(int)Constants.Relationships.Girlfriend].RelationshipValue / 100;
+        girlfriendBarImage.GetComponent<UnityEngine.UI.Image>().fillAmount = (float)GameStateManager.instance.getGameData().Player.PlayerRelationships[Constants.DB.Relationships.GIRLFRIEND_RELATIONSHIP_ID].RelationshipValue / 100;
         girlfriendBarImage.GetComponent<StatusBarController>().updateStatusBarColor();
-        LoggingUtils.Log("GfRel Rating prev: " + GameStateManager.instance.getGameData().getStatusBarsPreviousValue(Constants.StatusKeys.gfRelationship) + ", Now: " + GameStateManager.instance.getGameData().Player.PlayerRelationships[(int)Constants.Relationships.Girlfriend].RelationshipValue);
+        LoggingUtils.Log("GfRel Rating prev: " + GameStateManager.instance.getGameData().getStatusBarsPreviousValue(Constants.StatusKeys.gfRelationship) + ", Now: " + GameStateManager.instance.getGameData().Player.PlayerRelationships[Constants.DB.Relationships.GIRLFRIEND_RELATIONSHIP_ID].RelationshipValue);
         GameStateManager.instance.saveGameState();
         dumpGFConfirmationDialog.transform.SetAsFirstSibling();
     }

@@ -54,7 +54,7 @@ public class SkillTrainingSceneController : MonoBehaviour {
 		foreach (PlayerSkillActivity skillActivity in skillActivities)
 		{
 			GameObject levelCell = null;
-			if (skillActivity.StarsAcheived == (int)PlayerSkillActivity.STARS.LOCKED)
+			if (skillActivity.StarsAcheived == -1)
 			{
 				levelCell = UnityEngine.Object.Instantiate(levelCellLockedPrefab);
 			} else

@@ -53,10 +53,10 @@ public class StoreItemManager : MonoBehaviour {
 			}
 		}
 		// Start purchase for premium items
-		else if(playerStoreItem == null && premiumItemName!=Item.NONE)
+		else if(playerStoreItem == null && premiumItemName!=Item.none)
 		{
            // With no store item, premiumItemName picks the product to buy through StoreManager;
-           // Item.NONE means the button has no product.
+           // Item.none means the button has no product.
            LoggingUtils.Log("Item Bought " + premiumItemName);
 			GameAnalytics.NewDesignEvent("CurrencyDialog:" + premiumItemName);
 			GameAnalytics.NewDesignEvent("BundleOffer:Click:" + premiumItemName);

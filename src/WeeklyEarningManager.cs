@@ -1,5 +1,4 @@
 using UnityEngine;
-using GameConnect;
 using UnityEngine.UI;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using GameConnect;
 using System.Collections.Generic;
 using UnityEngine.UI;
 
