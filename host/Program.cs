@@ -1,10 +1,13 @@
 // The start: does the engine's part for the game. Builds the scene table, loads the first scene,
 // runs frames and reads taps from standard input, one a line:
 //   Component.method [arg ...]   calls that public handler on the live component, as a button would
+//                                (a GameObject argument names a Resources/Prefabs prefab, else a scene object;
+//                                a Collider or other component argument names the scene object holding it)
 //   Object/Path:Component.method [arg ...]   the same on the component of that object
 //   type Object/Path text        puts text into a UI Text (a typed name, say)
+//   touch X Y                    puts a finger at screen point X,Y (for the drag handlers that follow)
 //   frames N                     runs N more frames
-//   show                         prints the scene's name and its visible texts
+//   show                         prints the scene's name, its visible texts and the selected UI object
 // An empty line or the end of input ends it.
 using System;
 using System.IO;
@@ -47,10 +50,16 @@ public static class Program {
 		if (words[0] == "show") {
 			Console.WriteLine("scene: " + EngineHost.CurrentScene);
 			foreach (string text in EngineHost.VisibleTexts()) Console.WriteLine("  " + text);
+			if (EngineHost.Selected != null) Console.WriteLine("  selected: " + EngineHost.Selected.name);
 			return;
 		}
 		if (words[0] == "frames") {
 			EngineHost.RunFrames(int.Parse(rest));
+			return;
+		}
+		if (words[0] == "touch") {
+			string[] xy = rest.Split(' ');
+			EngineHost.SetTouch(float.Parse(xy[0]), float.Parse(xy[1]));
 			return;
 		}
 		if (words[0] == "type") {
@@ -80,7 +89,8 @@ public static class Program {
 			Type type = parameters[i].ParameterType;
 			values[i] = i >= args.Length ? parameters[i].DefaultValue
 				: type.IsEnum ? Enum.Parse(type, args[i])
-				: type == typeof(GameObject) ? GameObject.Find(args[i])
+				: type == typeof(GameObject) ? Resources.Load<GameObject>("Prefabs/" + args[i]) ?? GameObject.Find(args[i])
+				: typeof(Component).IsAssignableFrom(type) ? GameObject.Find(args[i]).GetComponent(type)
 				: Convert.ChangeType(args[i], type);
 		}
 		object result = method.Invoke(component, values);

@@ -389,8 +389,8 @@ public class ClubContract {
         if(equippedAgent!=null) {
             // The signing bonus equals one match fee, paid only when an agent item has been
             // bought.
-            this.player.bumpSilverCoins(this.MatchFee, "EARNING", "signing_bonus");
-            this.player.savePlayer();
+            GameStateManager.instance.getGameData().Player.bumpSilverCoins(this.MatchFee, "EARNING", "signing_bonus");
+            GameStateManager.instance.getGameData().Player.savePlayer();
         }
 
         global::Team curTeam = global::Team.getCurrentPlayerTeam(player.PlayerId);

@@ -69,8 +69,8 @@ public class ClubContractOffersManager : MonoBehaviour {
 		//no contract under negotiation, show the first offer
 		if (currentContractNegotiationTry == null) {
 			currentContractNumber = 0;
-			// With no offers, index 0 is out of range and this throws.
-			contractsOfferedGO [currentContractNumber].SetActive (true);
+			if (contractsOfferedGO.Count > 0)
+				contractsOfferedGO [currentContractNumber].SetActive (true);
 			//show the offer that was being negotiated
 		} else {
 			for (int i = 0; i < clubContractsOffered.Count; i++) {
@@ -143,6 +143,7 @@ public class ClubContractOffersManager : MonoBehaviour {
 		}
 		//accept contract 
 		currentContract.acceptClubContract ();
+		AchievementsManager.instance.unlockAchievement (12, currentContract.Team.Division == 1);
 		//this is the switch that kicks in when the next scene is loaded.
 		GameStateManager.instance.getGameData ().acceptedContract = true;
 		//reset their relationships in case they want to negotiate a better deal for themselves as soon as they sign.

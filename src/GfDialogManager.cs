@@ -17,6 +17,7 @@ public class GfDialogManager : MonoBehaviour {
     public void onYesClick() {
         GameStateManager.instance.getGameData().Player.PlayerRelationships[Constants.DB.Relationships.GIRLFRIEND_RELATIONSHIP_ID].RelationshipValue = 80;
         GameStateManager.instance.getGameData().Player.savePlayer();
+        GameStateManager.instance.getGameData().Player.savePlayerRelationships();
         // launch a new girlfriend message
         NewsItemManager.initNewsItemDialog(NewsItem.loadNewsItemOfTitle(NewsItem.News_Title.gf_new,
             GameStateManager.instance.getGameData().Player.PlayerId));

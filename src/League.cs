@@ -392,7 +392,7 @@ public class League
 		// a position.
 		string query = 	string.Format(@"SELECT count(*) `position` FROM League_Team LT
 										 JOIN League L on L.league_id = LT.league_id
-										WHERE points > (SELECT points FROM League_Team WHERE team_id = {0})
+										WHERE points > (SELECT points FROM League_Team WHERE team_id = {0} AND league_id = L.league_id)
 										  AND L.is_current_league = 1
 										  AND L.player_id = {1};", teamId, playerId);
 

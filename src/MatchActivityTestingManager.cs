@@ -34,6 +34,7 @@ public class MatchActivityTestingManager: MonoBehaviour
 
 	private void Awake()
 	{
+		SetAcitivityTask();
 	}
 
 

@@ -143,10 +143,12 @@ public class MatchEndManager : MonoBehaviour {
         if (GameStateManager.instance.getGameData().MyMatchData.isLeagueMatch && StartMatchManager.isSeasonComplete()) {
             LeagueTeam winnerTeam = LeagueTeam.getTopLeagueTeam(GameStateManager.instance.getGameData().MyMatchData.league);
             if (winnerTeam.Team.TeamId == GameStateManager.instance.getGameData().MyMatchData.myTeam.TeamId) {
+                AchievementsManager.instance.unlockAchievement(10);
                 return NewsItem.loadNewsItemOfTitle(NewsItem.News_Title.win_league_cup, GameStateManager.instance.getGameData().Player.PlayerId);
             }
         } else if (!GameStateManager.instance.getGameData().MyMatchData.isLeagueMatch && GameStateManager.instance.getGameData().MyMatchData.cupMatch.CupRound == 2 && 
                 GameStateManager.instance.getGameData().MyMatchData.myTeamGoals > GameStateManager.instance.getGameData().MyMatchData.otherTeamGoals) {
+            AchievementsManager.instance.unlockAchievement(11);
             return NewsItem.loadNewsItemOfTitle(NewsItem.News_Title.win_league_cup, GameStateManager.instance.getGameData().Player.PlayerId);
         }
         return null;

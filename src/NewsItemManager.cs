@@ -106,7 +106,7 @@ public class NewsItemManager : MonoBehaviour {
 		// Info items use the achievement panel for completed achievements and are otherwise opened
 		// with a false second argument, unlike every other type.
 		if(newsItem.NewsType.Equals(NewsItem.News_Type.info.ToString())){
-			if(newsItem.NewsItemTitle.Equals(NewsItem.News_Title.achievement_complete)){
+			if(newsItem.NewsItemTitle.Equals(NewsItem.News_Title.achievement_complete.ToString())){
 				newsItemPrefab = GCSceneManager.initDialogFromResources("AchievementUnlockedPanel");
 			}else{
 				newsItemPrefab = GCSceneManager.initDialogFromResources(pathOfPrefab, false);

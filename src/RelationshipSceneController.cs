@@ -270,7 +270,7 @@ public class RelationshipSceneController : MonoBehaviour
     {
         if (GameStateManager.instance.getGameData().Player.spendGoldCoins(1, "REPLENISH", "rel_" + GameStateManager.instance.getGameData().Player.PlayerRelationships[relationshipImproveId].Relationship.RelationshipName))
         {
-            // No cap is applied here, so a value of 90 becomes 105.
+            // The RelationshipValue setter caps the value at 100, so 90 becomes 100.
             GameStateManager.instance.getGameData().Player.PlayerRelationships[relationshipImproveId].RelationshipValue += 15;
             GameStateManager.instance.getGameData().Player.savePlayerRelationships();
             GameStateManager.instance.getGameData().Player.savePlayer();

@@ -84,6 +84,7 @@ public class ShoppingItemPrefab : MonoBehaviour
                 GameAnalyticsSDK.GameAnalytics.NewDesignEvent("Shopping:" + shoppingItem.Name + ":Bought");
                 GameStateManager.instance.getGameData().Player.spendSilverCoins(shoppingItem.Price, "SHOPPING", CommonUtils.truncate(shoppingItem.Name, 15) );
                 GameStateManager.instance.getGameData().Player.buyNewShoppingItem(shoppingItem);
+                AchievementsManager.instance.unlockAchievement(9, shoppingItem.Category == Constants.DB.ShoppingItem.Category.PROPERTY);
                 // A new item adds its points times its starting health, which is set by
                 // buyNewShoppingItem.
                 GameStateManager.instance.getGameData().Player.LifestyleRating += shoppingItem.LifestylePoints * GameStateManager.instance.getGameData().Player.PlayerShoppingItems[shoppingItem.ItemId].ItemHealth;

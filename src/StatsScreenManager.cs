@@ -215,6 +215,7 @@ public class StatsScreenManager : MonoBehaviour {
 			// Each call overwrites the season-end values, so with several teams the last one in
 			// the list is shown.
 			InstantiateSeasonEndStatRow (stat);
+			InstantiateStatRow (stat, true);
 		}
 		UtilsGeneral.setScrollContainerHeightLeagueTable(SeasonEndTableContainerPanel, 1.4f);
 		onEndStatsButtonClicked();

@@ -37,5 +37,6 @@ public class WelcomeScreenManager : MonoBehaviour {
 
 		LoggingUtils.LogTime ("SETTING UP ACHIEVEMENTS - START: waitForLeagueGeneration");
 		GameStateManager.instance.getGameData ().Player.newPlayerAchievements ();
+		AchievementsManager.instance.unlockAchievement (1);
 	}
 }

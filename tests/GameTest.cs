@@ -30,6 +30,26 @@ public abstract class GameTest : IDisposable {
 	}
 
 	/// <summary>
+	/// A new career typed in on the new-career screen, with the achievement rows the end of its
+	/// tutorial (WelcomeScreen) gives; the player is loaded.
+	/// </summary>
+	protected void NewCareer(string playerName = "Sam") {
+		StartGame();
+		Tap("type playerNameText " + playerName);
+		Tap("type playerCountryText England");
+		Tap("UserInfoManager.onConfirmClick");
+		Data.Player.newPlayerAchievements();
+	}
+
+	/// <summary>
+	/// Loads a scene as a switch to it would, and runs its frames.
+	/// </summary>
+	protected void LoadScene(string scene) {
+		EngineHost.LoadScene(scene);
+		EngineHost.RunFrames(60);
+	}
+
+	/// <summary>
 	/// A tap or command as the host reads it from standard input.
 	/// </summary>
 	protected void Tap(string line) {

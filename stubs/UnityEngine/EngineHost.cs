@@ -18,6 +18,8 @@ namespace UnityEngine
         /// <summary>Exceptions thrown by game code the engine called (each distinct one logged once).</summary>
         public static readonly List<Exception> Exceptions = new List<Exception>();
         public static string CurrentScene { get; private set; } = "";
+        /// <summary>The UI object last selected (Selectable.Select), as Unity's EventSystem keeps it.</summary>
+        public static GameObject Selected { get; internal set; }
 
         sealed class Entry { public string Path; public string[] Types; }
         static readonly Dictionary<string, List<Entry>> scenes = new Dictionary<string, List<Entry>>();
@@ -40,7 +42,10 @@ namespace UnityEngine
         // ---- host API ------------------------------------------------------------------------
 
         /// <summary>Reads scene table lines: "scene Name: Path = Comp, Comp(field=value); Path/Child = Comp; Path =" and
-        /// "prefab Resources/Path: Comp, Comp" ('#' starts a comment; a path segment may end in [Tag]).</summary>
+        /// "prefab Resources/Path: Comp, Comp" ('#' starts a comment; a path segment may end in [Tag], and one starting
+        /// with '!' is an object that starts inactive, a hidden panel or a template; an object
+        /// field takes a sprite name, prefab path or scene object, an array field "a|b|c" of them, "steps.N.field=value" a
+        /// field of an array element; a scene named in two files gets the lines of both).</summary>
         public static void LoadTable(string text)
         {
             foreach (string raw in text.Split('\n'))
@@ -60,7 +65,10 @@ namespace UnityEngine
                     string comps = eq >= 0 ? part.Substring(eq + 1) : prefab ? part : "";
                     entries.Add(new Entry { Path = path.Trim(), Types = comps.Split(',').Select(s => s.Trim()).Where(s => s.Length > 0).ToArray() });
                 }
-                (prefab ? prefabs : scenes)[line.Substring(sp + 1, colon - sp - 1).Trim()] = entries;
+                string key = line.Substring(sp + 1, colon - sp - 1).Trim();
+                if ((prefab ? prefabs : scenes).TryGetValue(key, out List<Entry> had))
+                    had.AddRange(entries.Where(e => !had.Any(h => h.Path == e.Path && h.Types.SequenceEqual(e.Types))));
+                else (prefab ? prefabs : scenes)[key] = entries;
             }
         }
 
@@ -116,6 +124,7 @@ namespace UnityEngine
             batch = frameCount = 0;
             Time.time = 0;
             CurrentScene = "";
+            Selected = null;
             ClearTouches();
             PlayerPrefs.Forget();
         }
@@ -340,11 +349,14 @@ namespace UnityEngine
                         foreach (string segment in e.Path.Split('/'))
                         {
                             string name = segment.Trim(), tag = null;
+                            bool inactive = name.StartsWith("!");
+                            if (inactive) name = name.Substring(1);
                             int b = name.IndexOf('[');
                             if (b > 0 && name.EndsWith("]")) { tag = name.Substring(b + 1, name.Length - b - 2); name = name.Substring(0, b).Trim(); }
                             t = (t == null ? roots.FirstOrDefault(r => !r.go.persistent && r.go.objName == name) : t.children.Find(c => c.go.objName == name))
                                 ?? Placeholder(name, t);
                             if (tag != null) t.go.tag = tag;
+                            if (inactive) t.go.SetActive(false);
                         }
                     foreach (string item in e.Types)
                     {
@@ -357,9 +369,28 @@ namespace UnityEngine
                         if (parts.Length > 1)
                             foreach (string pair in parts[1].Split(' ', StringSplitOptions.RemoveEmptyEntries))
                             {
-                                FieldInfo field = type.GetField(pair.Split('=')[0], BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+                                // "steps.N.field": element N of an array of a [Serializable] class, made as needed.
+                                string[] names = pair.Split('=')[0].Split('.');
+                                object target = c;
+                                FieldInfo field = type.GetField(names[0], BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+                                for (int k = 1; k + 1 < names.Length; k += 2)
+                                {
+                                    Array a = (Array)field.GetValue(target) ?? Array.CreateInstance(field.FieldType.GetElementType(), 0);
+                                    int n = int.Parse(names[k]);
+                                    if (n >= a.Length)
+                                    {
+                                        Array grown = Array.CreateInstance(a.GetType().GetElementType(), n + 1);
+                                        a.CopyTo(grown, 0);
+                                        for (int j = a.Length; j <= n; j++) grown.SetValue(Activator.CreateInstance(grown.GetType().GetElementType()), j);
+                                        field.SetValue(target, a = grown);
+                                    }
+                                    target = a.GetValue(n);
+                                    field = target.GetType().GetField(names[k + 1]);
+                                }
                                 string value = pair.Substring(pair.IndexOf('=') + 1);
-                                field.SetValue(c, field.FieldType.IsEnum ? Enum.Parse(field.FieldType, value) : Convert.ChangeType(value, field.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+                                field.SetValue(target, field.FieldType.IsArray ? Elements(field.FieldType.GetElementType(), value.Split('|'))
+                                    : typeof(Object).IsAssignableFrom(field.FieldType) ? Elements(field.FieldType, new[] { value }).GetValue(0)
+                                    : field.FieldType.IsEnum ? Enum.Parse(field.FieldType, value) : Convert.ChangeType(value, field.FieldType, System.Globalization.CultureInfo.InvariantCulture));
                             }
                         made.Add(c);
                     }
@@ -367,6 +398,17 @@ namespace UnityEngine
                 foreach (Component c in made) Fill(c, 0);
             }
             finally { EndBatch(); }
+        }
+
+        /// <summary>An Inspector array "a|b|c": strings, blank sprites of those names, or the table's prefabs of those paths (else
+        /// scene objects of those paths).</summary>
+        static Array Elements(Type type, string[] names)
+        {
+            Array a = Array.CreateInstance(type, names.Length);
+            for (int i = 0; i < names.Length; i++)
+                a.SetValue(type == typeof(string) ? names[i] : type == typeof(Sprite) ? new Sprite { name = names[i] }
+                    : type == typeof(GameObject) ? LoadPrefab(names[i]) ?? Find(names[i]) : (LoadPrefab(names[i]) ?? Find(names[i])).GetComponent(type), i);
+            return a;
         }
 
         static Type ResolveType(string name)

@@ -60,7 +60,7 @@ namespace UnityEngine.UI
     public class Selectable : UIBehaviour
     {
         public bool interactable { get; set; } = true;
-        public void Select() { }
+        public void Select() => EngineHost.Selected = gameObject;
     }
 
     public class Button : Selectable
