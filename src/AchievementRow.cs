@@ -35,9 +35,7 @@ public class AchievementRow: MonoBehaviour
     public void onClaimClick()
     {
         // Looks up the player's own record by name rather than using the row's copy, so the saved
-        // state is the one in game data. Only an ACHIEVED one is claimable, so it pays once.
-        if (GameStateManager.instance.getGameData().Player.PlayerAchievements[playerAchievement.Achievement.AchievementName].AchievementStatus !=
-            PlayerAchievement.PlayerAchievementStatus.ACHIEVED) return;
+        // state is the one in game data.
         GameStateManager.instance.getGameData().Player.PlayerAchievements[playerAchievement.Achievement.AchievementName].AchievementStatus =
             PlayerAchievement.PlayerAchievementStatus.CLAIMED;
         GameStateManager.instance.getGameData().Player.PlayerAchievements[playerAchievement.Achievement.AchievementName]

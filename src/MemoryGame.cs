@@ -17,6 +17,7 @@ public class MemoryGame : MonoBehaviour {
 	public List<int> cards = new List<int>();
 	private List<bool> matched = new List<bool>();
 	private int openCard = -1;
+	private int[] missedPair = null;
 	private int misses = 0;
 	private bool isOver = false;
 
@@ -43,11 +44,16 @@ public class MemoryGame : MonoBehaviour {
 
 	/// <summary>
 	/// A tap on a card: the first of two is turned up; the second either keeps the pair up or
-	/// turns both down again and counts a miss.
+	/// counts a miss, and a missed pair is turned down again at the next tap.
 	/// </summary>
 	public void onCardClick(int card) {
 		if (isOver || matched[card] || card == openCard) {
 			return;
+		}
+		if (missedPair != null) {
+			showCard(missedPair[0], false);
+			showCard(missedPair[1], false);
+			missedPair = null;
 		}
 		showCard(card, true);
 		if (openCard == -1) {
@@ -58,8 +64,7 @@ public class MemoryGame : MonoBehaviour {
 			matched[card] = matched[openCard] = true;
 		} else {
 			misses++;
-			showCard(card, false);
-			showCard(openCard, false);
+			missedPair = new int[] { card, openCard };
 		}
 		openCard = -1;
 

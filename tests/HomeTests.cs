@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -66,18 +67,19 @@ public class HomeTests : GameTest {
 		Assert.Contains("playerNameText: Sam", texts);
 		Assert.Contains("agentStatusText: " + matches + " MATCHES", texts);
 		Assert.Contains("shoesStatusText: BOOTS", texts);
+		Assert.Contains("AchievementsButton/CounterImage/CounterText: 1", texts);
+		// An expired item asks to hire again: OKAY opens the hire dialog.
 		Assert.Contains("The contract with your TRAINER has expired", texts);
 		Tap("DialogManager.secondButtonClicked");
 		Assert.DoesNotContain("TRAINER has expired", Texts);
 		Assert.True(Open("HireTrainerContainerPanel"));
-		Assert.Contains("AchievementsButton/CounterImage/CounterText: 1", texts);
 		// Offers made (the current club always offers) show their count on the next visit.
 		Tap("HomeSceneController.offerContracts");
 		LoadScene("Home");
-		int offers = ClubContract.getOfferedContractMyTeam(Pid, Team.getCurrentPlayerTeam(Pid).TeamId).Count;
-		Assert.True(offers > 0);
-		Assert.Contains("contractCountImage/CounterText: " + (offers + ClubContract.getAllOfferedContractsExceptMyTeam(Pid, Team.getCurrentPlayerTeam(Pid).TeamId).Count), Texts);
+		Assert.True(ClubContract.getAllOfferedContractsCount(Pid) > 0);
+		Assert.Contains("contractCountImage/CounterText: " + ClubContract.getAllOfferedContractsCount(Pid), Texts);
 		Assert.Empty(EngineHost.Exceptions);
+		HomeSceneController.expiredItem = null;
 	}
 
 	[Fact]
@@ -146,8 +148,8 @@ public class HomeTests : GameTest {
 		Assert.True(PlayerInt("gold_coins") + PlayerInt("silver_coins") > coins);
 		Assert.True(DateTime.Now - Data.lastDailyRewardDateTime < TimeSpan.FromMinutes(1));
 		var push = OneSignal.PostedNotifications.Last();
-		Assert.Contains("Sam! Your daily reward is ready", ((System.Collections.Generic.Dictionary<string, string>)push["contents"])["en"]);
-		Assert.Equal(3, ((System.Collections.Generic.Dictionary<string, object>)push["additional_data"])["DailyRewardDay"]);
+		Assert.Contains("Sam! Your daily reward is ready", ((Dictionary<string, string>)push["contents"])["en"]);
+		Assert.Equal(3, ((Dictionary<string, object>)push["additional_data"])["DailyRewardDay"]);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
@@ -244,12 +246,12 @@ public class HomeTests : GameTest {
 		Tap("HomeSceneController.onDilemmaActivitySelect 1");
 		Assert.Equal(-5, Enumerable.Range(1, 3).Select(Relationship).Sum() - before.Sum());
 
-		// An accepted bribe is found out by the manager: manager, team and fans lose 40 each, once.
+		// An accepted bribe is found out by the manager: manager, team and fans lose 40 each (not below 0), once.
 		before = Enumerable.Range(1, 3).Select(Relationship).ToArray();
 		Data.isBribeAccepted = true;
 		RandomActivityManager.managerBribeCheck();
 		RandomActivityManager.managerBribeCheck();
-		Assert.Equal(before.Select(v => v - 40), Enumerable.Range(1, 3).Select(Relationship));
+		Assert.Equal(before.Select(v => Math.Max(0, v - 40)), Enumerable.Range(1, 3).Select(Relationship));
 		Assert.False(Data.isBribeAccepted);
 		Assert.Empty(EngineHost.Exceptions);
 	}

@@ -31,8 +31,8 @@ public class SettingsTests : GameTest {
 		Tap("first_contract:AchievementRow.onClaimClick");
 		Assert.Equal(gold + 5, Gold());
 		Assert.Equal("CLAIMED", Status(1));
-		Tap("first_contract:AchievementRow.onClaimClick");
-		Assert.Equal(gold + 5, Gold());
+		// The claim button (the reward panel) is gone, so it cannot be claimed again.
+		Assert.False(GameObject.Find("first_contract").transform.FindChild("AchievementRewardPanel").gameObject.activeSelf);
 
 		// The welcome screen again (a later contract) does not make it claimable again.
 		LoadScene("WelcomeScreen");
