@@ -107,7 +107,6 @@ public class MyMatchSimulator : MonoBehaviour {
 				addCommentary("{0} comes on as a substitute.", playerName());
 				yield return step;
 			}
-			md.currentDiceRoll = roll;
 			minute = rollMinute;
 			yield return StartCoroutine(playDiceRoll());
 		}
@@ -153,7 +152,6 @@ public class MyMatchSimulator : MonoBehaviour {
 		if (chanceType == MyMatchData.ActivityType.ATT && CommonUtils.getNextRandomInt(20) == 0) {
 			chanceType = MyMatchData.ActivityType.PEN;
 		}
-		md.activityData = new MyMatchData.ActivityData();
 		md.lastCommentaryEvent = MyMatchData.CommentaryEvent.None;
 		md.nextChanceBias = 0;
 		addCommentary(CHANCE_TEXTS[(int)chanceType], playerName());
@@ -268,9 +266,7 @@ public class MyMatchSimulator : MonoBehaviour {
 			md.nextChanceBias = result == MyMatchData.ActivityResult.PASS ? 1 : (result == MyMatchData.ActivityResult.FAILURE ? -1 : 0);
 		}
 
-		md.activityData.activityType = chanceType;
-		md.activityData.actionTaken = findAction(md.activities, category, action) ?? new ActionTaken(0, action, category);
-		md.matchActivityRating += md.activityData.actionTaken.ActionPoints;
+		md.matchActivityRating += actionPoints(md.activities, category, action);
 		maxMatchPoints += attacking ? Constants.Simulation.MATCH_RATING_PER_GOAL
 			: (chanceType == MyMatchData.ActivityType.MID ? Constants.Simulation.MATCH_RATING_PER_ASSIST : Constants.Simulation.MATCH_RATING_PER_GOOD_PASS);
 		md.managerRating += actionPoints(md.manager, category, action);
@@ -489,18 +485,11 @@ public class MyMatchSimulator : MonoBehaviour {
 		return otherLegMyGoals + md.myTeamGoals == otherLegOtherGoals + md.otherTeamGoals;
 	}
 
-	private static ActionTaken findAction (Dictionary<string, Dictionary<string, ActionTaken>> table, string category, string action) {
-		ActionTaken actionTaken = null;
-		Dictionary<string, ActionTaken> actions;
-		if (table.TryGetValue(category, out actions)) {
-			actions.TryGetValue(action, out actionTaken);
-		}
-		return actionTaken;
-	}
-
+	/// <summary>
+	/// Points of an action in one part of GameplayActivities/Actions (MATCH, MANAGER, TEAM or FANS).
+	/// </summary>
 	private static float actionPoints (Dictionary<string, Dictionary<string, ActionTaken>> table, string category, string action) {
-		ActionTaken actionTaken = findAction(table, category, action);
-		return actionTaken != null ? actionTaken.ActionPoints : 0f;
+		return table[category][action].ActionPoints;
 	}
 
 	private static float clamp (float value, float min, float max) {

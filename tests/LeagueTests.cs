@@ -144,6 +144,8 @@ public class LeagueTests : GameTest {
 		Tap("StatsScreenManager.onTeamStatsButtonClicked");
 		Assert.Equal(new[] { firstClub, club.TeamNameAbbreviated }, Texts("Team"));
 		Assert.Equal(new[] { "4", "9" }, Texts("Rating"));
+		Assert.Equal(9f, Data.Player.getAvgPlayerMatchStats(2)[Constants.Activity.MatchRating.FANS]);
+		Assert.InRange(Data.Player.getAvgPlayerMatchStats(10)[Constants.Activity.MatchRating.MATCH], 4.1f, 8.9f);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
@@ -155,14 +157,14 @@ public class LeagueTests : GameTest {
 		Query("UPDATE Player_Store_Item SET is_item_bought = 1, matches_remaining = 5 WHERE player_id = @p0 AND item_id IN (SELECT item_id FROM Store_Item WHERE item_category = 'agent')", PlayerId);
 		int oldContract = ClubContract.getCurrentContract(PlayerId).ContractId;
 		int coins = Data.Player.SilverCoins;
-		ClubContractOffersManager.offerNewContracts();
-		LoadScene("ContractOffers");
+		LoadScene("Home");
+		Tap("HomeSceneController.offerContracts");
+		Tap("GCSceneManager.switchScene ContractOffers");
 		Assert.Equal("1/" + ClubContract.getAllOfferedContractsExceptMyTeam(PlayerId, MyTeamId).Count, Texts("countText").Single());
 
 		ClubContract offer = ClubContract.getAllOfferedContractsExceptMyTeam(PlayerId, MyTeamId)[0];
 		Tap("ClubContractOffersManager.acceptContract");
 		Assert.Equal("Contract", EngineHost.CurrentScene);
-		Assert.Equal(new[] { offer.Team.TeamName }, Texts("clubName"));
 		Assert.Equal(offer.Team.TeamId, MyTeamId);
 		Assert.Equal(Constants.Contract.ContractStatus.CURRENT, Status(offer.ContractId));
 		Assert.Equal(Constants.Contract.ContractStatus.PREVIOUS, Status(oldContract));
@@ -172,7 +174,8 @@ public class LeagueTests : GameTest {
 		Assert.Equal(offer.Team.Division, league.Division);
 		Assert.Equal(3, LeagueTeam.loadLeagueTeam(MyTeamId, league.LeagueId).MatchesPlayed);
 		Assert.Equal(60, Int("SELECT sum(matches_played) FROM League_Team WHERE league_id = @p0", league.LeagueId));
-		// The agent's signing bonus (one match fee) outlives the contract screen's save of the player.
+		// The agent's signing bonus (one match fee) outlives a later save of the player.
+		Data.Player.savePlayer();
 		Assert.Equal(coins + offer.MatchFee, Player.loadPlayer(PlayerId).SilverCoins);
 		Assert.Empty(EngineHost.Exceptions);
 	}

@@ -218,7 +218,8 @@ namespace UnityEngine
                 if (hit != null) return hit;
             }
             // Scene content: a blank object of that name, unless the name is a prefab's (the copy is not made yet).
-            if (templateNames.Contains(parts[parts.Length - 1])) return null;
+            string last = parts[parts.Length - 1];
+            if (templateNames.Contains(last) || prefabs.Keys.Any(p => p.Split('/').Last() == last)) return null;
             Transform t = null;
             foreach (string part in parts)
                 t = (t == null ? roots.FirstOrDefault(x => !x.go.persistent && x.go.objName == part && x.go.activeSelf) : t.children.Find(c => c.go.objName == part))
