@@ -93,6 +93,15 @@ public class MatchTests : GameTest {
 		Assert.Equal(next.Match.MatchId, Md.leagueMatch.Match.MatchId);
 		// After a round of three match days the table comes first; its play button leads to Match.
 		Assert.Equal(next.MatchDay % 3 == 0 ? "LeagueTable" : "Match", EngineHost.CurrentScene);
+
+		// Back from Careers after the first week with the bux for a property: its pop-up instead of the match.
+		Data.Player.GameTime.Week = 2;
+		Data.Player.SilverCoins = 5000;
+		GameStateManager.instance.setLastLoadedLevel("Careers");
+		LoadScene("Home");
+		Tap("StartMatchHomeManager.onPlayClick");
+		Assert.Equal("Home", EngineHost.CurrentScene);
+		Assert.True(Active("ShoppingPopUpManager"));
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
