@@ -101,7 +101,7 @@ public class MatchTests : GameTest {
 		LoadScene("Home");
 		Tap("StartMatchHomeManager.onPlayClick");
 		Assert.Equal("Home", EngineHost.CurrentScene);
-		Assert.True(Active("ShoppingPopUpManager"));
+		Assert.Contains(EngineHost.LiveComponents(), c => c is ShoppingPopUpManager);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 

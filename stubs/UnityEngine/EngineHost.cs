@@ -330,11 +330,21 @@ namespace UnityEngine
                     else if (ft == typeof(GameObject) || Addable(ft) && (depth < MaxFillDepth || ft.Assembly == typeof(Object).Assembly))
                     {
                         GameObject holder = f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0 ? Template(f.Name)
-                            : (c.transform.children.Find(x => x.go.objName == f.Name) ?? Placeholder(f.Name, c.transform)).go;
+                            : (Descendant(c.transform, f.Name) ?? Placeholder(f.Name, c.transform)).go;
                         value = ft == typeof(GameObject) ? holder : holder.Existing(ft) ?? AddFilled(holder, ft, depth + 1);
                     }
                     if (value != null) f.SetValue(c, value);
                 }
+        }
+
+        /// <summary>The first object of that name below t (the table may place an Inspector object deeper).</summary>
+        static Transform Descendant(Transform t, string name)
+        {
+            foreach (Transform child in t.children)
+                if (child.go.objName == name) return child;
+            foreach (Transform child in t.children)
+                if (Descendant(child, name) is Transform found) return found;
+            return null;
         }
 
         static void Build(GameObject root, List<Entry> entries)
