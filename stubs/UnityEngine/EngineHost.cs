@@ -45,7 +45,8 @@ namespace UnityEngine
         /// "prefab Resources/Path: Comp, Comp" ('#' starts a comment; a path segment may end in [Tag], and one starting
         /// with '!' is an object that starts inactive, a hidden panel or a template; an object
         /// field takes a sprite name, prefab path or scene object, an array field "a|b|c" of them, "steps.N.field=value" a
-        /// field of an array element; a scene named in two files gets the lines of both).</summary>
+        /// field of an array element; "{1-15}" in an entry repeats it for each number; a scene named in two files gets the
+        /// lines of both).</summary>
         public static void LoadTable(string text)
         {
             foreach (string raw in text.Split('\n'))
@@ -57,7 +58,7 @@ namespace UnityEngine
                 if (colon < sp || (kind != "scene" && kind != "prefab")) throw new FormatException("scene table: cannot read line: " + raw);
                 bool prefab = kind == "prefab";
                 var entries = new List<Entry>();
-                foreach (string part in line.Substring(colon + 1).Split(';'))
+                foreach (string part in line.Substring(colon + 1).Split(';').SelectMany(Expand))
                 {
                     if (part.Trim().Length == 0) continue;
                     int eq = part.IndexOf('=');
@@ -70,6 +71,15 @@ namespace UnityEngine
                     had.AddRange(entries.Where(e => !had.Any(h => h.Path == e.Path && h.Types.SequenceEqual(e.Types))));
                 else (prefab ? prefabs : scenes)[key] = entries;
             }
+        }
+
+        /// <summary>"Activity{1-15}/Ball = ..." stands for one entry a number, Activity1 to Activity15.</summary>
+        static IEnumerable<string> Expand(string part)
+        {
+            var range = System.Text.RegularExpressions.Regex.Match(part, @"\{(\d+)-(\d+)\}");
+            if (!range.Success) return new[] { part };
+            return Enumerable.Range(int.Parse(range.Groups[1].Value), int.Parse(range.Groups[2].Value) - int.Parse(range.Groups[1].Value) + 1)
+                .Select(n => part.Replace(range.Value, n.ToString()));
         }
 
         /// <summary>Loads a scene now: ends the old scene's objects (not DontDestroyOnLoad ones), builds the
