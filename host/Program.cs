@@ -1,14 +1,16 @@
-// The start: does the engine's part for the game. Builds the scene table, loads the first scene,
-// runs frames and reads taps from standard input, one a line:
-//   Component.method [arg ...]   calls that public handler on the live component, as a button would
-//                                (a GameObject argument names a Resources/Prefabs prefab, else a scene object;
-//                                a Collider or other component argument names the scene object holding it)
-//   Object/Path:Component.method [arg ...]   the same on the component of that object
-//   type Object/Path text        puts text into a UI Text (a typed name, say)
-//   touch X Y                    puts a finger at screen point X,Y (for the drag handlers that follow)
-//   frames N                     runs N more frames
-//   show                         prints the scene's name, its visible texts and the selected UI object
-// An empty line or the end of input ends it.
+// The start: does the engine's part for the game. Reads the scene table (every scenes/*.txt beside the
+// program), loads the first scene, Initial, runs 60 frames, then reads commands from standard input, one a line:
+//   Component.method [arg ...]               calls that method on the first live component of that type, as a
+//                                            button or the engine would, then runs 60 frames. Each argument is
+//                                            converted to its parameter's type: a GameObject names a Resources/Prefabs
+//                                            prefab, else a scene object; a component (a Collider, say) names the
+//                                            scene object holding it; else a number, bool or string
+//   Object/Path:Component.method [arg ...]   the same on the component of that object (or of an object below it)
+//   type Object/Path text                    puts text into the object's UI Text (a typed name, say)
+//   touch X Y                                puts a finger at screen point X,Y (for the drag handlers that follow)
+//   frames N                                 runs N frames
+//   show                                     prints the scene's name, its visible texts and the selected UI object
+// An empty line or the end of input ends it; a command that fails prints "error: " and why.
 using System;
 using System.IO;
 using System.Linq;
@@ -44,36 +46,38 @@ public static class Program {
 		}
 	}
 
+	/// <summary>
+	/// Runs one command line.
+	/// </summary>
 	public static void Run(string line) {
 		string[] words = line.Split(' ', 2);
 		string rest = words.Length > 1 ? words[1] : "";
-		if (words[0] == "show") {
+		string[] args = rest.Length == 0 ? new string[0] : rest.Split(' ');
+		switch (words[0]) {
+		case "show":
 			Console.WriteLine("scene: " + EngineHost.CurrentScene);
 			foreach (string text in EngineHost.VisibleTexts()) Console.WriteLine("  " + text);
 			if (EngineHost.Selected != null) Console.WriteLine("  selected: " + EngineHost.Selected.name);
-			return;
-		}
-		if (words[0] == "frames") {
+			break;
+		case "frames":
 			EngineHost.RunFrames(int.Parse(rest));
-			return;
-		}
-		if (words[0] == "touch") {
-			string[] xy = rest.Split(' ');
-			EngineHost.SetTouch(float.Parse(xy[0]), float.Parse(xy[1]));
-			return;
-		}
-		if (words[0] == "type") {
+			break;
+		case "touch":
+			EngineHost.SetTouch(float.Parse(args[0]), float.Parse(args[1]));
+			break;
+		case "type":
 			string[] parts = rest.Split(' ', 2);
 			GameObject.Find(parts[0]).GetComponent<Text>().text = parts.Length > 1 ? parts[1] : "";
-			return;
+			break;
+		default:
+			Tap(words[0], args);
+			EngineHost.RunFrames(FramesPerTap);
+			break;
 		}
-		Tap(words[0], rest.Length == 0 ? new string[0] : rest.Split(' '));
-		EngineHost.RunFrames(FramesPerTap);
 	}
 
 	/// <summary>
-	/// Calls Component.method on the live component of that type, converting each argument to
-	/// the parameter's type.
+	/// Calls Component.method (or Object/Path:Component.method) with the arguments converted to its parameters' types.
 	/// </summary>
 	static void Tap(string target, string[] args) {
 		int dot = target.LastIndexOf('.'), colon = target.IndexOf(':');
@@ -82,18 +86,13 @@ public static class Program {
 			: GameObject.Find(target.Substring(0, colon)).GetComponentsInChildren<Component>(true).FirstOrDefault(c => c.GetType().Name == typeName);
 		if (component == null) throw new Exception("no live " + target.Substring(0, dot));
 		MethodInfo method = component.GetType().GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)
-			.First(m => m.Name == target.Substring(dot + 1) && m.GetParameters().Count(p => !p.IsOptional) <= args.Length && m.GetParameters().Length >= args.Length);
-		ParameterInfo[] parameters = method.GetParameters();
-		object[] values = new object[parameters.Length];
-		for (int i = 0; i < parameters.Length; i++) {
-			Type type = parameters[i].ParameterType;
-			values[i] = i >= args.Length ? parameters[i].DefaultValue
-				: type.IsEnum ? Enum.Parse(type, args[i])
-				: type == typeof(GameObject) ? Resources.Load<GameObject>("Prefabs/" + args[i]) ?? GameObject.Find(args[i])
-				: typeof(Component).IsAssignableFrom(type) ? GameObject.Find(args[i]).GetComponent(type)
-				: Convert.ChangeType(args[i], type);
-		}
-		object result = method.Invoke(component, values);
-		if (result is System.Collections.IEnumerator routine) ((MonoBehaviour)component).StartCoroutine(routine);
+			.First(m => m.Name == target.Substring(dot + 1) && m.GetParameters().Length == args.Length);
+		method.Invoke(component, method.GetParameters().Select((p, i) => Argument(p.ParameterType, args[i])).ToArray());
+	}
+
+	static object Argument(Type type, string arg) {
+		if (type == typeof(GameObject)) return Resources.Load<GameObject>("Prefabs/" + arg) ?? GameObject.Find(arg);
+		if (typeof(Component).IsAssignableFrom(type)) return GameObject.Find(arg).GetComponent(type);
+		return Convert.ChangeType(arg, type);
 	}
 }

@@ -11,12 +11,7 @@ public class AchievementsManager : MonoBehaviour {
 	public bool IsAchievementUnlocked { get; set; }
 
 	void Awake() {
-		if (instance != null && instance != this) {
-			Destroy(this);
-			return;
-		}
 		instance = this;
-		DontDestroyOnLoad(gameObject);
 	}
 
 	/// <summary>

@@ -15,7 +15,7 @@ public class AdvertisementManager : MonoBehaviour {
 
 	/// <summary>
 	/// Reward of a video watched from the store (StoreItemManager.onClickShowAd): gold coins, or bux.
-	/// The game's code names no amount: one coin is about a free energy refill's worth.
+	/// The game's code names no amount.
 	/// </summary>
 	private const int REWARDED_AD_GOLD_COINS = 1;
 	private const int REWARDED_AD_SILVER_COINS = 10;
@@ -23,19 +23,8 @@ public class AdvertisementManager : MonoBehaviour {
 	private bool appOpenReported = false;
 
 	void Awake() {
-		if (instance != null && instance != this) {
-			Destroy(this);
-			return;
-		}
 		instance = this;
-		DontDestroyOnLoad(gameObject);
 		Advertisement.Initialize(AppSettings.kUnityAds, AppSettings.kIsDevBuild);
-	}
-
-	void OnDestroy() {
-		if (instance == this) {
-			instance = null;
-		}
 	}
 
 	/// <summary>Reported once per start, by the first scene that sets up ads.</summary>

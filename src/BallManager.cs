@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Sits on the ball of a skill drill or match chance: holds the ball's tuning values, stops and
-/// slows the ball, and hands every trigger and collision contact to the scene's
+/// slows the ball, and hands every trigger contact to the scene's
 /// GameActivitiesManager, which judges the contact by the other object's tag.
 /// </summary>
 public class BallManager : MonoBehaviour
@@ -87,16 +87,11 @@ public class BallManager : MonoBehaviour
 		this.handContact(other);
 	}
 
-	private void OnCollisionEnter(Collision collision)
-	{
-		this.handContact(collision.gameObject.GetComponent<Collider>());
-	}
-
 	private void handContact(Collider other)
 	{
 		// As in the engine, a hidden ball and a switched-off collider (a player who already had
 		// the ball) make no contact.
-		if (other == null || !other.enabled || !this.gameObject.activeInHierarchy)
+		if (!other.enabled || !this.gameObject.activeInHierarchy)
 		{
 			return;
 		}

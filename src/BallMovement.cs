@@ -10,11 +10,8 @@ public class BallMovement : MonoBehaviour
 {
 	#region Unity Editor Properties
 
-	// The close-up ball; where it sits in the scene is the strike spot. Without it the panel is
-	// the ball.
+	// The close-up ball; where it sits in the scene is the strike spot.
 	public GameObject trajectoryBall;
-	// The ball's radius, when it has no CircleCollider2D.
-	public float ballRadius = 0.5f;
 	// Seconds a moving ball takes to reach the spot, and how far off it starts.
 	public float entryTime = 0.5f;
 	public float entryDistance = 3f;
@@ -68,7 +65,7 @@ public class BallMovement : MonoBehaviour
 	public void onTrajectoryBallEnd()
 	{
 		this.waitingForTap = false;
-		this.getTrajectoryBall().transform.position = this.spot;
+		this.trajectoryBall.transform.position = this.spot;
 	}
 
 	#region Input
@@ -78,7 +75,7 @@ public class BallMovement : MonoBehaviour
 	/// </summary>
 	public void onBallTap()
 	{
-		if (!this.waitingForTap || Input.touches.Length == 0)
+		if (!this.waitingForTap)
 		{
 			return;
 		}
@@ -90,23 +87,6 @@ public class BallMovement : MonoBehaviour
 
 		this.waitingForTap = false;
 		Object.FindObjectOfType<GameActivitiesManager>().onTrajectoryBallClicked(tapPosition, minX, maxX, minY, maxY, ballClicked);
-	}
-
-	/// <summary>
-	/// Drag over the panel: the preview of the kick a tap there would give. It is written onto the
-	/// current tutorial step, so it is sent only while one runs (the tutorial and testing scenes).
-	/// </summary>
-	public void onBallDrag()
-	{
-		if (!this.waitingForTap || Input.touches.Length == 0 ||
-			GameStateManager.instance.getGameData().currentMatchActivityTutorialStep == null)
-		{
-			return;
-		}
-
-		float minX, maxX, minY, maxY;
-		this.getBallScreenRect(out minX, out maxX, out minY, out maxY);
-		Object.FindObjectOfType<GameActivitiesManager>().onTrajectoryBallDrag(Input.touches[0].position, minX, maxX, minY, maxY);
 	}
 
 	#endregion Input
@@ -124,13 +104,13 @@ public class BallMovement : MonoBehaviour
 				this.entryTimer = this.entryTime;
 			}
 			float left = 1f - this.entryTimer / this.entryTime;
-			this.getTrajectoryBall().transform.position = this.spot + new Vector3(this.ballBehavior.matchBallStartingX, this.ballBehavior.matchBallStartingY, 0f) * left;
+			this.trajectoryBall.transform.position = this.spot + new Vector3(this.ballBehavior.matchBallStartingX, this.ballBehavior.matchBallStartingY, 0f) * left;
 		}
 	}
 
 	private void showBall(MyMatchData.BallBehavior behavior)
 	{
-		GameObject ball = this.getTrajectoryBall();
+		GameObject ball = this.trajectoryBall;
 		if (!this.spotTaken)
 		{
 			this.spot = ball.transform.position;
@@ -178,9 +158,8 @@ public class BallMovement : MonoBehaviour
 	/// </summary>
 	private void getBallScreenRect(out float minX, out float maxX, out float minY, out float maxY)
 	{
-		GameObject ball = this.getTrajectoryBall();
-		CircleCollider2D circle = ball.GetComponent<CircleCollider2D>();
-		float radius = (circle != null) ? circle.radius : this.ballRadius;
+		GameObject ball = this.trajectoryBall;
+		float radius = ball.GetComponent<CircleCollider2D>().radius;
 		Vector3 centre = Camera.main.WorldToScreenPoint(ball.transform.position);
 		float screenRadius = Mathf.Abs(Camera.main.WorldToScreenPoint(ball.transform.position + new Vector3(radius, 0f, 0f)).x - centre.x);
 
@@ -188,10 +167,5 @@ public class BallMovement : MonoBehaviour
 		maxX = centre.x + screenRadius;
 		minY = centre.y - screenRadius;
 		maxY = centre.y + screenRadius;
-	}
-
-	private GameObject getTrajectoryBall()
-	{
-		return (this.trajectoryBall != null) ? this.trajectoryBall : this.gameObject;
 	}
 }

@@ -14,9 +14,6 @@ public class BaseGameData {
 	public string currentLanguage = "English";
 	public List<Item> purchasedItems = new List<Item>();
 
-	public BaseGameData() {
-	}
-
 	/// <summary>
 	/// Called once per start, after the saved game is read: counts the launch.
 	/// </summary>

@@ -26,12 +26,9 @@ public static class CommonUtils {
 	}
 
 	/// <summary>
-	/// Cuts the string to maxLength characters; a shorter or null string is returned as it is.
+	/// Cuts the string to maxLength characters; a shorter string is returned as it is.
 	/// </summary>
 	public static string truncate(string s, int maxLength) {
-		if (s == null || s.Length <= maxLength) {
-			return s;
-		}
-		return s.Substring(0, maxLength);
+		return s.Length <= maxLength ? s : s.Substring(0, maxLength);
 	}
 }

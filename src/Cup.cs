@@ -20,36 +20,25 @@ public class Cup
 	private string country;
 	private int year;
 	private int numberOfTeams;
-	private bool isCurrentCup;
 	private int playerId;
-	private Player player;
 
-	public Cup()
+	/// <summary>
+	/// A new current cup; insertNewCup gives it its row and id.
+	/// </summary>
+	private Cup(string cupName, string country, int year, int numberOfTeams, int playerId)
 	{
-
-	}
-
-	public Cup(int cupId, string cupName, string country, int year, int numberOfTeams, bool isCurrentCup, Player player)
-	{
-		this.cupId = cupId;
 		this.cupName = cupName;
 		this.country = country;
 		this.year = year;
 		this.numberOfTeams = numberOfTeams;
-		this.isCurrentCup = isCurrentCup;
-		this.player = player;
-		this.playerId = player.PlayerId;
+		this.playerId = playerId;
 	}
 
 	public Cup(DataRow dataRow)
 	{
 		this.cupId = (int)dataRow["cup_id"];
 		this.cupName = (string)dataRow["cup_name"];
-		this.country = (string)dataRow["country"];
-		this.year = (int)dataRow["year"];
 		this.numberOfTeams = (int)dataRow["number_of_teams"];
-		this.isCurrentCup = (int)dataRow["is_current_cup"] == 1;
-		// The Player is loaded on first use only, unlike League, since cup queries rarely need it.
 		this.playerId = (int)dataRow["player_id"];
 	}
 
@@ -63,23 +52,9 @@ public class Cup
 		get { return cupName; }
 	}
 
-	public int NumberOfTeams
-	{
-		get { return numberOfTeams; }
-	}
-
 	public int PlayerId
 	{
 		get { return playerId; }
-	}
-
-	public Player Player
-	{
-		get {
-			if (player == null)
-				player = Player.loadPlayer(playerId);
-			return player;
-		}
 	}
 
 	/// <summary>
@@ -93,16 +68,15 @@ public class Cup
 
 	private void insertNewCup()
 	{
-		Model.sqlDB.ExecuteNonQuery("INSERT INTO Cup (cup_name, country, year, number_of_teams, is_current_cup, player_id) values(@p0, @p1, @p2, @p3, @p4, @p5);",
-		                            cupName, country, year, numberOfTeams, isCurrentCup ? 1 : 0, playerId);
+		Model.sqlDB.ExecuteNonQuery("INSERT INTO Cup (cup_name, country, year, number_of_teams, is_current_cup, player_id) values(@p0, @p1, @p2, @p3, 1, @p4);",
+		                            cupName, country, year, numberOfTeams, playerId);
 		// Same as League: the highest id is this row's, as nothing else inserts in between.
 		this.cupId = Model.getMaxValue("Cup", "cup_id");
 	}
 
-	private void updateCupStatus(bool isCurrentCup)
+	private void endCurrentCup()
 	{
-		this.isCurrentCup = isCurrentCup;
-		Model.sqlDB.ExecuteNonQuery("UPDATE Cup SET is_current_cup = @p0 WHERE player_id = @p1 AND cup_id = @p2;", isCurrentCup ? 1 : 0, playerId, cupId);
+		Model.sqlDB.ExecuteNonQuery("UPDATE Cup SET is_current_cup = 0 WHERE player_id = @p0 AND cup_id = @p1;", playerId, cupId);
 	}
 
 	/// <summary>
@@ -123,29 +97,25 @@ public class Cup
 	/// <summary>
 	/// Order matters as in League.newPlayerLeague: the old current cup is demoted, the new cup is
 	/// inserted to get its id, then the first round is drawn. The field is the player's team and
-	/// 63 others, picked at random from the team's country and topped up with the teams closest in
-	/// score from elsewhere when the country has too few; with fewer teams in the database the cup
-	/// shrinks to the largest power of two.
+	/// 63 others picked at random from the team's country.
 	/// </summary>
 	public static Cup newPlayerCup(Player player, Team team)
 	{
 		Cup existingCup = loadCurrentCup(player.PlayerId);
 		if (existingCup != null)
-			existingCup.updateCupStatus(false);
+			existingCup.endCurrentCup();
 
-		List<Team> teams = pickCupTeams(team, Constants.Simulation.Cup.CUP_TEAMS);
+		List<Team> teams = pickCupTeams(team);
 
-		string countryName = team.TeamCountry ?? string.Empty;
-		string name = (countryName.Length > 3 ? countryName.Substring(0, 3) : countryName) + " - CUP";
-
-		Cup newCup = new Cup(1, name.ToUpper(), countryName, player.GameTime.Year, teams.Count, true, player);
+		string name = team.TeamCountry.Substring(0, 3) + " - CUP";
+		Cup newCup = new Cup(name.ToUpper(), team.TeamCountry, player.GameTime.Year, teams.Count, player.PlayerId);
 		newCup.insertNewCup();
 
 		newCup.generateCupSchedule(teams);
 		return newCup;
 	}
 
-	private static List<Team> pickCupTeams(Team team, int wanted)
+	private static List<Team> pickCupTeams(Team team)
 	{
 		List<Team> others = new List<Team>();
 		foreach (Team t in Team.getAllCountryTeams(team.TeamCountry)) {
@@ -153,25 +123,10 @@ public class Cup
 				others.Add(t);
 		}
 		shuffle(others);
-		if (others.Count > wanted - 1)
-			others.RemoveRange(wanted - 1, others.Count - (wanted - 1));
-
-		if (others.Count < wanted - 1) {
-			DataTable result = Model.sqlDB.ExecuteQuery("SELECT * FROM Team WHERE team_country <> @p0 AND team_id <> @p1 ORDER BY abs(team_score - @p2), team_id LIMIT @p3;",
-			                                            team.TeamCountry ?? string.Empty, team.TeamId, team.TeamScore, wanted - 1 - others.Count);
-			foreach (DataRow dataRow in result.Rows)
-				others.Add(new Team(dataRow));
-		}
 
 		List<Team> teams = new List<Team>();
 		teams.Add(team);
-		teams.AddRange(others);
-
-		int size = 1;
-		while (size * 2 <= teams.Count)
-			size *= 2;
-		// The player's team is first, so it always stays in.
-		teams.RemoveRange(size, teams.Count - size);
+		teams.AddRange(others.GetRange(0, Constants.Simulation.Cup.CUP_TEAMS - 1));
 		return teams;
 	}
 
@@ -183,7 +138,7 @@ public class Cup
 	/// </summary>
 	public void generateCupSchedule(List<Team> teams)
 	{
-		if (teams == null || teams.Count < 2)
+		if (teams.Count < 2)
 			return;
 		int cupRound = teams.Count;
 		if ((cupRound & (cupRound - 1)) != 0) {
@@ -244,46 +199,24 @@ public class Cup
 			leagueRound = interval * (2 * roundIndex) + Constants.Simulation.Cup.FINAL_CUP_MATCH;
 		else
 			leagueRound = interval * (2 * roundIndex + matchLeg);
-		int lastLeagueRound = Constants.Simulation.MATCH_DAYS_PER_LEAGUE / 2 - 1;
-		if (leagueRound > lastLeagueRound)
-			leagueRound = lastLeagueRound;
 		return leagueRound * 2;
 	}
 
 	/// <summary>
 	/// Winners of the round's decided ties, by aggregate over both legs (the final: its one
-	/// match). Stored scores include extra time and one goal for a shoot-out winner, so a level
-	/// aggregate should not occur; if it does, the team with the higher team score goes through,
-	/// then the home team of the deciding leg. Ties with a leg still unplayed are left out.
+	/// match). Stored scores include extra time and one goal for a shoot-out winner, so the
+	/// aggregate is never level. Ties with a leg still unplayed are left out.
 	/// </summary>
 	public List<Team> cupRoundWinningTeams(int cupRound)
 	{
 		List<Team> winners = new List<Team>();
-		List<CupMatch> decidingLegs = new List<CupMatch>();
 		List<CupMatch> roundMatches = CupMatch.getCupRoundMatchesFromDB(this, cupRound);
 		foreach (CupMatch cupMatch in roundMatches) {
-			if (cupMatch.MatchLeg == 2)
-				decidingLegs.Add(cupMatch);
-		}
-		foreach (CupMatch decidingLeg in decidingLegs) {
-			Match leg2 = decidingLeg.Match;
-			bool tieCompleted = leg2.IsCompleted;
-			foreach (CupMatch other in roundMatches) {
-				if (other.MatchLeg == 1 && other.Match.HomeTeam.TeamId == leg2.AwayTeam.TeamId && other.Match.AwayTeam.TeamId == leg2.HomeTeam.TeamId)
-					tieCompleted = tieCompleted && other.Match.IsCompleted;
-			}
-			if (!tieCompleted)
+			if (cupMatch.MatchLeg != 2)
 				continue;
-
-			Match aggregate = decidingLeg.aggregateOf(roundMatches);
-			if (aggregate.HomeTeamGoals > aggregate.AwayTeamGoals)
-				winners.Add(leg2.HomeTeam);
-			else if (aggregate.HomeTeamGoals < aggregate.AwayTeamGoals)
-				winners.Add(leg2.AwayTeam);
-			else if (leg2.AwayTeam.TeamScore > leg2.HomeTeam.TeamScore)
-				winners.Add(leg2.AwayTeam);
-			else
-				winners.Add(leg2.HomeTeam);
+			Match aggregate = cupMatch.aggregateOf(roundMatches);
+			if (aggregate.IsCompleted)
+				winners.Add(aggregate.HomeTeamGoals > aggregate.AwayTeamGoals ? aggregate.HomeTeam : aggregate.AwayTeam);
 		}
 		return winners;
 	}

@@ -17,18 +17,6 @@ public class CupMatch
 	private int matchLeg;
 	private int preMatchDay;
 
-	public CupMatch()
-	{}
-
-	public CupMatch(Match match, Cup cup, int cupRound, int matchLeg, int preMatchDay)
-	{
-		this.match = match;
-		this.cup = cup;
-		this.cupRound = cupRound;
-		this.matchLeg = matchLeg;
-		this.preMatchDay = preMatchDay;
-	}
-
 	public CupMatch(int matchId, Cup cup, int cupRound, int matchLeg, int matchDay)
 	{
 		this.match = Match.loadMatch(matchId);
@@ -42,42 +30,33 @@ public class CupMatch
 	/// Loads the Match and its teams; the Cup is the one the row was queried for.
 	/// </summary>
 	public CupMatch(DataRow dataRow, Cup cup)
+		: this((int)dataRow["match_id"], cup, (int)dataRow["cup_round"], (int)dataRow["match_leg"], (int)dataRow["pre_match_day"])
 	{
-		this.match = Match.loadMatch((int)dataRow["match_id"]);
-		this.cup = cup;
-		this.cupRound = (int)dataRow["cup_round"];
-		this.matchLeg = (int)dataRow["match_leg"];
-		this.preMatchDay = (int)dataRow["pre_match_day"];
 	}
 
 	public Match Match
 	{
 		get { return match; }
-		set { match = value; }
 	}
 
 	public Cup Cup
 	{
 		get { return cup; }
-		set { cup = value; }
 	}
 
 	public int CupRound
 	{
 		get { return cupRound; }
-		set { cupRound = value; }
 	}
 
 	public int MatchLeg
 	{
 		get { return matchLeg; }
-		set { matchLeg = value; }
 	}
 
 	public int PreMatchDay
 	{
 		get { return preMatchDay; }
-		set { preMatchDay = value; }
 	}
 
 	/// <summary>
@@ -105,7 +84,7 @@ public class CupMatch
 		return new Match(match.MatchId, match.HomeTeam, match.AwayTeam, homeGoals, awayGoals, isCompleted);
 	}
 
-	private static int partnerMatchDay(int matchDay)
+	internal static int partnerMatchDay(int matchDay)
 	{
 		// Same pairing as LeagueMatch.getLeagueMatchDayFromDB: 4 with 5, 5 with 4.
 		return (matchDay % 2 == 0) ? (matchDay + 1) : (matchDay - 1);
@@ -159,10 +138,9 @@ public class CupMatch
 	/// </summary>
 	public static CupMatch getMyCupMatchOnMatchDayFromDB(Cup cup, int matchDay = -1)
 	{
-		if (matchDay < 0)
-			return getMyNotCompletedCupMatchFromDB(cup);
 		if (cup == null)
 			return null;
+		int lastDay = matchDay < 0 ? int.MaxValue : System.Math.Max(matchDay, partnerMatchDay(matchDay));
 		int teamId = Team.getCurrentPlayerTeamId(cup.PlayerId);
 		string query = @"SELECT CM.* FROM Cup_Match CM
 							JOIN Match M ON CM.match_id = M.match_id AND (M.home_team_id = @p1 OR M.away_team_id = @p1)
@@ -171,7 +149,7 @@ public class CupMatch
 						  AND CM.pre_match_day <= @p2
 						ORDER BY CM.pre_match_day, CM.match_leg
 						LIMIT 1;";
-		DataTable result = Model.sqlDB.ExecuteQuery(query, cup.CupId, teamId, System.Math.Max(matchDay, partnerMatchDay(matchDay)));
+		DataTable result = Model.sqlDB.ExecuteQuery(query, cup.CupId, teamId, lastDay);
 		return result.Rows.Count > 0 ? new CupMatch(result.Rows[0], cup) : null;
 	}
 
@@ -181,17 +159,7 @@ public class CupMatch
 	/// </summary>
 	public static CupMatch getMyNotCompletedCupMatchFromDB(Cup cup)
 	{
-		if (cup == null)
-			return null;
-		int teamId = Team.getCurrentPlayerTeamId(cup.PlayerId);
-		string query = @"SELECT CM.* FROM Cup_Match CM
-							JOIN Match M ON CM.match_id = M.match_id AND (M.home_team_id = @p1 OR M.away_team_id = @p1)
-						WHERE CM.cup_id = @p0
-						  AND M.is_completed = 0
-						ORDER BY CM.pre_match_day, CM.match_leg
-						LIMIT 1;";
-		DataTable result = Model.sqlDB.ExecuteQuery(query, cup.CupId, teamId);
-		return result.Rows.Count > 0 ? new CupMatch(result.Rows[0], cup) : null;
+		return getMyCupMatchOnMatchDayFromDB(cup);
 	}
 
 	/// <summary>

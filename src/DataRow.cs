@@ -16,10 +16,8 @@ public class DataRow : Dictionary<string, object>
 	{
 		get {
 			object value;
-			if (column != null && TryGetValue(column, out value)) {
-				return value;
-			}
-			return null;
+			TryGetValue(column, out value);
+			return value;
 		}
 		set {
 			base[column] = value;

@@ -333,18 +333,6 @@ public class GameActivitiesManager : MonoBehaviour
 
         if (matchActivityToShow == null)
         {
-            // A group whose chances have all been played starts over: the picking loops below need
-            // one left (a match can have more chances of a type than the group holds).
-            bool allPlayed = true;
-            foreach (Transform chance in activityGO.transform)
-            {
-                allPlayed = allPlayed && (this.activitiesPlayed.Contains(activityKey + chance.name) ||
-                    (activityKey.StartsWith("VERYEASYINIT") && chance.name.Contains("_DRIB")));
-            }
-            if (allPlayed)
-            {
-                this.activitiesPlayed.RemoveAll(played => played.StartsWith(activityKey));
-            }
             GameObject matchActivityGOToFind = activityGO.transform.GetChild(CommonUtils.getNextRandomInt(0, activityGO.transform.childCount)).gameObject;
             if(GameStateManager.instance.getGameData().Player.GameTime.getTimeInWeeks() <= 3 && isMatchActivity)
             {
@@ -356,7 +344,8 @@ public class GameActivitiesManager : MonoBehaviour
             }
 
             // Picks random children until it finds one whose key has not been played since
-            // activtyStartup or the group's last start-over.
+            // activtyStartup. The loop relies on the group still holding at least one unplayed
+            // child.
             while(this.activitiesPlayed.Contains(activityKey + matchActivityGOToFind.name))
             {
                 matchActivityGOToFind = activityGO.transform.GetChild(CommonUtils.getNextRandomInt(0, activityGO.transform.childCount)).gameObject;

@@ -18,12 +18,7 @@ public class GameStateManager : MonoBehaviour {
 	private bool canShowAdsDialogShown = false;
 
 	void Awake() {
-		if (instance != null && instance != this) {
-			Destroy(this);
-			return;
-		}
 		instance = this;
-		DontDestroyOnLoad(gameObject);
 	}
 
 	public static string getSaveFilePath() {

@@ -10,20 +10,10 @@ public class GameTime {
 	private int year;
 	private int week;
 
-	public GameTime() {
-	}
-
 	/// <summary>
 	/// A time that has no row yet; insertNewTime gives it one.
 	/// </summary>
 	public GameTime(int year, int week) {
-		this.timeId = 0;
-		this.year = year;
-		this.week = week;
-	}
-
-	public GameTime(int timeId, int year, int week) {
-		this.timeId = timeId;
 		this.year = year;
 		this.week = week;
 	}
@@ -83,14 +73,9 @@ public class GameTime {
 	}
 
 	/// <summary>
-	/// Writes year and week to this time's own row. A time with no row yet (TimeId 0 or less) is
-	/// inserted instead.
+	/// Writes year and week to this time's own row.
 	/// </summary>
 	public void saveTime() {
-		if (this.timeId <= 0) {
-			insertNewTime();
-			return;
-		}
 		Model.sqlDB.ExecuteNonQuery("UPDATE Game_Time SET year = @p0, week = @p1 WHERE time_id = @p2;", this.year, this.week, this.timeId);
 	}
 

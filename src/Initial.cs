@@ -8,14 +8,13 @@ using UnityEngine;
 public class Initial : MonoBehaviour {
 
 	void Start() {
-		if (GameStateManager.instance == null) {
-			GameObject managers = new GameObject("Managers");
-			managers.AddComponent<GameStateManager>();
-			managers.AddComponent<LanguageManager>();
-			managers.AddComponent<AchievementsManager>();
-			managers.AddComponent<AdvertisementManager>();
-			managers.AddComponent<StoreManager>();
-		}
+		GameObject managers = new GameObject("Managers");
+		DontDestroyOnLoad(managers);
+		managers.AddComponent<GameStateManager>();
+		managers.AddComponent<LanguageManager>();
+		managers.AddComponent<AchievementsManager>();
+		managers.AddComponent<AdvertisementManager>();
+		managers.AddComponent<StoreManager>();
 
 		bool savedGameFound = GameStateManager.instance.loadGameState();
 

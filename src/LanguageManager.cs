@@ -17,12 +17,7 @@ public class LanguageManager : MonoBehaviour {
 	private Dictionary<string, string> languageDictionary;
 
 	void Awake() {
-		if (instance != null && instance != this) {
-			Destroy(this);
-			return;
-		}
 		instance = this;
-		DontDestroyOnLoad(gameObject);
 	}
 
 	/// <summary>
@@ -40,7 +35,7 @@ public class LanguageManager : MonoBehaviour {
 
 	public string formatString(string format, params string[] args) {
 		Dictionary<string, string> dictionary = GetLanguage();
-		if (format != null && dictionary != null && dictionary.ContainsKey(format)) {
+		if (dictionary != null && dictionary.ContainsKey(format)) {
 			format = dictionary[format];
 		}
 		return args.Length == 0 ? format : string.Format(format, args);
@@ -52,7 +47,7 @@ public class LanguageManager : MonoBehaviour {
 			return;
 		}
 		foreach (Text text in go.GetComponentsInChildren<Text>(true)) {
-			if (text.text != null && dictionary.ContainsKey(text.text)) {
+			if (dictionary.ContainsKey(text.text)) {
 				text.text = dictionary[text.text];
 			}
 		}

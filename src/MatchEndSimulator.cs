@@ -17,34 +17,25 @@ public class MatchEndSimulator
 	private const int CHANCES_IN_EXTRA_TIME = 2;
 	private const int HOME_ADVANTAGE_PERCENT = 10;
 
-	public MatchEndSimulator()
-	{
-	}
-
 	/// <summary>
 	/// Simulates the league round holding matchDay and updates League_Team through
 	/// LeagueMatch.updatePostMatch.
 	/// </summary>
 	public void simulateLeagueMatchesOfCurrentGameDay(League league, int matchDay)
 	{
-		if (league == null)
-			return;
-		int partnerDay = (matchDay % 2 == 0) ? (matchDay + 1) : (matchDay - 1);
 		string query = @"SELECT LM.match_id, LM.match_day FROM League_Match LM
 							JOIN Match M ON LM.match_id = M.match_id
 						WHERE LM.league_id = @p0
 						  AND (LM.match_day = @p1 OR LM.match_day = @p2)
 						  AND M.is_completed = 0
 						ORDER BY LM.match_day, LM.match_id;";
-		DataTable result = Model.sqlDB.ExecuteQuery(query, league.LeagueId, matchDay, partnerDay);
+		DataTable result = Model.sqlDB.ExecuteQuery(query, league.LeagueId, matchDay, CupMatch.partnerMatchDay(matchDay));
 
 		Model.sqlDB.TransactionStart();
 		try {
 			foreach (DataRow dataRow in result.Rows) {
 				LeagueMatch leagueMatch = new LeagueMatch((int)dataRow["match_id"], league, (int)dataRow["match_day"]);
-				Match m = leagueMatch.Match;
-				m.HomeTeamGoals = simulateGoals(m.HomeTeam, m.AwayTeam, true, CHANCES_PER_MATCH);
-				m.AwayTeamGoals = simulateGoals(m.AwayTeam, m.HomeTeam, false, CHANCES_PER_MATCH);
+				addGoals(leagueMatch.Match, CHANCES_PER_MATCH);
 				// Marks the match completed and saves it with both League_Team rows.
 				leagueMatch.updatePostMatch();
 			}
@@ -64,8 +55,6 @@ public class MatchEndSimulator
 	/// </summary>
 	public void simulateCupMatchesOfCurrentGameDay(Cup cup, int matchDay)
 	{
-		if (cup == null)
-			return;
 		List<CupMatch> cupMatches = CupMatch.getCupMatchesOnMatchDayFromDB(cup, matchDay);
 
 		Model.sqlDB.TransactionStart();
@@ -74,8 +63,7 @@ public class MatchEndSimulator
 				Match m = cupMatch.Match;
 				if (m.IsCompleted)
 					continue;
-				m.HomeTeamGoals = simulateGoals(m.HomeTeam, m.AwayTeam, true, CHANCES_PER_MATCH);
-				m.AwayTeamGoals = simulateGoals(m.AwayTeam, m.HomeTeam, false, CHANCES_PER_MATCH);
+				addGoals(m, CHANCES_PER_MATCH);
 
 				if (cupMatch.MatchLeg == 2) {
 					// getAggregateScore sums this in-memory leg with the stored first leg; what the
@@ -84,8 +72,7 @@ public class MatchEndSimulator
 					int firstLegHomeGoals = aggregate.HomeTeamGoals - m.HomeTeamGoals;
 					int firstLegAwayGoals = aggregate.AwayTeamGoals - m.AwayTeamGoals;
 					if (firstLegHomeGoals + m.HomeTeamGoals == firstLegAwayGoals + m.AwayTeamGoals) {
-						m.HomeTeamGoals += simulateGoals(m.HomeTeam, m.AwayTeam, true, CHANCES_IN_EXTRA_TIME);
-						m.AwayTeamGoals += simulateGoals(m.AwayTeam, m.HomeTeam, false, CHANCES_IN_EXTRA_TIME);
+						addGoals(m, CHANCES_IN_EXTRA_TIME);
 					}
 					if (firstLegHomeGoals + m.HomeTeamGoals == firstLegAwayGoals + m.AwayTeamGoals) {
 						if (CommonUtils.getNextRandomInt(100) < strengthSharePercent(m.HomeTeam, m.AwayTeam))
@@ -102,6 +89,15 @@ public class MatchEndSimulator
 			Model.sqlDB.TransactionRollback();
 			throw;
 		}
+	}
+
+	/// <summary>
+	/// Adds the goals of the given number of chances per side to the match's score.
+	/// </summary>
+	private static void addGoals(Match m, int chances)
+	{
+		m.HomeTeamGoals += simulateGoals(m.HomeTeam, m.AwayTeam, true, chances);
+		m.AwayTeamGoals += simulateGoals(m.AwayTeam, m.HomeTeam, false, chances);
 	}
 
 	/// <summary>

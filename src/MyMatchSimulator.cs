@@ -142,8 +142,9 @@ public class MyMatchSimulator : MonoBehaviour {
 			Player player = GameStateManager.instance.getGameData().Player;
 			player.Energy = Math.Max(0, player.Energy - md.energySpent);
 		}
-		if (!onPitch || CommonUtils.getNextRandomInt(md.myChanceDiceRange) >= md.myChanceProbability + md.nextChanceBias) {
-			md.nextChanceBias = 0;
+		bool myChance = onPitch && CommonUtils.getNextRandomInt(md.myChanceDiceRange) < md.myChanceProbability + md.nextChanceBias;
+		md.nextChanceBias = 0;
+		if (!myChance) {
 			playTeamChance();
 			yield break;
 		}
@@ -153,7 +154,6 @@ public class MyMatchSimulator : MonoBehaviour {
 			chanceType = MyMatchData.ActivityType.PEN;
 		}
 		md.lastCommentaryEvent = MyMatchData.CommentaryEvent.None;
-		md.nextChanceBias = 0;
 		addCommentary(CHANCE_TEXTS[(int)chanceType], playerName());
 		waitingForChance = true;
 		if (md.simulateMatch) {
@@ -178,7 +178,7 @@ public class MyMatchSimulator : MonoBehaviour {
 		bool myAttack = CommonUtils.getNextRandomDouble() < clamp(myTeamShare(), 0.2f, 0.8f);
 		Team attacker = myAttack ? md.myTeam : md.otherTeam;
 		Team defender = myAttack ? md.otherTeam : md.myTeam;
-		float strength = clamp((float)Math.Sqrt((float)attacker.TeamScore / Math.Max(1, defender.TeamScore)), 0.5f, 2f);
+		float strength = clamp((float)Math.Sqrt((float)attacker.TeamScore / defender.TeamScore), 0.5f, 2f);
 		if (CommonUtils.getNextRandomDouble() < TEAM_GOAL_CHANCE * strength) {
 			teamGoal(myAttack);
 		} else {
@@ -324,9 +324,6 @@ public class MyMatchSimulator : MonoBehaviour {
 			md.matchRating = clamp(Constants.Simulation.MatchStartChecks.MAX_MATCH_RATING * md.matchActivityRating
 				/ (Constants.Simulation.MAX_MATCH_RATING_ACHIEVED_AT_PERCENTAGE * maxMatchPoints), 0f, Constants.Simulation.MatchStartChecks.MAX_MATCH_RATING);
 		}
-		float finalManagerRating = relationshipRating(md.managerRating, tookPart);
-		float finalTeamRating = relationshipRating(md.teamRating, tookPart);
-		float finalFansRating = relationshipRating(md.fansRating, tookPart);
 
 		// The result: the league table through updatePostMatch, a cup match on its own.
 		Match match = md.getCurrentMatch();
@@ -341,8 +338,12 @@ public class MyMatchSimulator : MonoBehaviour {
 			lostCup = md.isKOMatch && otherLegMyGoals + md.myTeamGoals < otherLegOtherGoals + md.otherTeamGoals;
 		}
 		simulateRestOfGameDay();
+		payEarnings(player, won);
 
 		if (tookPart) {
+			float finalManagerRating = relationshipRating(md.managerRating);
+			float finalTeamRating = relationshipRating(md.teamRating);
+			float finalFansRating = relationshipRating(md.fansRating);
 			new PlayerMatchStats(player, match,
 				md.myMatchActivities[Constants.Simulation.MatchActivities.TOTAL],
 				md.myMatchActivities[Constants.Simulation.MatchActivities.GOALS],
@@ -351,12 +352,8 @@ public class MyMatchSimulator : MonoBehaviour {
 				(int)Math.Round(md.matchRating), (int)Math.Floor(finalManagerRating), (int)Math.Floor(finalTeamRating),
 				(int)Math.Floor(finalFansRating), player.PlayerFitness).saveNewPlayerMatchStats();
 			AchievementsManager.instance.unlockMatchAchievements(md.myMatchActivities[Constants.Simulation.MatchActivities.GOALS], won);
-		}
 
-		payEarnings(player, won);
-
-		// MatchEndManager previews the bars as the stored value minus the floored rating, i.e. from before.
-		if (tookPart) {
+			// MatchEndManager previews the bars as the stored value minus the floored rating, i.e. from before.
 			changeRelationship(player, Constants.DB.Relationships.MANAGER_RELATIONSHIP_ID, finalManagerRating);
 			changeRelationship(player, Constants.DB.Relationships.TEAM_RELATIONSHIP_ID, finalTeamRating);
 			changeRelationship(player, Constants.DB.Relationships.FANS_RELATIONSHIP_ID, finalFansRating);
@@ -396,10 +393,10 @@ public class MyMatchSimulator : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The same formula as MatchEndManager, so the stored change matches the report.
+	/// The same formula as MatchEndManager, so the stored change matches the report; 0 without a chance.
 	/// </summary>
-	private float relationshipRating (float points, bool tookPart) {
-		if (!tookPart || md.totalActivities == 0) {
+	private float relationshipRating (float points) {
+		if (md.totalActivities == 0) {
 			return 0f;
 		}
 		return (points / (md.totalActivities * 10.0f) + (md.successfulActivities / md.totalActivities / 5.0f - 0.1f)) * 10.0f - 5;
@@ -478,7 +475,7 @@ public class MyMatchSimulator : MonoBehaviour {
 	}
 
 	private float myTeamShare () {
-		return (float)md.myTeam.TeamScore / Math.Max(1, md.myTeam.TeamScore + md.otherTeam.TeamScore);
+		return (float)md.myTeam.TeamScore / (md.myTeam.TeamScore + md.otherTeam.TeamScore);
 	}
 
 	private bool isTieLevel () {
@@ -497,7 +494,7 @@ public class MyMatchSimulator : MonoBehaviour {
 	}
 
 	private static int itemProperty (PlayerStoreItem item, string property) {
-		return item != null && item.ItemProperties.ContainsKey(property) ? item.ItemProperties[property] : 0;
+		return item != null ? item.ItemProperties[property] : 0;
 	}
 
 	private static int percentOf (int amount, int percent) {

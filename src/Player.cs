@@ -1,4 +1,3 @@
-using UnityEngine;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -25,7 +24,6 @@ public class Player {
 	private int playerFitness;
 	private int numberOfSponsors;
 	private bool isFreeStuffGiven;
-	private bool isActive;
 
 	private Dictionary<int, PlayerRelationship> playerRelationships = new Dictionary<int, PlayerRelationship>();
 	private Dictionary<int, PlayerSkill> playerSkills = new Dictionary<int, PlayerSkill>();
@@ -37,15 +35,16 @@ public class Player {
 	private const string BUY_GOLD_COINS_DIALOG = "BuyCoinsContainerPanel";
 	private const string BUY_SILVER_COINS_DIALOG = "BuyBuxContainerPanel";
 
-	public Player() {
-	}
+	private const string PLAYER_QUERY = @"SELECT P.*, GT.time_id, GT.year, GT.week
+											FROM Player P
+											JOIN Game_Time GT ON GT.time_id = P.game_time_id
+										   WHERE ";
 
 	/// <summary>
 	/// A new career with the starting values of Constants.Defaults.Player, at year 1 week 1. Nothing
 	/// is written until insertNewPlayer.
 	/// </summary>
 	public Player(string playerName, int playerAge, string playerCountry) {
-		this.playerId = -1;
 		this.playerName = playerName;
 		this.playerAge = playerAge;
 		this.playerCountry = playerCountry;
@@ -58,25 +57,18 @@ public class Player {
 		this.lifestyleRating = Constants.Defaults.Player.LIFESTYLE_RATING;
 		this.happiness = Constants.Defaults.Player.HAPPINESS;
 		this.playerFitness = Constants.PlayerFitness.PLAYING;
-		this.numberOfSponsors = 0;
-		this.isFreeStuffGiven = false;
-		this.isActive = true;
 	}
 
 	/// <summary>
 	/// The row must carry the Player columns and the Game_Time columns (time_id, year, week) of the
-	/// player's game_time_id. A row without a game time gets a fresh, unsaved year 1 week 1.
+	/// player's game_time_id.
 	/// </summary>
 	private Player(DataRow dataRow) {
 		this.playerId = (int)dataRow["player_id"];
 		this.playerName = (string)dataRow["player_name"];
 		this.playerAge = (int)dataRow["player_age"];
 		this.playerCountry = (string)dataRow["player_country"];
-		if (dataRow["time_id"] != null) {
-			this.gameTime = new GameTime(dataRow);
-		} else {
-			this.gameTime = new GameTime(Constants.Defaults.Player.GAME_TIME_YEAR, Constants.Defaults.Player.GAME_TIME_WEEK);
-		}
+		this.gameTime = new GameTime(dataRow);
 		this.energy = (int)dataRow["energy"];
 		this.goldCoins = (int)dataRow["gold_coins"];
 		this.silverCoins = (int)dataRow["silver_coins"];
@@ -87,7 +79,6 @@ public class Player {
 		this.playerFitness = (int)dataRow["player_fitness"];
 		this.numberOfSponsors = (int)dataRow["number_of_sponsors"];
 		this.isFreeStuffGiven = (int)dataRow["is_free_stuff_given"] == 1;
-		this.isActive = (int)dataRow["is_active"] == 1;
 	}
 
 	#region properties
@@ -95,17 +86,11 @@ public class Player {
 		get {
 			return this.playerId;
 		}
-		set {
-			this.playerId = value;
-		}
 	}
 
 	public string PlayerName {
 		get {
 			return this.playerName;
-		}
-		set {
-			this.playerName = value;
 		}
 	}
 
@@ -113,17 +98,11 @@ public class Player {
 		get {
 			return this.playerAge;
 		}
-		set {
-			this.playerAge = value;
-		}
 	}
 
 	public string PlayerCountry {
 		get {
 			return this.playerCountry;
-		}
-		set {
-			this.playerCountry = value;
 		}
 	}
 
@@ -131,14 +110,11 @@ public class Player {
 		get {
 			return this.gameTime;
 		}
-		set {
-			this.gameTime = value;
-		}
 	}
 
 	/// <summary>
-	/// Clamped to 0..100. Like the other status values, the value before the change is kept for the
-	/// HUD bar animation.
+	/// Clamped to 0..100, as energy is also taken without a check. Like the other status values,
+	/// the value before the change is kept for the HUD bar animation.
 	/// </summary>
 	public int Energy {
 		get {
@@ -146,7 +122,7 @@ public class Player {
 		}
 		set {
 			trackPreviousValue(Constants.StatusKeys.energy, this.energy);
-			this.energy = clamp(value, 0, Constants.MaxThreshold.Player.ENERGY);
+			this.energy = Math.Max(0, Math.Min(value, Constants.MaxThreshold.Player.ENERGY));
 		}
 	}
 
@@ -169,7 +145,7 @@ public class Player {
 	}
 
 	/// <summary>
-	/// Fractional stars, clamped to 0..24 (Constants.MaxThreshold.Player.STAR_RATING).
+	/// Fractional stars, 0..24 (Constants.MaxThreshold.Player.STAR_RATING).
 	/// </summary>
 	public float StarRating {
 		get {
@@ -177,13 +153,13 @@ public class Player {
 		}
 		set {
 			trackPreviousValue(Constants.StatusKeys.starRating, this.starRating);
-			this.starRating = Math.Max(0.0f, Math.Min(value, Constants.MaxThreshold.Player.STAR_RATING));
+			this.starRating = value;
 		}
 	}
 
 	/// <summary>
-	/// The sum of the stars won in skill drills (up to 3 per drill), never below 0. It is not capped:
-	/// the drills and skill decay add and take stars one by one.
+	/// The sum of the stars won in skill drills (up to 3 per drill); skill decay takes them back
+	/// one by one.
 	/// </summary>
 	public int SkillRating {
 		get {
@@ -191,14 +167,12 @@ public class Player {
 		}
 		set {
 			trackPreviousValue(Constants.StatusKeys.skillRating, this.skillRating);
-			this.skillRating = Math.Max(0, value);
+			this.skillRating = value;
 		}
 	}
 
 	/// <summary>
-	/// The lifestyle points of the items owned, times their health, never below 0. It is not capped
-	/// at 296 (Constants.MaxThreshold.Player.LIFESTYLE_RATING), because item wear takes the same
-	/// points off again.
+	/// The lifestyle points of the items owned, times their health; item wear takes them off again.
 	/// </summary>
 	public int LifestyleRating {
 		get {
@@ -206,7 +180,7 @@ public class Player {
 		}
 		set {
 			trackPreviousValue(Constants.StatusKeys.lifestyleRating, this.lifestyleRating);
-			this.lifestyleRating = Math.Max(0, value);
+			this.lifestyleRating = value;
 		}
 	}
 
@@ -229,7 +203,7 @@ public class Player {
 			if (count == 0) {
 				return this.happiness;
 			}
-			return clamp((int)Math.Round((double)sum / count, MidpointRounding.AwayFromZero), 0, Constants.MaxThreshold.Player.HAPPINESS);
+			return (int)Math.Round((double)sum / count, MidpointRounding.AwayFromZero);
 		}
 	}
 
@@ -239,9 +213,6 @@ public class Player {
 	public int PlayerFitness {
 		get {
 			return this.playerFitness;
-		}
-		set {
-			this.playerFitness = value;
 		}
 	}
 
@@ -261,9 +232,6 @@ public class Player {
 		get {
 			return this.playerRelationships;
 		}
-		set {
-			this.playerRelationships = value;
-		}
 	}
 
 	/// <summary>
@@ -272,9 +240,6 @@ public class Player {
 	public Dictionary<int, PlayerSkill> PlayerSkills {
 		get {
 			return this.playerSkills;
-		}
-		set {
-			this.playerSkills = value;
 		}
 	}
 
@@ -285,9 +250,6 @@ public class Player {
 		get {
 			return this.playerAchievements;
 		}
-		set {
-			this.playerAchievements = value;
-		}
 	}
 
 	/// <summary>
@@ -296,9 +258,6 @@ public class Player {
 	public Dictionary<int, PlayerShoppingItem> PlayerShoppingItems {
 		get {
 			return this.playerShoppingItems;
-		}
-		set {
-			this.playerShoppingItems = value;
 		}
 	}
 	#endregion
@@ -309,10 +268,7 @@ public class Player {
 	/// Returns null when no Player row has this id.
 	/// </summary>
 	public static Player loadPlayer(int playerId) {
-		DataTable dataTable = Model.sqlDB.ExecuteQuery(@"SELECT P.*, GT.time_id, GT.year, GT.week
-														  FROM Player P
-														  LEFT JOIN Game_Time GT ON GT.time_id = P.game_time_id
-														 WHERE P.player_id = @p0;", playerId);
+		DataTable dataTable = Model.sqlDB.ExecuteQuery(PLAYER_QUERY + "P.player_id = @p0;", playerId);
 		if (dataTable.Rows.Count == 0) {
 			LoggingUtils.Log("Player.loadPlayer: no player with id " + playerId);
 			return null;
@@ -325,11 +281,7 @@ public class Player {
 	/// </summary>
 	public static List<Player> loadAllActivePlayers() {
 		List<Player> players = new List<Player>();
-		DataTable dataTable = Model.sqlDB.ExecuteQuery(@"SELECT P.*, GT.time_id, GT.year, GT.week
-														  FROM Player P
-														  LEFT JOIN Game_Time GT ON GT.time_id = P.game_time_id
-														 WHERE P.is_active = 1
-													  ORDER BY P.player_id;");
+		DataTable dataTable = Model.sqlDB.ExecuteQuery(PLAYER_QUERY + "P.is_active = 1 ORDER BY P.player_id;");
 		foreach (DataRow dataRow in dataTable.Rows) {
 			players.Add(loadPlayerFromRow(dataRow));
 		}
@@ -351,7 +303,7 @@ public class Player {
 	/// </summary>
 	public static int getAvailablePlayerId() {
 		DataTable dataTable = Model.sqlDB.ExecuteQuery("SELECT MAX(player_id) max FROM Player WHERE is_active = 1;");
-		if (dataTable.Rows.Count == 0 || dataTable.Rows[0]["max"] == null) {
+		if (dataTable.Rows[0]["max"] == null) {
 			return -1;
 		}
 		return (int)dataTable.Rows[0]["max"];
@@ -372,17 +324,14 @@ public class Player {
 	/// own classes.
 	/// </summary>
 	public void insertNewPlayer() {
-		if (this.gameTime == null) {
-			this.gameTime = new GameTime(Constants.Defaults.Player.GAME_TIME_YEAR, Constants.Defaults.Player.GAME_TIME_WEEK);
-		}
 		this.gameTime.insertNewTime();
 		Model.sqlDB.ExecuteNonQuery(@"INSERT INTO Player (player_name, player_age, player_country, game_time_id, energy, gold_coins, silver_coins,
 										star_rating, skill_rating, lifestyle_rating, happiness, player_fitness, number_of_sponsors,
 										is_free_stuff_given, is_active)
-									  VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p6, @p7, @p8, @p9, @p10, @p11, @p12, @p13, @p14);",
+									  VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p6, @p7, @p8, @p9, @p10, @p11, @p12, @p13, 1);",
 		                            this.playerName, this.playerAge, this.playerCountry, this.gameTime.TimeId, this.energy, this.goldCoins, this.silverCoins,
 		                            storedStarRating(), this.skillRating, this.lifestyleRating, this.Happiness, this.playerFitness, this.numberOfSponsors,
-		                            this.isFreeStuffGiven ? 1 : 0, this.isActive ? 1 : 0);
+		                            this.isFreeStuffGiven ? 1 : 0);
 		this.playerId = Model.getMaxValue("Player", "player_id");
 	}
 
@@ -391,17 +340,14 @@ public class Player {
 	/// shopping items are saved through their own methods (savePlayerRelationships and so on).
 	/// </summary>
 	public void savePlayer() {
-		if (this.gameTime != null) {
-			// saveTime inserts a row first when the time has none, so game_time_id below is valid.
-			this.gameTime.saveTime();
-		}
+		this.gameTime.saveTime();
 		Model.sqlDB.ExecuteNonQuery(@"UPDATE Player
 										 SET player_name = @p0, player_age = @p1, player_country = @p2, game_time_id = @p3,
 											 energy = @p4, gold_coins = @p5, silver_coins = @p6, star_rating = @p7,
 											 skill_rating = @p8, lifestyle_rating = @p9, happiness = @p10, player_fitness = @p11,
 											 number_of_sponsors = @p12, is_free_stuff_given = @p13
 									   WHERE player_id = @p14;",
-		                            this.playerName, this.playerAge, this.playerCountry, this.gameTime == null ? 0 : this.gameTime.TimeId,
+		                            this.playerName, this.playerAge, this.playerCountry, this.gameTime.TimeId,
 		                            this.energy, this.goldCoins, this.silverCoins, storedStarRating(),
 		                            this.skillRating, this.lifestyleRating, this.Happiness, this.playerFitness,
 		                            this.numberOfSponsors, this.isFreeStuffGiven ? 1 : 0,
@@ -427,9 +373,9 @@ public class Player {
 			// Game_Time rows are found through the rows that point at them, so they go first.
 			Model.sqlDB.ExecuteNonQuery(@"DELETE FROM Game_Time
 										   WHERE time_id IN (SELECT last_trained_time_id FROM Player_Skill WHERE player_id = @p0)
-											  OR time_id IN (SELECT bought_time_id FROM Player_Shopping_Item WHERE player_id = @p1)
-											  OR time_id IN (SELECT game_time_id FROM Player WHERE player_id = @p2);",
-			                            playerId, playerId, playerId);
+											  OR time_id IN (SELECT bought_time_id FROM Player_Shopping_Item WHERE player_id = @p0)
+											  OR time_id IN (SELECT game_time_id FROM Player WHERE player_id = @p0);",
+			                            playerId);
 
 			Match.deletePlayerLeagueMatches(playerId);
 			Match.deletePlayerCupMatches(playerId);
@@ -489,7 +435,7 @@ public class Player {
 	/// </summary>
 	public bool spendGoldCoins(int amount, string itemType, string itemId) {
 		if (this.goldCoins < amount) {
-			openBuyDialog(BUY_GOLD_COINS_DIALOG);
+			GCSceneManager.initDialogFromResources(BUY_GOLD_COINS_DIALOG, true);
 			return false;
 		}
 		this.GoldCoins -= amount;
@@ -504,7 +450,7 @@ public class Player {
 	/// </summary>
 	public bool spendSilverCoins(int amount, string itemType = null, string itemId = null) {
 		if (this.silverCoins < amount) {
-			openBuyDialog(BUY_SILVER_COINS_DIALOG);
+			GCSceneManager.initDialogFromResources(BUY_SILVER_COINS_DIALOG, true);
 			return false;
 		}
 		this.SilverCoins -= amount;
@@ -523,22 +469,8 @@ public class Player {
 		return UtilsGeneral.spendPlayerEnergy(energy);
 	}
 
-	private static void openBuyDialog(string dialogPrefabName) {
-		// initDialogFromResources cannot handle a missing prefab, so the shortfall is only logged
-		// then.
-		if (Resources.Load<GameObject>("Prefabs/" + dialogPrefabName) == null) {
-			LoggingUtils.Log("Player: buy dialog prefab missing: Prefabs/" + dialogPrefabName);
-			return;
-		}
-		GCSceneManager.initDialogFromResources(dialogPrefabName, true);
-	}
-
 	private static void trackCurrency(string currency, string flow, int amount, string itemType, string itemId) {
-		// The shortfall calls pass empty names; only real movements are reported.
-		if (string.IsNullOrEmpty(itemType)) {
-			return;
-		}
-		GameAnalyticsSDK.GameAnalytics.NewDesignEvent("Currency:" + currency + ":" + flow + ":" + itemType + ":" + (itemId ?? string.Empty), amount);
+		GameAnalyticsSDK.GameAnalytics.NewDesignEvent("Currency:" + currency + ":" + flow + ":" + itemType + ":" + itemId, amount);
 	}
 	#endregion
 
@@ -552,10 +484,7 @@ public class Player {
 	/// are not selected (UtilsGeneral.playerMatchFitText).
 	/// </summary>
 	public void calculatePlayerMatchFitness() {
-		int managerRelationship = -1;
-		if (this.playerRelationships.ContainsKey(Constants.DB.Relationships.MANAGER_RELATIONSHIP_ID)) {
-			managerRelationship = this.playerRelationships[Constants.DB.Relationships.MANAGER_RELATIONSHIP_ID].RelationshipValue;
-		}
+		int managerRelationship = this.playerRelationships[Constants.DB.Relationships.MANAGER_RELATIONSHIP_ID].RelationshipValue;
 
 		if (this.energy < Constants.Simulation.MatchStartChecks.ENERGY_ZERO_THRESHOLD) {
 			this.playerFitness = Constants.PlayerFitness.ENERGY_ZERO;
@@ -580,7 +509,7 @@ public class Player {
 	/// </summary>
 	public int matchesPlayed() {
 		DataTable dataTable = Model.sqlDB.ExecuteQuery("SELECT COUNT(*) match_count FROM Player_Match_Stats WHERE player_id = @p0;", this.playerId);
-		return dataTable.Rows.Count > 0 ? toInt(dataTable.Rows[0]["match_count"]) : 0;
+		return (int)dataTable.Rows[0]["match_count"];
 	}
 
 	/// <summary>
@@ -591,12 +520,12 @@ public class Player {
 														 WHERE PMS.player_id = @p0
 														   AND (PMS.match_id IN (SELECT LM.match_id FROM League_Match LM
 																				   JOIN League L ON L.league_id = LM.league_id
-																				  WHERE L.player_id = @p1 AND L.year = @p2)
+																				  WHERE L.player_id = @p0 AND L.year = @p1)
 																OR PMS.match_id IN (SELECT CM.match_id FROM Cup_Match CM
 																					  JOIN Cup C ON C.cup_id = CM.cup_id
-																					 WHERE C.player_id = @p3 AND C.year = @p4));",
-		                                               this.playerId, this.playerId, year, this.playerId, year);
-		return dataTable.Rows.Count > 0 ? toInt(dataTable.Rows[0]["match_count"]) : 0;
+																					 WHERE C.player_id = @p0 AND C.year = @p1));",
+		                                               this.playerId, year);
+		return (int)dataTable.Rows[0]["match_count"];
 	}
 
 	/// <summary>
@@ -612,13 +541,14 @@ public class Player {
 																 WHERE player_id = @p0
 															  ORDER BY player_match_stat_id DESC
 																 LIMIT @p1);",
-		                                               this.playerId, Math.Max(0, nPreviousMatches));
-		DataRow dataRow = dataTable.Rows.Count > 0 ? dataTable.Rows[0] : null;
+		                                               this.playerId, nPreviousMatches);
+		// AVG is a double, and NULL (Convert gives 0) when there are no matches.
+		DataRow dataRow = dataTable.Rows[0];
 		Dictionary<string, float> averages = new Dictionary<string, float>();
-		averages[Constants.Activity.MatchRating.MATCH] = dataRow == null ? 0.0f : toFloat(dataRow["match_rating"]);
-		averages[Constants.Activity.MatchRating.MANAGER] = dataRow == null ? 0.0f : toFloat(dataRow["manager_rating"]);
-		averages[Constants.Activity.MatchRating.TEAM] = dataRow == null ? 0.0f : toFloat(dataRow["team_rating"]);
-		averages[Constants.Activity.MatchRating.FANS] = dataRow == null ? 0.0f : toFloat(dataRow["fans_rating"]);
+		averages[Constants.Activity.MatchRating.MATCH] = Convert.ToSingle(dataRow["match_rating"]);
+		averages[Constants.Activity.MatchRating.MANAGER] = Convert.ToSingle(dataRow["manager_rating"]);
+		averages[Constants.Activity.MatchRating.TEAM] = Convert.ToSingle(dataRow["team_rating"]);
+		averages[Constants.Activity.MatchRating.FANS] = Convert.ToSingle(dataRow["fans_rating"]);
 		return averages;
 	}
 
@@ -638,26 +568,18 @@ public class Player {
 														  JOIN Match M ON M.match_id = PMS.match_id
 														  JOIN Team T ON T.team_id = (CASE WHEN M.home_team_id IN (SELECT team_id FROM Player_Team WHERE player_id = @p0)
 																						   THEN M.home_team_id ELSE M.away_team_id END)
-														 WHERE PMS.player_id = @p1
+														 WHERE PMS.player_id = @p0
 													  GROUP BY T.team_id, T.team_name, T.team_name_abbreviated
 													  ORDER BY last_stat_id;",
-		                                               this.playerId, this.playerId);
+		                                               this.playerId);
+		// A SUM or AVG of NULLs is NULL, which Convert gives as 0; AVG is a double.
 		foreach (DataRow dataRow in dataTable.Rows) {
-			float avgMatchRating = (float)Math.Round(toFloat(dataRow["avg_match_rating"]), 1, MidpointRounding.AwayFromZero);
-			playerStats.Add(new PlayerStats(toInt(dataRow["total_matches"]), toInt(dataRow["total_chances"]), toInt(dataRow["total_goals"]),
-			                                toInt(dataRow["total_passes"]), toInt(dataRow["total_assists"]), avgMatchRating,
+			float avgMatchRating = (float)Math.Round(Convert.ToSingle(dataRow["avg_match_rating"]), 1, MidpointRounding.AwayFromZero);
+			playerStats.Add(new PlayerStats((int)dataRow["total_matches"], Convert.ToInt32(dataRow["total_chances"]), Convert.ToInt32(dataRow["total_goals"]),
+			                                Convert.ToInt32(dataRow["total_passes"]), Convert.ToInt32(dataRow["total_assists"]), avgMatchRating,
 			                                (int)dataRow["team_id"], (string)dataRow["team_name"], (string)dataRow["team_name_abbreviated"]));
 		}
 		return playerStats;
-	}
-
-	// Aggregates: SUM of no rows and AVG are NULL, AVG is a double.
-	private static int toInt(object value) {
-		return value == null || value is DBNull ? 0 : Convert.ToInt32(value);
-	}
-
-	private static float toFloat(object value) {
-		return value == null || value is DBNull ? 0.0f : Convert.ToSingle(value);
 	}
 	#endregion
 
@@ -694,13 +616,9 @@ public class Player {
 	/// Records a newly bought item at full health (4), bought now: a Player_Shopping_Item row with
 	/// its own Game_Time row, added to PlayerShoppingItems. The caller (ShoppingItemPrefab.onClick)
 	/// spends the price in silver coins before and adds LifestylePoints x health to LifestyleRating
-	/// after, so neither is done here. An item already owned is left as it is.
+	/// after, so neither is done here; it also buys only items not owned yet.
 	/// </summary>
 	public void buyNewShoppingItem(ShoppingItem item) {
-		if (this.playerShoppingItems.ContainsKey(item.ItemId)) {
-			LoggingUtils.Log("Player.buyNewShoppingItem: item already owned " + item.ItemId);
-			return;
-		}
 		GameTime boughtTime = new GameTime(this.gameTime.Year, this.gameTime.Week);
 		PlayerShoppingItem playerShoppingItem = new PlayerShoppingItem(item, boughtTime, Constants.Defaults.ShoppingItem.ITEM_HEALTH);
 		playerShoppingItem.insertNewPlayerShoppingItems(this.playerId);
@@ -715,16 +633,10 @@ public class Player {
 	/// sponsors are the player's own and are kept.
 	/// </summary>
 	public void resetPlayerRelationshipsAtLeagueEnd() {
-		resetRelationship(Constants.DB.Relationships.MANAGER_RELATIONSHIP_ID, Constants.Defaults.Player.MANAGER_RELATIONSHIP);
-		resetRelationship(Constants.DB.Relationships.TEAM_RELATIONSHIP_ID, Constants.Defaults.Player.TEAM_RELATIONSHIP);
-		resetRelationship(Constants.DB.Relationships.FANS_RELATIONSHIP_ID, Constants.Defaults.Player.FANS_RELATIONSHIP);
+		this.playerRelationships[Constants.DB.Relationships.MANAGER_RELATIONSHIP_ID].RelationshipValue = Constants.Defaults.Player.MANAGER_RELATIONSHIP;
+		this.playerRelationships[Constants.DB.Relationships.TEAM_RELATIONSHIP_ID].RelationshipValue = Constants.Defaults.Player.TEAM_RELATIONSHIP;
+		this.playerRelationships[Constants.DB.Relationships.FANS_RELATIONSHIP_ID].RelationshipValue = Constants.Defaults.Player.FANS_RELATIONSHIP;
 		savePlayerRelationships();
-	}
-
-	private void resetRelationship(int relationshipId, int value) {
-		if (this.playerRelationships.ContainsKey(relationshipId)) {
-			this.playerRelationships[relationshipId].RelationshipValue = value;
-		}
 	}
 
 	public int getNumberOfSponsors() {
@@ -743,13 +655,8 @@ public class Player {
 	/// true when the number changed.
 	/// </summary>
 	public bool updateSponsors() {
-		if (GameStateManager.instance != null && GameStateManager.instance.getGameData() != null) {
-			GameStateManager.instance.getGameData().sponsorsUpdateMatchesRemaining = Constants.Relationships.Sponsor.MATCHES_BEFORE_NEXT_SPONSOR_UPDATE;
-			GameStateManager.instance.saveGameState();
-		}
-		if (!this.playerRelationships.ContainsKey(Constants.DB.Relationships.SPONSORS_RELATIONSHIP_ID)) {
-			return false;
-		}
+		GameStateManager.instance.getGameData().sponsorsUpdateMatchesRemaining = Constants.Relationships.Sponsor.MATCHES_BEFORE_NEXT_SPONSOR_UPDATE;
+		GameStateManager.instance.saveGameState();
 		PlayerRelationship sponsors = this.playerRelationships[Constants.DB.Relationships.SPONSORS_RELATIONSHIP_ID];
 		bool isSponsorable = this.starRating >= Constants.Relationships.Sponsor.SPONSOR_STAR_RATING_THRESHOLD
 			&& this.lifestyleRating >= Constants.Relationships.Sponsor.SPONSOR_LIFESTYLE_THRESHOLD;
@@ -791,20 +698,13 @@ public class Player {
 	/// </summary>
 	public void generateNewLeague() {
 		Team team = Team.getCurrentPlayerTeam(this.playerId);
-		if (team == null) {
-			LoggingUtils.Log("Player.generateNewLeague: player " + this.playerId + " has no current team");
-			return;
-		}
 
 		int oldYear = this.gameTime.Year;
 		int oldWeek = this.gameTime.Week;
 		// One transaction, so a failure leaves the finished season as it was.
 		Model.sqlDB.TransactionStart();
 		try {
-			League currentLeague = League.loadCurrentLeague(this.playerId);
-			if (currentLeague != null) {
-				applyPromotionOrRelegation(team, currentLeague);
-			}
+			applyPromotionOrRelegation(team, League.loadCurrentLeague(this.playerId));
 
 			this.gameTime.Year = oldYear + 1;
 			this.gameTime.Week = Constants.Defaults.Player.GAME_TIME_WEEK;
@@ -833,16 +733,7 @@ public class Player {
 	/// </summary>
 	private void applyPromotionOrRelegation(Team team, League league) {
 		List<LeagueTeam> table = LeagueTeam.getAllLeagueTeamsSortedWithTeamScore(league);
-		int position = 0;
-		for (int i = 0; i < table.Count; i++) {
-			if (table[i].Team.TeamId == team.TeamId) {
-				position = i + 1;
-				break;
-			}
-		}
-		if (position == 0) {
-			return;
-		}
+		int position = table.FindIndex(leagueTeam => leagueTeam.Team.TeamId == team.TeamId) + 1;
 
 		int newDivision = team.Division;
 		Team swapTeam = null;
@@ -878,10 +769,6 @@ public class Player {
 	#endregion
 
 	#region helpers
-	private static int clamp(int value, int min, int max) {
-		return Math.Max(min, Math.Min(value, max));
-	}
-
 	private int storedStarRating() {
 		return (int)Math.Round(this.starRating * Constants.DB.STAR_RATING_DIVIDING_FACTOR, MidpointRounding.AwayFromZero);
 	}
@@ -891,9 +778,7 @@ public class Player {
 	/// PlayerSkill do.
 	/// </summary>
 	private static void trackPreviousValue(Constants.StatusKeys key, float previousValue) {
-		if (GameStateManager.instance != null && GameStateManager.instance.getGameData() != null) {
-			GameStateManager.instance.getGameData().statusBarsPreviousValue[key] = previousValue;
-		}
+		GameStateManager.instance.getGameData().statusBarsPreviousValue[key] = previousValue;
 	}
 	#endregion
 }

@@ -13,12 +13,11 @@ using SqliteOpenMode = Microsoft.Data.Sqlite.SqliteOpenMode;
 /// SQLiteUnityKit wrapper the game was written against, built on Microsoft.Data.Sqlite.
 /// Values come back the way the game casts them: INTEGER as a boxed int (cut to 32 bits like
 /// sqlite3_column_int), REAL as double, TEXT as string, BLOB as byte[] and NULL as null, never
-/// DBNull. Every SQLite error is raised as the game's SqliteException with SQLite's message.
+/// DBNull. A failing statement raises the game's SqliteException with SQLite's message.
 /// </summary>
 public class SqliteDatabase
 {
 	private readonly string dbName;
-	private readonly object syncRoot = new object();
 
 	// The connection is kept open only while a transaction or a long connection is open;
 	// otherwise each call opens and closes its own.
@@ -37,120 +36,46 @@ public class SqliteDatabase
 		this.dbName = dbName;
 	}
 
-	/// <summary>
-	/// Full path of the database file as it would be opened now.
-	/// </summary>
-	public string DatabasePath {
-		get {
-			return Path.Combine(Application.persistentDataPath, dbName);
-		}
-	}
-
-	/// <summary>
-	/// True while a transaction is open.
-	/// </summary>
-	public bool IsInTransaction {
-		get {
-			return transactionDepth > 0;
-		}
-	}
-
 	#region queries
 	/// <summary>
-	/// Runs a query and returns its rows. Statements that return no rows (UPDATE, INSERT) are
-	/// run too and give an empty table.
+	/// Runs a query and returns its rows; statements that return no rows give an empty table.
+	/// args[i] binds to @p0, @p1, ... in order (null binds NULL, an enum its name, a bool 1/0).
 	/// </summary>
-	public DataTable ExecuteQuery(string query)
-	{
-		return ExecuteQuery(query, null);
-	}
-
-	// Parameters: args[i] binds to @p0, @p1, ... in order (null binds NULL, an enum its name, a bool 1/0).
 	public DataTable ExecuteQuery(string query, params object[] args)
 	{
-		lock (syncRoot) {
-			SqliteConnection conn = acquireConnection();
-			try {
-				using (SqliteCommand command = createCommand(conn, query, args))
-				using (SqliteDataReader reader = command.ExecuteReader()) {
-					DataTable table = new DataTable();
-					for (int i = 0; i < reader.FieldCount; i++) {
-						table.Columns.Add(reader.GetName(i));
-					}
-					while (reader.Read()) {
-						object[] values = new object[reader.FieldCount];
-						for (int i = 0; i < values.Length; i++) {
-							values[i] = toGameValue(reader.GetValue(i));
-						}
-						table.AddRow(values);
-					}
-					return table;
+		return run(query, args, command => {
+			using (SqliteDataReader reader = command.ExecuteReader()) {
+				DataTable table = new DataTable();
+				for (int i = 0; i < reader.FieldCount; i++) {
+					table.Columns.Add(reader.GetName(i));
 				}
-			} catch (Microsoft.Data.Sqlite.SqliteException e) {
-				throw new SqliteException(e.Message);
-			} catch (InvalidOperationException e) {
-				// e.g. a parameter named in the query but not given
-				throw new SqliteException(e.Message);
-			} finally {
-				releaseConnection(conn);
+				while (reader.Read()) {
+					object[] values = new object[reader.FieldCount];
+					for (int i = 0; i < values.Length; i++) {
+						values[i] = toGameValue(reader.GetValue(i));
+					}
+					table.AddRow(values);
+				}
+				return table;
 			}
-		}
+		});
 	}
 
 	/// <summary>
-	/// Runs one or more statements and discards any rows.
+	/// Runs one or more statements and discards any rows; parameters as in ExecuteQuery.
 	/// </summary>
-	public void ExecuteNonQuery(string query)
-	{
-		ExecuteNonQuery(query, null);
-	}
-
-	// Parameters: args[i] binds to @p0, @p1, ... in order (null binds NULL, an enum its name, a bool 1/0).
 	public void ExecuteNonQuery(string query, params object[] args)
 	{
-		lock (syncRoot) {
-			SqliteConnection conn = acquireConnection();
-			try {
-				using (SqliteCommand command = createCommand(conn, query, args)) {
-					command.ExecuteNonQuery();
-				}
-			} catch (Microsoft.Data.Sqlite.SqliteException e) {
-				throw new SqliteException(e.Message);
-			} catch (InvalidOperationException e) {
-				throw new SqliteException(e.Message);
-			} finally {
-				releaseConnection(conn);
-			}
-		}
+		run(query, args, command => command.ExecuteNonQuery());
 	}
 
 	/// <summary>
-	/// Runs a whole SQL script of many statements (comments allowed, no BEGIN/COMMIT). Outside a
-	/// transaction the script runs in one of its own, so it is applied entirely or not at all.
-	/// Inside one, a failure is left for the caller to roll back.
+	/// Runs a whole SQL script of many statements (comments allowed, no BEGIN/COMMIT). The game
+	/// runs it inside its own transaction, so a failure is left for it to roll back.
 	/// </summary>
 	public void ExecuteScript(string script)
 	{
-		lock (syncRoot) {
-			if (string.IsNullOrEmpty(script) || script.Trim().Length == 0) {
-				return;
-			}
-			bool ownTransaction = transactionDepth == 0;
-			if (ownTransaction) {
-				TransactionStart();
-			}
-			try {
-				ExecuteNonQuery(script, null);
-			} catch {
-				if (ownTransaction) {
-					TransactionRollback();
-				}
-				throw;
-			}
-			if (ownTransaction) {
-				TransactionCommit();
-			}
-		}
+		ExecuteNonQuery(script);
 	}
 	#endregion
 
@@ -161,18 +86,10 @@ public class SqliteDatabase
 	/// </summary>
 	public void TransactionStart()
 	{
-		lock (syncRoot) {
-			if (transactionDepth == 0) {
-				SqliteConnection conn = acquireConnection();
-				try {
-					transaction = conn.BeginTransaction();
-				} catch (Microsoft.Data.Sqlite.SqliteException e) {
-					releaseConnection(conn);
-					throw new SqliteException(e.Message);
-				}
-			}
-			transactionDepth++;
+		if (transactionDepth == 0) {
+			transaction = acquireConnection().BeginTransaction();
 		}
+		transactionDepth++;
 	}
 
 	/// <summary>
@@ -181,24 +98,12 @@ public class SqliteDatabase
 	/// </summary>
 	public void TransactionCommit()
 	{
-		lock (syncRoot) {
-			if (transactionDepth == 0) {
-				return;
-			}
-			transactionDepth--;
-			if (transactionDepth > 0) {
-				return;
-			}
-			SqliteTransaction finished = transaction;
-			transaction = null;
-			try {
-				finished.Commit();
-			} catch (Microsoft.Data.Sqlite.SqliteException e) {
-				throw new SqliteException(e.Message);
-			} finally {
-				finished.Dispose();
-				releaseConnection(connection);
-			}
+		if (transactionDepth == 0) {
+			return;
+		}
+		transactionDepth--;
+		if (transactionDepth == 0) {
+			endTransaction(true);
 		}
 	}
 
@@ -210,22 +115,11 @@ public class SqliteDatabase
 	/// </summary>
 	public void TransactionRollback()
 	{
-		lock (syncRoot) {
-			if (transactionDepth == 0) {
-				return;
-			}
-			transactionDepth = 0;
-			SqliteTransaction finished = transaction;
-			transaction = null;
-			try {
-				finished.Rollback();
-			} catch (Microsoft.Data.Sqlite.SqliteException e) {
-				throw new SqliteException(e.Message);
-			} finally {
-				finished.Dispose();
-				releaseConnection(connection);
-			}
+		if (transactionDepth == 0) {
+			return;
 		}
+		transactionDepth = 0;
+		endTransaction(false);
 	}
 
 	/// <summary>
@@ -234,85 +128,91 @@ public class SqliteDatabase
 	/// </summary>
 	public void LongConnectionStart()
 	{
-		lock (syncRoot) {
-			acquireConnection();
-			longConnectionDepth++;
-		}
+		acquireConnection();
+		longConnectionDepth++;
 	}
 
 	/// <summary>
 	/// Ends one level of a long connection. The connection is closed when no long connection and
-	/// no transaction is left open. Without an open long connection it does nothing.
+	/// no transaction is left open.
 	/// </summary>
 	public void LongConnectionEnd()
 	{
-		lock (syncRoot) {
-			if (longConnectionDepth == 0) {
-				return;
-			}
-			longConnectionDepth--;
-			releaseConnection(connection);
-		}
+		longConnectionDepth--;
+		releaseConnection();
 	}
 	#endregion
 
 	#region helpers
 	/// <summary>
-	/// Returns the open connection, opening one (and the folder, if missing) when none is open.
+	/// Runs the command on the open connection (or a connection of its own) and raises its
+	/// SQLite errors as the game's SqliteException.
+	/// </summary>
+	private T run<T>(string query, object[] args, Func<SqliteCommand, T> action)
+	{
+		try {
+			using (SqliteCommand command = acquireConnection().CreateCommand()) {
+				command.CommandText = query;
+				command.Transaction = transaction;
+				for (int i = 0; i < args.Length; i++) {
+					command.Parameters.AddWithValue("@p" + i, toSqlValue(args[i]));
+				}
+				return action(command);
+			}
+		} catch (Microsoft.Data.Sqlite.SqliteException e) {
+			throw new SqliteException(e.Message);
+		} finally {
+			releaseConnection();
+		}
+	}
+
+	private void endTransaction(bool commit)
+	{
+		SqliteTransaction finished = transaction;
+		transaction = null;
+		try {
+			if (commit) {
+				finished.Commit();
+			} else {
+				finished.Rollback();
+			}
+		} finally {
+			finished.Dispose();
+			releaseConnection();
+		}
+	}
+
+	/// <summary>
+	/// Returns the open connection, opening one when none is open.
 	/// </summary>
 	private SqliteConnection acquireConnection()
 	{
 		if (connection != null) {
 			return connection;
 		}
-		string folder = Application.persistentDataPath;
-		if (!string.IsNullOrEmpty(folder) && !Directory.Exists(folder)) {
-			Directory.CreateDirectory(folder);
-		}
 		SqliteConnectionStringBuilder builder = new SqliteConnectionStringBuilder();
-		builder.DataSource = Path.Combine(folder ?? string.Empty, dbName);
+		builder.DataSource = Path.Combine(Application.persistentDataPath, dbName);
 		builder.Mode = SqliteOpenMode.ReadWriteCreate;
 		// No pooling: closing really closes the file, as the game expects when it deletes or
 		// replaces it, and when tests switch folders.
 		builder.Pooling = false;
 		// Left off on purpose: the game deletes Match rows before the rows that reference them.
 		builder.ForeignKeys = false;
-		SqliteConnection conn = new SqliteConnection(builder.ToString());
-		try {
-			conn.Open();
-		} catch (Microsoft.Data.Sqlite.SqliteException e) {
-			conn.Dispose();
-			throw new SqliteException(e.Message);
-		}
-		connection = conn;
-		return conn;
+		connection = new SqliteConnection(builder.ToString());
+		connection.Open();
+		return connection;
 	}
 
 	/// <summary>
 	/// Closes the connection unless a transaction or a long connection still needs it.
 	/// </summary>
-	private void releaseConnection(SqliteConnection conn)
+	private void releaseConnection()
 	{
-		if (conn == null || transactionDepth > 0 || longConnectionDepth > 0) {
+		if (connection == null || transactionDepth > 0 || longConnectionDepth > 0) {
 			return;
 		}
-		if (connection == conn) {
-			connection = null;
-		}
-		conn.Dispose();
-	}
-
-	private SqliteCommand createCommand(SqliteConnection conn, string query, object[] args)
-	{
-		SqliteCommand command = conn.CreateCommand();
-		command.CommandText = query;
-		command.Transaction = transaction;
-		if (args != null) {
-			for (int i = 0; i < args.Length; i++) {
-				command.Parameters.AddWithValue("@p" + i, toSqlValue(args[i]));
-			}
-		}
-		return command;
+		connection.Dispose();
+		connection = null;
 	}
 
 	/// <summary>
@@ -337,7 +237,7 @@ public class SqliteDatabase
 	/// </summary>
 	private static object toGameValue(object value)
 	{
-		if (value == null || value is DBNull) {
+		if (value is DBNull) {
 			return null;
 		}
 		if (value is long) {

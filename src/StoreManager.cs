@@ -33,36 +33,26 @@ public class StoreManager : MonoBehaviour {
 	};
 
 	void Awake() {
-		if (instance != null && instance != this) {
-			Destroy(this);
-			return;
-		}
 		instance = this;
-		DontDestroyOnLoad(gameObject);
 		OpenIABEventManager.purchaseSucceededEvent += purchaseSucceeded;
 		OpenIABEventManager.purchaseFailedEvent += purchaseFailed;
 	}
 
 	void OnDestroy() {
-		if (instance == this) {
-			OpenIABEventManager.purchaseSucceededEvent -= purchaseSucceeded;
-			OpenIABEventManager.purchaseFailedEvent -= purchaseFailed;
-			instance = null;
-		}
+		OpenIABEventManager.purchaseSucceededEvent -= purchaseSucceeded;
+		OpenIABEventManager.purchaseFailedEvent -= purchaseFailed;
 	}
 
 	/// <summary>
-	/// The item with its store price; an item not sold for money keeps StoreItem's empty price.
+	/// The item sold for money with its store price.
 	/// </summary>
 	public StoreItem getStoreItem(Item item) {
 		StoreItem storeItem = new StoreItem();
 		storeItem.key = item;
 		storeItem.itemName = item.ToString();
-		if (storePrices.ContainsKey(item)) {
-			storeItem.price = storePrices[item];
-			storeItem.currency_code = "USD";
-			storeItem.price_type = PriceType.kRealMoney;
-		}
+		storeItem.price = storePrices[item];
+		storeItem.currency_code = "USD";
+		storeItem.price_type = PriceType.kRealMoney;
 		return storeItem;
 	}
 

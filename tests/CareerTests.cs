@@ -32,8 +32,12 @@ public class CareerTests : GameTest {
 	[Fact]
 	public void NewCareerRunsTheTutorialDrillsToWelcomeScreenAndHome() {
 		StartGame();
-		Tap("type playerNameText Sam");
 		Tap("type playerCountryText England");
+		// Without a name no career is made.
+		Tap("UserInfoManager.onConfirmClick");
+		Assert.Equal("UserInfoScreen", EngineHost.CurrentScene);
+		Assert.Equal(0, Count("SELECT count(*) n FROM Player"));
+		Tap("type playerNameText Sam");
 		Tap("UserInfoManager.onConfirmClick");
 		Assert.Equal("SkillActivity", EngineHost.CurrentScene);
 
@@ -94,16 +98,6 @@ public class CareerTests : GameTest {
 		Assert.Equal(0, Count("SELECT count(*) n FROM League WHERE player_id = @p0", ann));
 		Assert.Single(Player.loadAllActivePlayers());
 		Assert.Empty(EngineHost.Exceptions);
-	}
-
-	[Fact]
-	public void ConfirmWithoutANameCreatesNoCareer() {
-		StartGame();
-		Tap("type playerCountryText England");
-		Tap("UserInfoManager.onConfirmClick");
-
-		Assert.Equal("UserInfoScreen", EngineHost.CurrentScene);
-		Assert.Equal(0, Count("SELECT count(*) n FROM Player"));
 	}
 
 	[Fact]

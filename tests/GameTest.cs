@@ -18,6 +18,13 @@ public abstract class GameTest : IDisposable {
 		Environment.SetEnvironmentVariable("GAME_DATA_PATH", dataPath);
 		EngineHost.Reset();
 		Program.LoadTables();
+		// The statics a new process starts with, whatever an earlier test left in them.
+		HomeSceneController.expiredItem = null;
+		MyMatchSimulator.lostCup = false;
+		GCSceneManager.isPlayButton = false;
+		GCSceneManager.isConsecutiveShoppingPanelOpened = false;
+		OneSignal.PostedNotifications.Clear();
+		OnePF.OpenIAB.PaymentsAcceptedForTests = false;
 	}
 
 	/// <summary>

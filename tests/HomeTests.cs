@@ -7,11 +7,6 @@ using Xunit;
 
 public class HomeTests : GameTest {
 
-	public HomeTests() {
-		HomeSceneController.expiredItem = null;
-		OneSignal.PostedNotifications.Clear();
-	}
-
 	int Pid => Data.Player.PlayerId;
 
 	int PlayerInt(string column) => (int)Query("SELECT " + column + " v FROM Player WHERE player_id = @p0", Pid).Rows[0]["v"];
@@ -44,6 +39,8 @@ public class HomeTests : GameTest {
 		GameStateManager.instance.setLastLoadedLevel("EarningUpdate");
 		LoadScene("Home");
 	}
+
+	int[] FirstThreeRelationships() => Enumerable.Range(1, 3).Select(Relationship).ToArray();
 
 	void AdvanceWeeks(int weeks) {
 		Data.Player.GameTime.Week += weeks;
@@ -79,7 +76,6 @@ public class HomeTests : GameTest {
 		Assert.True(ClubContract.getAllOfferedContractsCount(Pid) > 0);
 		Assert.Contains("contractCountImage/CounterText: " + ClubContract.getAllOfferedContractsCount(Pid), Texts);
 		Assert.Empty(EngineHost.Exceptions);
-		HomeSceneController.expiredItem = null;
 	}
 
 	[Fact]
@@ -203,7 +199,7 @@ public class HomeTests : GameTest {
 		CareerPastTutorials();
 		Query("INSERT INTO Player_Match_Stats (player_id, match_id, match_rating) SELECT @p0, match_id, 6 FROM Match LIMIT 4", Pid);
 		int energy = Data.Player.Energy;
-		int[] before = Enumerable.Range(1, 3).Select(Relationship).ToArray();
+		int[] before = FirstThreeRelationships();
 		Tap("HomeSceneController.showRelationshipActivity");
 		string title = GameObject.Find("relationshipActivityActivityPanel/TitleText").GetComponent<Text>().text;
 		var activity = Query("SELECT relationship_id r, points p, coins_spent c FROM Relationship_Activities WHERE name = @p0", title).Rows[0];
@@ -223,11 +219,11 @@ public class HomeTests : GameTest {
 		CareerPastTutorials();
 		Query("INSERT INTO Player_Match_Stats (player_id, match_id, match_rating) SELECT @p0, match_id, 6 FROM Match LIMIT 10", Pid);
 		Query("UPDATE Relationship_Activities SET points = 5, coins_spent = 10");
-		int[] before = Enumerable.Range(1, 3).Select(Relationship).ToArray();
+		int[] before = FirstThreeRelationships();
 		// Declining costs twice the points and no energy.
 		Tap("HomeSceneController.showRelationshipActivity");
 		Tap("HomeSceneController.onRelationshipActivitySelect 0");
-		int[] after = Enumerable.Range(1, 3).Select(Relationship).ToArray();
+		int[] after = FirstThreeRelationships();
 		Assert.Equal(-10, after.Sum() - before.Sum());
 		Assert.Equal(100, PlayerInt("energy"));
 
@@ -237,21 +233,21 @@ public class HomeTests : GameTest {
 		Tap("HomeSceneController.showRelationshipActivity");
 		Tap("HomeSceneController.onRelationshipActivitySelect 1");
 		Assert.Equal(0, PlayerInt("energy"));
-		Assert.Equal(5, Enumerable.Range(1, 3).Select(Relationship).Sum() - after.Sum());
+		Assert.Equal(5, FirstThreeRelationships().Sum() - after.Sum());
 
 		// A dilemma: the chosen side gains the points, the other loses twice as many.
 		LoadScene("Home");
-		before = Enumerable.Range(1, 3).Select(Relationship).ToArray();
+		before = FirstThreeRelationships();
 		Tap("HomeSceneController.showDilemmaActivities");
 		Tap("HomeSceneController.onDilemmaActivitySelect 1");
-		Assert.Equal(-5, Enumerable.Range(1, 3).Select(Relationship).Sum() - before.Sum());
+		Assert.Equal(-5, FirstThreeRelationships().Sum() - before.Sum());
 
 		// An accepted bribe is found out by the manager: manager, team and fans lose 40 each (not below 0), once.
-		before = Enumerable.Range(1, 3).Select(Relationship).ToArray();
+		before = FirstThreeRelationships();
 		Data.isBribeAccepted = true;
 		RandomActivityManager.managerBribeCheck();
 		RandomActivityManager.managerBribeCheck();
-		Assert.Equal(before.Select(v => Math.Max(0, v - 40)), Enumerable.Range(1, 3).Select(Relationship));
+		Assert.Equal(before.Select(v => Math.Max(0, v - 40)), FirstThreeRelationships());
 		Assert.False(Data.isBribeAccepted);
 		Assert.Empty(EngineHost.Exceptions);
 	}
@@ -314,10 +310,10 @@ public class HomeTests : GameTest {
 	public void LifestyleItemWearsOncePerDeprecationPeriod() {
 		CareerPastTutorials();
 		ShoppingItem flat = ShoppingItem.loadShoppingItem(1);
-		Data.Player.buyNewShoppingItem(flat);
-		Data.Player.LifestyleRating += flat.LifestylePoints * 4;
-		Data.Player.savePlayer();
-		int lifestyle = Data.Player.LifestyleRating;
+		Data.Player.SilverCoins = flat.Price;
+		LoadScene("ShoppingProperty");
+		Tap("Canvas/ShoppingItemsPanel/shoppingItemsContainer/ShoppingMetro3(Clone)/Tile1:ShoppingItemPrefab.onClick");
+		int lifestyle = PlayerInt("lifestyle_rating");
 
 		AdvanceWeeks(flat.DeprecationTime - 1);
 		LoadScene("Home");

@@ -47,6 +47,14 @@ public class LeagueTests : GameTest {
 		Query("UPDATE League_Team SET points = @p0 WHERE team_id = @p1 AND league_id = @p2", points, MyTeamId, League.loadCurrentLeague(PlayerId).LeagueId);
 	}
 
+	/// <summary>Three rounds at the given rating, top of the table: the offers made, and their screen.</summary>
+	void OffersScreen(int rating) {
+		PlayRounds(0, 3, rating);
+		SetMyPoints(100);
+		ClubContractOffersManager.offerNewContracts();
+		LoadScene("ContractOffers");
+	}
+
 	static int Status(int contractId) {
 		return Int("SELECT contract_status FROM Club_Contract WHERE contract_id = @p0", contractId);
 	}
@@ -130,10 +138,7 @@ public class LeagueTests : GameTest {
 	public void StatsShowTheSeasonAndEveryClub() {
 		NewCareer();
 		string firstClub = Team.loadTeam(MyTeamId).TeamNameAbbreviated;
-		PlayRounds(0, 3, 4);
-		SetMyPoints(100);
-		ClubContractOffersManager.offerNewContracts();
-		LoadScene("ContractOffers");
+		OffersScreen(4);
 		Tap("ClubContractOffersManager.acceptContract");
 		Team club = Team.loadTeam(MyTeamId);
 		PlayRounds(3, 5, 9);
@@ -195,10 +200,7 @@ public class LeagueTests : GameTest {
 	[Fact]
 	public void WonNegotiationRaisesTheOffer() {
 		NewCareer();
-		PlayRounds(0, 3, 9);
-		SetMyPoints(100);
-		ClubContractOffersManager.offerNewContracts();
-		LoadScene("ContractOffers");
+		OffersScreen(9);
 		ClubContract offer = ClubContract.getAllOfferedContractsExceptMyTeam(PlayerId, MyTeamId)[0];
 
 		Tap("ClubContractOffersManager.onNegotiateButtonClicked");
@@ -289,11 +291,8 @@ public class LeagueTests : GameTest {
 	[Fact]
 	public void RejectedAndLostNegotiationsChangeTheOfferStatus() {
 		NewCareer();
-		PlayRounds(0, 3, 9);
-		SetMyPoints(100);
-		ClubContractOffersManager.offerNewContracts();
+		OffersScreen(9);
 		List<ClubContract> offers = ClubContract.getAllOfferedContractsExceptMyTeam(PlayerId, MyTeamId);
-		LoadScene("ContractOffers");
 
 		Tap("ClubContractOffersManager.onNegotiateButtonClicked");
 		PlayMemoryGame(false);

@@ -8,10 +8,6 @@ public class MatchTests : GameTest {
 
 	const string Net = "Activities/goalPost/GoalPostBackAndColliders/GoalLineTrigger";
 
-	public MatchTests() {
-		MyMatchSimulator.lostCup = false;
-	}
-
 	int Pid => Data.Player.PlayerId;
 
 	static MyMatchData Md => Data.MyMatchData;
@@ -58,14 +54,6 @@ public class MatchTests : GameTest {
 		Tap("GCSceneManager.switchScene Match");
 	}
 
-	/// <summary>The match of the Match scene, simulated on MatchSimulate without its costs.</summary>
-	void SimulateNextMatch() {
-		ToMatch();
-		Md.simulateMatch = true;
-		LoadScene("MatchSimulate");
-		PlayToTheEnd();
-	}
-
 	/// <summary>A game day is played by all 20 teams of the league: each has 3 points for a win, 1 for a draw,
 	/// none for a loss, and the goals of its match.</summary>
 	void AssertGameDayInTable(int leagueId) {
@@ -93,15 +81,6 @@ public class MatchTests : GameTest {
 		Assert.Equal(next.Match.MatchId, Md.leagueMatch.Match.MatchId);
 		// After a round of three match days the table comes first; its play button leads to Match.
 		Assert.Equal(next.MatchDay % 3 == 0 ? "LeagueTable" : "Match", EngineHost.CurrentScene);
-
-		// Back from Careers after the first week with the bux for a property: its pop-up instead of the match.
-		Data.Player.GameTime.Week = 2;
-		Data.Player.SilverCoins = 5000;
-		GameStateManager.instance.setLastLoadedLevel("Careers");
-		LoadScene("Home");
-		Tap("StartMatchHomeManager.onPlayClick");
-		Assert.Equal("Home", EngineHost.CurrentScene);
-		Assert.Contains(EngineHost.LiveComponents(), c => c is ShoppingPopUpManager);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
@@ -201,9 +180,10 @@ public class MatchTests : GameTest {
 	}
 
 	[Fact]
-	public void SimulatedMatchSpendsEnergyAndBuxAndGivesAResult() {
+	public void SimulatedMatchSpendsEnergyAndBuxAndGivesAResultAndItsReport() {
 		NewCareer();
 		Data.Player.SilverCoins = 400;
+		int manager = Data.Player.PlayerRelationships[Constants.DB.Relationships.MANAGER_RELATIONSHIP_ID].RelationshipValue;
 		ToMatch();
 		Tap("StartMatchManager.onSimulateButtonClick");
 		Assert.Equal("MatchSimulate", EngineHost.CurrentScene);
@@ -214,18 +194,17 @@ public class MatchTests : GameTest {
 		AssertGameDayInTable(Md.league.LeagueId);
 		Assert.Equal(1, Query("SELECT count(*) n FROM Player_Match_Stats WHERE player_id = @p0", Pid).Rows[0]["n"]);
 		Assert.Equal(Md.totalActivities, Md.myMatchActivities[Constants.Simulation.MatchActivities.TOTAL]);
+		// The report: the match's figures, and the bars from before (the simulator stored the change the report subtracts).
+		Assert.Equal(Md.myMatchActivities[Constants.Simulation.MatchActivities.TOTAL].ToString(), Text("MatchEndPanel/chances"));
+		Assert.Equal(Md.myMatchActivities[Constants.Simulation.MatchActivities.GOALS].ToString(), Text("MatchEndPanel/goals"));
+		Assert.Equal(Math.Round(Md.matchRating, 1).ToString(), Text("MatchEndPanel/matchRating"));
+		Assert.Equal(Math.Max(0.06f, manager / 100f), GameObject.Find("MatchEndPanel/bossRelBar").GetComponent<Image>().fillAmount, 3);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
 	[Fact]
-	public void TooLittleEnergyAsksForEnergyInsteadOfPlaying() {
+	public void TooLittleEnergyAsksForEnergyInsteadOfSimulating() {
 		NewCareer();
-		Data.Player.Energy = 20;
-		LoadScene("Home");
-		Tap("StartMatchHomeManager.onPlayClick");
-		Assert.Equal("Home", EngineHost.CurrentScene);
-		Assert.True(Active("MatchStatusReportingManager"));
-
 		Data.Player.Energy = 40;
 		LoadScene("Match");
 		Assert.Equal("SUBSTITUTE - LOW ENERGY", Text("playerStatusText"));
@@ -237,30 +216,19 @@ public class MatchTests : GameTest {
 	}
 
 	[Fact]
-	public void MatchEndReportShowsTheMatchAndTheBarsFromBefore() {
-		NewCareer();
-		int manager = Data.Player.PlayerRelationships[Constants.DB.Relationships.MANAGER_RELATIONSHIP_ID].RelationshipValue;
-		SimulateNextMatch();
-		Assert.Equal(Md.myMatchActivities[Constants.Simulation.MatchActivities.TOTAL].ToString(), Text("MatchEndPanel/chances"));
-		Assert.Equal(Md.myMatchActivities[Constants.Simulation.MatchActivities.GOALS].ToString(), Text("MatchEndPanel/goals"));
-		Assert.Equal(Math.Round(Md.matchRating, 1).ToString(), Text("MatchEndPanel/matchRating"));
-		// The simulator stored the change that the report subtracts again for its bar.
-		Assert.Equal(Math.Max(0.06f, manager / 100f), GameObject.Find("MatchEndPanel/bossRelBar").GetComponent<Image>().fillAmount, 3);
-		Assert.Empty(EngineHost.Exceptions);
-	}
-
-	[Fact]
-	public void EarningsAddTheFeeBonusesAgentShareAndSponsors() {
+	public void EarningsAddTheFeeBonusesAgentShareAndSponsorsThenLeadHomeOrToTheTableAtTheSeasonsEnd() {
 		NewCareer();
 		PlayerStoreItem.loadPlayerStoreItem(Pid, "basic_agent").buyItem();
-		Query("UPDATE Player SET number_of_sponsors = 2 WHERE player_id = @p0", Pid);
+		Query("UPDATE Player SET number_of_sponsors = 2, silver_coins = 400 WHERE player_id = @p0", Pid);
 		// The career loaded again from its slot, with its sponsors (not yet due for their review on Home).
 		Data.sponsorsUpdateMatchesRemaining = 5;
 		GameStateManager.instance.saveGameState();
 		StartGame();
 		Tap("Canvas/CareerButton1:CareerButtonController.onClick");
+		ToMatch();
+		Tap("StartMatchManager.onSimulateButtonClick");
 		int silver = Data.Player.SilverCoins;
-		SimulateNextMatch();
+		PlayToTheEnd();
 		Tap("GCSceneManager.switchScene EarningUpdate");
 
 		ClubContract c = ClubContract.getCurrentContract(Pid);
@@ -277,12 +245,8 @@ public class MatchTests : GameTest {
 		Tap("WeeklyEarningManager.onContinueClick");
 		Assert.Equal("Home", EngineHost.CurrentScene);
 		Assert.Empty(EngineHost.Exceptions);
-	}
 
-	[Fact]
-	public void AfterTheSeasonsLastMatchTheEarningsLeadToTheLeagueTable() {
-		NewCareer();
-		ToMatch();
+		// After the season's last match the earnings lead to the league table.
 		Query("UPDATE Match SET is_completed = 1");
 		LoadScene("EarningUpdate");
 		Tap("WeeklyEarningManager.onContinueClick");

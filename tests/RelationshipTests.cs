@@ -198,6 +198,8 @@ public class RelationshipTests : GameTest {
 		StartGame();
 		Tap("Canvas/CareerButton1:CareerButtonController.onClick");
 		Tap("StartMatchHomeManager.onPlayClick");
+		Assert.Equal("Home", EngineHost.CurrentScene);
+		Assert.Contains(EngineHost.LiveComponents(), c => c is ShoppingPopUpManager);
 		Tap("ShoppingPopUpManager.onPropertyClick 1");
 
 		Assert.Equal("ShoppingProperty", EngineHost.CurrentScene);

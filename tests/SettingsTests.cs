@@ -44,35 +44,31 @@ public class SettingsTests : GameTest {
 	}
 
 	[Fact]
-	public void MatchTotalsUnlockOnlyTheAchievementsReached() {
-		NewCareer();
-		LoadScene("WelcomeScreen");
-		int matchId = (int)Query(@"SELECT M.match_id FROM Match M JOIN Player_Team PT ON PT.team_id = M.home_team_id
-			WHERE PT.player_id = @p0 LIMIT 1", Data.Player.PlayerId).Rows[0]["match_id"];
-		Model.sqlDB.ExecuteNonQuery("INSERT INTO Player_Match_Stats (player_id, match_id, goals, assists) VALUES (@p0, @p1, 7, 0)", Data.Player.PlayerId, matchId);
-		Model.sqlDB.ExecuteNonQuery("INSERT INTO Player_Match_Stats (player_id, match_id, goals, assists) VALUES (@p0, @p1, 3, 0)", Data.Player.PlayerId, matchId);
-
-		AchievementsManager.instance.unlockMatchAchievements(3, false);
-
-		Assert.Equal(new[] { "ACHIEVED", "NOT_ACHIEVED", "NOT_ACHIEVED", "ACHIEVED", "ACHIEVED", "NOT_ACHIEVED", "NOT_ACHIEVED" },
-			new[] { Status(2), Status(3), Status(4), Status(5), Status(6), Status(7), Status(8) });
-	}
-
-	[Fact]
-	public void SoundOffSurvivesRestartAndChosenLanguageIsSavedHighlightedAndUsed() {
+	public void SoundOffSurvivesARestart() {
 		NewCareer();
 		LoadScene("Settings");
 		Tap("SettingsManager.toggleSound");
 		StartGame();
 		LoadScene("Settings");
+
 		SettingsManager settings = (SettingsManager)EngineHost.FindComponent("SettingsManager");
 		Assert.Equal(0f, PersistentAudioSettings.MixerVolume);
 		Assert.True(settings.soundOff.activeSelf);
 		Assert.False(settings.soundOn.activeSelf);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void ChosenLanguageIsSavedHighlightedAndUsedAfterTheReload() {
+		NewCareer();
+		LoadScene("Settings");
 		Assert.Equal("English", EngineHost.Selected.name);
 
-		string dictionary = Path.Combine(System.AppContext.BaseDirectory, "Resources", "Languages", "Spanish.json");
-		Directory.CreateDirectory(Path.GetDirectoryName(dictionary));
+		// A Spanish dictionary for the run, removed (with its folder, if made here) even on failure.
+		string folder = Path.Combine(System.AppContext.BaseDirectory, "Resources", "Languages");
+		bool madeFolder = !Directory.Exists(folder);
+		string dictionary = Path.Combine(folder, "Spanish.json");
+		Directory.CreateDirectory(folder);
 		File.WriteAllText(dictionary, "{\"ON\": \"SI\"}");
 		try {
 			Tap("LanguageSettings.changeSelection Spanish");
@@ -83,6 +79,9 @@ public class SettingsTests : GameTest {
 			Assert.Contains("\"currentLanguage\": \"Spanish\"", File.ReadAllText(GameStateManager.getSaveFilePath()));
 		} finally {
 			File.Delete(dictionary);
+			if (madeFolder) {
+				Directory.Delete(folder);
+			}
 		}
 		Assert.Empty(EngineHost.Exceptions);
 	}

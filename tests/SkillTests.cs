@@ -62,10 +62,11 @@ public class SkillTests : GameTest {
 	}
 
 	[Fact]
-	public void GridCellSpendsBuxAndEnergyAndOpensTheDrill() {
+	public void GridCellOpensPowerLevelOneAndAGoalSavesStarsRaisesSkillAndUnlocksLevelTwo() {
 		OpenPowerGrid();
 		Assert.Equal(15, GameObject.Find("gridParentPanel").transform.childCount);
-
+		int rating = Data.Player.SkillRating;
+		Assert.Equal(-1, Stars(2));
 		Tap("Power1:LevelCellController.onClick");
 
 		Assert.Equal("SkillActivity", EngineHost.CurrentScene);
@@ -74,15 +75,6 @@ public class SkillTests : GameTest {
 		Assert.Equal(1, Data.skillActivitiesCompletedBeforeMatch);
 		Assert.Equal(1, Data.getPlayerSkillActivity().SkillActivity.Level);
 		Assert.Equal("Power", Data.getPlayerSkillActivity().SkillActivity.Skill.SkillName);
-		Assert.Empty(EngineHost.Exceptions);
-	}
-
-	[Fact]
-	public void PowerLevelOneGoalSavesStarsRaisesSkillAndUnlocksLevelTwo() {
-		OpenPowerGrid();
-		int rating = Data.Player.SkillRating;
-		Assert.Equal(-1, Stars(2));
-		Tap("Power1:LevelCellController.onClick");
 
 		Kick();
 		Goal(1);

@@ -1,29 +1,22 @@
-// Stand-in for the Master Audio plug-in (DarkTonic.MasterAudio). Plays nothing: the last sound and
-// playlist clip asked for are kept; the mixer and music volumes persist in PlayerPrefs.
+// Stand-in for the Master Audio plug-in (DarkTonic.MasterAudio). Plays nothing; the mixer and music
+// volumes persist in PlayerPrefs.
+using System.Globalization;
 using UnityEngine;
 
 namespace DarkTonic.MasterAudio
 {
     public static class MasterAudio
     {
-        public static string LastSound { get; private set; }
-        public static string LastPlaylistClip { get; private set; }
-        public static void PlaySound(string sType) => LastSound = sType;
-        public static void TriggerPlaylistClip(string clipName) => LastPlaylistClip = clipName;
+        public static void PlaySound(string sType) { }
+        public static void TriggerPlaylistClip(string clipName) { }
     }
 
     public static class PersistentAudioSettings
     {
-        const string MixerKey = "MA_mixerVolume", MusicKey = "MA_musicVolume";
+        static float? Get(string key) => PlayerPrefs.HasKey(key) ? float.Parse(PlayerPrefs.GetString(key, ""), CultureInfo.InvariantCulture) : null;
+        static void Set(string key, float? value) => PlayerPrefs.SetString(key, value.Value.ToString(CultureInfo.InvariantCulture));
 
-        static float? Get(string key) => PlayerPrefs.HasKey(key) ? PlayerPrefs.GetFloat(key) : (float?)null;
-        static void Set(string key, float? value)
-        {
-            if (value.HasValue) PlayerPrefs.SetFloat(key, value.Value);
-            else PlayerPrefs.DeleteKey(key);
-        }
-
-        public static float? MixerVolume { get => Get(MixerKey); set => Set(MixerKey, value); }
-        public static float? MusicVolume { get => Get(MusicKey); set => Set(MusicKey, value); }
+        public static float? MixerVolume { get => Get("MA_mixerVolume"); set => Set("MA_mixerVolume", value); }
+        public static float? MusicVolume { get => Get("MA_musicVolume"); set => Set("MA_musicVolume", value); }
     }
 }

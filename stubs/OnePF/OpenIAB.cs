@@ -8,8 +8,6 @@ namespace OnePF
     public class Purchase
     {
         public string Sku { get; set; }
-        public string OrderId { get; set; }
-        public string DeveloperPayload { get; set; }
         public string OriginalJson { get; set; }
         public string Signature { get; set; }
     }
@@ -18,22 +16,19 @@ namespace OnePF
     {
         public static event Action<Purchase> purchaseSucceededEvent;
         public static event Action<int, string> purchaseFailedEvent;
-        public static event Action restoreSucceededEvent;
-        public static event Action<string> restoreFailedEvent;
 
         internal static void PurchaseSucceeded(Purchase p) => purchaseSucceededEvent?.Invoke(p);
         internal static void PurchaseFailed(int code, string error) => purchaseFailedEvent?.Invoke(code, error);
-        internal static void RestoreSucceeded() => restoreSucceededEvent?.Invoke();
     }
 
     public static class OpenIAB
     {
-        public const int UserCancelled = 6;
+        const int UserCancelled = 6;
 
         /// <summary>Set only by a test's own code; false by default.</summary>
         public static bool PaymentsAcceptedForTests = false;
 
-        public static void purchaseProduct(string sku, string developerPayload = "")
+        public static void purchaseProduct(string sku, string developerPayload)
         {
             if (!PaymentsAcceptedForTests)
             {
@@ -44,14 +39,12 @@ namespace OnePF
             OpenIABEventManager.PurchaseSucceeded(new Purchase
             {
                 Sku = sku,
-                OrderId = order,
-                DeveloperPayload = developerPayload,
                 OriginalJson = "{\"orderId\":\"" + order + "\",\"productId\":\"" + sku + "\",\"purchaseState\":0,\"developerPayload\":\"" + developerPayload + "\"}",
                 Signature = "test-signature",
             });
         }
 
         /// <summary>Finds nothing to restore.</summary>
-        public static void restoreTransactions() => OpenIABEventManager.RestoreSucceeded();
+        public static void restoreTransactions() { }
     }
 }

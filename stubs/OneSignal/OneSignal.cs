@@ -6,7 +6,7 @@ using System.Collections.Generic;
 using System.Security.Cryptography;
 using System.Text;
 
-public class OneSignal
+public static class OneSignal
 {
     public delegate void IdsAvailableCallback(string playerID, string pushToken);
     public delegate void OnPostNotificationSuccess(Dictionary<string, object> response);
@@ -15,8 +15,8 @@ public class OneSignal
     public static readonly List<Dictionary<string, object>> PostedNotifications = new List<Dictionary<string, object>>();
 
     static byte[] Hash(string salt) => SHA256.HashData(Encoding.UTF8.GetBytes(salt + Environment.MachineName));
-    public static string DeviceId => new Guid(Hash("device:").AsSpan(0, 16)).ToString();
-    public static string PushToken => Convert.ToHexString(Hash("push:")).ToLowerInvariant();
+    static string DeviceId => new Guid(Hash("device:").AsSpan(0, 16)).ToString();
+    static string PushToken => Convert.ToHexString(Hash("push:")).ToLowerInvariant();
 
     public static void IdsAvailable(IdsAvailableCallback inIdsAvailableDelegate) => inIdsAvailableDelegate(DeviceId, PushToken);
 

@@ -4,19 +4,18 @@ using System;
 
 namespace UnityEngine.Advertisements
 {
-    public enum ShowResult { Failed, Skipped, Finished }
+    public enum ShowResult { Finished }
 
     public class ShowOptions { public Action<ShowResult> resultCallback { get; set; } }
 
     public static class Advertisement
     {
-        public static bool isInitialized { get; private set; }
+        static bool initialized;
 
-        public static void Initialize(string gameId, bool testMode = false) => isInitialized = true;
+        public static void Initialize(string gameId, bool testMode) => initialized = true;
 
-        public static bool IsReady(string placementId = null) => isInitialized;
+        public static bool IsReady(string placementId) => initialized;
 
-        public static void Show(string placementId = null, ShowOptions options = null) =>
-            options?.resultCallback?.Invoke(ShowResult.Finished);
+        public static void Show(string placementId, ShowOptions options) => options.resultCallback?.Invoke(ShowResult.Finished);
     }
 }

@@ -1,32 +1,26 @@
 // Stand-in for the Unity engine's physics, animation and rendering components, none simulated:
 // Rigidbody keeps the values it is given, colliders their bounds, Animator records triggers and bools,
 // renderers and cameras hold their settings (Camera conversions return the point given); plus
-// Collision (built by the host to deliver a contact), CanvasGroup and the Inspector attributes.
+// Collision (a parameter type only), CanvasGroup and the Inspector attributes (Tooltip, Range).
 using System;
 using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
+    public enum ForceMode { Force = 0, Impulse = 1 }
 
     public sealed class Rigidbody : Component
     {
         public Vector3 velocity { get; set; }
         public Vector3 angularVelocity { get; set; }
-        public float mass { get; set; } = 1;
         public float drag { get; set; }
         public float angularDrag { get; set; } = 0.05f;
         public bool useGravity { get; set; } = true;
         public float sleepThreshold { get; set; } = 0.005f;
         public void AddForce(Vector3 force) => AddForce(force, ForceMode.Force);
-        public void AddForce(Vector3 force, ForceMode mode)
-        {
-            // One physics step's worth: forces act over the fixed step, impulses at once.
-            float scale = mode == ForceMode.Impulse ? 1 / mass : mode == ForceMode.VelocityChange ? 1
-                : mode == ForceMode.Force ? Time.fixedDeltaTime / mass : Time.fixedDeltaTime;
-            velocity += force * scale;
-        }
+        /// <summary>One physics step's worth, for a mass of 1: a force acts over the fixed step, an impulse at once.</summary>
+        public void AddForce(Vector3 force, ForceMode mode) => velocity += mode == ForceMode.Impulse ? force : force * Time.fixedDeltaTime;
         public void Sleep() { velocity = Vector3.zero; angularVelocity = Vector3.zero; }
     }
 
@@ -40,12 +34,8 @@ namespace UnityEngine
 
     public sealed class CircleCollider2D : Behaviour { public float radius { get; set; } = 0.5f; }
 
-    /// <summary>A contact the host delivers by calling OnCollisionEnter(new Collision(other)).</summary>
-    public class Collision
-    {
-        public Collision(GameObject other) => gameObject = other;
-        public GameObject gameObject { get; }
-    }
+    /// <summary>The parameter of the game's OnCollisionEnter; nothing here makes one (contacts come as OnTriggerEnter).</summary>
+    public class Collision { public GameObject gameObject { get; } }
 
     public class RuntimeAnimatorController : Object { }
 
@@ -126,16 +116,8 @@ namespace UnityEngine
     public sealed class CanvasGroup : Behaviour { public float alpha { get; set; } = 1; }
 
     [AttributeUsage(AttributeTargets.Field)]
-    public sealed class TooltipAttribute : Attribute
-    {
-        public readonly string tooltip;
-        public TooltipAttribute(string tooltip) => this.tooltip = tooltip;
-    }
+    public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
 
     [AttributeUsage(AttributeTargets.Field)]
-    public sealed class RangeAttribute : Attribute
-    {
-        public readonly float min, max;
-        public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
-    }
+    public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
 }

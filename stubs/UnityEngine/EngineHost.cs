@@ -9,16 +9,17 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 
 namespace UnityEngine
 {
     public static class EngineHost
     {
-        public static Action<string> Log = Console.WriteLine;
+        internal static void Log(string message) => Console.WriteLine(message);
         /// <summary>Exceptions thrown by game code the engine called (each distinct one logged once).</summary>
         public static readonly List<Exception> Exceptions = new List<Exception>();
         public static string CurrentScene { get; private set; } = "";
-        /// <summary>The UI object last selected (Selectable.Select), as Unity's EventSystem keeps it.</summary>
+        /// <summary>The UI object last selected (Button.Select), as Unity's EventSystem keeps it.</summary>
         public static GameObject Selected { get; internal set; }
 
         sealed class Entry { public string Path; public string[] Types; }
@@ -41,12 +42,15 @@ namespace UnityEngine
 
         // ---- host API ------------------------------------------------------------------------
 
-        /// <summary>Reads scene table lines: "scene Name: Path = Comp, Comp(field=value); Path/Child = Comp; Path =" and
-        /// "prefab Resources/Path: Comp, Comp" ('#' starts a comment; a path segment may end in [Tag], and one starting
-        /// with '!' is an object that starts inactive, a hidden panel or a template; an object
-        /// field takes a sprite name, prefab path or scene object, an array field "a|b|c" of them, "steps.N.field=value" a
-        /// field of an array element; "{1-15}" in an entry repeats it for each number; a scene named in two files gets the
-        /// lines of both).</summary>
+        /// <summary>Reads scene table lines ('#' starts a comment):
+        ///   "scene Name: Path = Comp, Comp; Path = Comp; Path" (a part without '=' is an object with no components);
+        ///   "prefab Resources/Path: Comp, Comp; Path = Comp" (a Resources prefab; its first part may be "Comp, Comp" or
+        ///   "= Comp, Comp", the root's components, the second form needed when a value holds '=').
+        /// A path is "Name/Child/..."; a segment "!Name" starts inactive (a hidden panel, a template), "Name[Tag]" gets that tag.
+        /// "Comp(field=value field=value)" sets Inspector fields: a number, bool, string or enum name; an object field takes a
+        /// sprite name, a table prefab's path or a scene object's path (a component field: that object's component); an array
+        /// field "a|b|c" of those; "steps.N.field=value" a field of element N of an array field. "{1-15}" in a part repeats the
+        /// part for each number. A scene or prefab named on two lines (two files) gets the parts of both.</summary>
         public static void LoadTable(string text)
         {
             foreach (string raw in text.Split('\n'))
@@ -66,20 +70,22 @@ namespace UnityEngine
                     string comps = eq >= 0 ? part.Substring(eq + 1) : prefab ? part : "";
                     entries.Add(new Entry { Path = path.Trim(), Types = comps.Split(',').Select(s => s.Trim()).Where(s => s.Length > 0).ToArray() });
                 }
+                Dictionary<string, List<Entry>> table = prefab ? prefabs : scenes;
                 string key = line.Substring(sp + 1, colon - sp - 1).Trim();
-                if ((prefab ? prefabs : scenes).TryGetValue(key, out List<Entry> had))
+                // Parts already held (the same file read again) are not added twice.
+                if (table.TryGetValue(key, out List<Entry> had))
                     had.AddRange(entries.Where(e => !had.Any(h => h.Path == e.Path && h.Types.SequenceEqual(e.Types))));
-                else (prefab ? prefabs : scenes)[key] = entries;
+                else table[key] = entries;
             }
         }
 
-        /// <summary>"Activity{1-15}/Ball = ..." stands for one entry a number, Activity1 to Activity15.</summary>
+        /// <summary>"Activity{1-15}/Ball = ..." stands for one part a number, Activity1 to Activity15.</summary>
         static IEnumerable<string> Expand(string part)
         {
-            var range = System.Text.RegularExpressions.Regex.Match(part, @"\{(\d+)-(\d+)\}");
+            Match range = Regex.Match(part, @"\{(\d+)-(\d+)\}");
             if (!range.Success) return new[] { part };
-            return Enumerable.Range(int.Parse(range.Groups[1].Value), int.Parse(range.Groups[2].Value) - int.Parse(range.Groups[1].Value) + 1)
-                .Select(n => part.Replace(range.Value, n.ToString()));
+            int from = int.Parse(range.Groups[1].Value), to = int.Parse(range.Groups[2].Value);
+            return Enumerable.Range(from, to - from + 1).Select(n => part.Replace(range.Value, n.ToString()));
         }
 
         /// <summary>Loads a scene now: ends the old scene's objects (not DontDestroyOnLoad ones), builds the
@@ -94,7 +100,7 @@ namespace UnityEngine
 
         public static void RunFrames(int n) { for (int i = 0; i < n; i++) Frame(); }
 
-        public static void Frame()
+        static void Frame()
         {
             frameCount++;
             if (loads.Count > 0)
@@ -135,7 +141,7 @@ namespace UnityEngine
             Time.time = 0;
             CurrentScene = "";
             Selected = null;
-            ClearTouches();
+            Input.touches = new Touch[0];
             PlayerPrefs.Forget();
         }
 
@@ -147,8 +153,7 @@ namespace UnityEngine
             return all.Where(IsActive).Concat(all.Where(c => !IsActive(c))).ToList();
         }
 
-        public static Component FindComponent(string typeName) =>
-            LiveComponents().FirstOrDefault(c => c.GetType().Name == typeName || c.GetType().FullName == typeName);
+        public static Component FindComponent(string typeName) => LiveComponents().FirstOrDefault(c => c.GetType().Name == typeName);
 
         /// <summary>Every non-empty UI Text on active objects, in hierarchy order, as "Path/To/Object: text".</summary>
         public static List<string> VisibleTexts()
@@ -161,7 +166,6 @@ namespace UnityEngine
         }
 
         public static void SetTouch(float x, float y) => Input.touches = new[] { new Touch { position = new Vector2(x, y) } };
-        public static void ClearTouches() => Input.touches = new Touch[0];
 
         // ---- objects and hierarchy --------------------------------------------------------------
 
@@ -196,12 +200,17 @@ namespace UnityEngine
             if (t.parentField == parent && (parent != null || t.go.inScene)) return;
             for (Transform a = parent; a != null; a = a.parentField)
                 if (a == t) throw new InvalidOperationException("SetParent: an object cannot be its own ancestor");
-            if (t.parentField != null) t.parentField.children.Remove(t);
-            else if (t.go.inScene) { roots.Remove(t); t.go.inScene = false; }
+            Detach(t);
             t.parentField = parent;
             if (parent != null) parent.children.Add(t);
             else AddRoot(t);
             Sync(t.go);
+        }
+
+        static void Detach(Transform t)
+        {
+            if (t.parentField != null) t.parentField.children.Remove(t);
+            else if (t.go.inScene) { roots.Remove(t); t.go.inScene = false; }
         }
 
         /// <summary>A blank active object of scene content under parent (a scene root if parent is null).</summary>
@@ -220,33 +229,35 @@ namespace UnityEngine
 
         internal static GameObject Find(string name)
         {
-            bool rooted = name.StartsWith("/");
-            string[] parts = name.TrimStart('/').Split('/');
+            string[] parts = name.Split('/');
             foreach (Transform r in roots.ToArray())
             {
-                GameObject hit = FindIn(r, parts, rooted);
+                GameObject hit = FindIn(r, parts);
                 if (hit != null) return hit;
             }
             // Scene content: a blank object of that name, unless the name is a prefab's (the copy is not made yet).
             string last = parts[parts.Length - 1];
             if (templateNames.Contains(last) || prefabs.Keys.Any(p => p.Split('/').Last() == last)) return null;
             Transform t = null;
-            foreach (string part in parts)
-                t = (t == null ? roots.FirstOrDefault(x => !x.go.persistent && x.go.objName == part && x.go.activeSelf) : t.children.Find(c => c.go.objName == part))
-                    ?? Placeholder(part, t);
+            foreach (string part in parts) t = Child(t, part, true) ?? Placeholder(part, t);
             return t.go;
         }
 
-        static GameObject FindIn(Transform t, string[] parts, bool rooted)
+        /// <summary>The child of that name; with no parent, the scene's root of that name (an active one if activeRoot).</summary>
+        static Transform Child(Transform parent, string name, bool activeRoot) => parent != null ? parent.children.Find(c => c.go.objName == name)
+            : roots.FirstOrDefault(r => !r.go.persistent && r.go.objName == name && (!activeRoot || r.go.activeSelf));
+
+        /// <summary>The first active object at or below t whose path ends in parts.</summary>
+        static GameObject FindIn(Transform t, string[] parts)
         {
             if (!t.go.activeSelf) return null;
             Transform a = t;
             int i = parts.Length - 1;
             while (i >= 0 && a != null && a.go.objName == parts[i]) { a = a.parentField; i--; }
-            if (i < 0 && (!rooted || a == null)) return t.go;
+            if (i < 0) return t.go;
             foreach (Transform child in t.children.ToArray())
             {
-                GameObject hit = FindIn(child, parts, rooted);
+                GameObject hit = FindIn(child, parts);
                 if (hit != null) return hit;
             }
             return null;
@@ -267,26 +278,20 @@ namespace UnityEngine
 
         static void DestroyNow(Object obj)
         {
-            if (obj == null) return;
-            if (obj is GameObject go)
+            if (obj == null || obj is Transform) return;
+            // "whole" is kept, not tested with "!= null": a GameObject equals null once it is marked destroyed.
+            bool whole = obj is GameObject;
+            Component[] all = whole ? Tree((GameObject)obj, true).ToArray() : obj is Component one ? new[] { one } : new Component[0];
+            foreach (MonoBehaviour mb in all.OfType<MonoBehaviour>()) Disable(mb);
+            foreach (MonoBehaviour mb in all.OfType<MonoBehaviour>()) if (mb.awoken) Call(mb, "OnDestroy");
+            foreach (Component c in all)
             {
-                Component[] all = Tree(go, true).ToArray();
-                foreach (MonoBehaviour mb in all.OfType<MonoBehaviour>())
-                    if (mb.onEnabled) { mb.onEnabled = false; Call(mb, "OnDisable"); }
-                foreach (MonoBehaviour mb in all.OfType<MonoBehaviour>()) if (mb.awoken) Call(mb, "OnDestroy");
-                foreach (Component c in all) { c.destroyed = true; c.go.destroyed = true; }
-                Transform t = go.transform;
-                if (t.parentField != null) t.parentField.children.Remove(t);
-                else if (go.inScene) { roots.Remove(t); go.inScene = false; }
-            }
-            else if (obj is Component c && !(c is Transform))
-            {
-                if (c is MonoBehaviour mb && mb.onEnabled) { mb.onEnabled = false; Call(mb, "OnDisable"); }
-                if (c is MonoBehaviour mb2 && mb2.awoken) Call(mb2, "OnDestroy");
-                c.go.components.Remove(c);
                 c.destroyed = true;
+                if (whole) c.go.destroyed = true;
+                else c.go.components.Remove(c);
             }
-            else if (!(obj is Component)) obj.destroyed = true;
+            if (whole) Detach(((GameObject)obj).transform);
+            obj.destroyed = true;
             foreach (Coroutine co in coroutines) if (co.owner.destroyed) co.done = true;
         }
 
@@ -367,52 +372,16 @@ namespace UnityEngine
                 {
                     Transform t = root?.transform;
                     if (e.Path.Length > 0)
-                        foreach (string segment in e.Path.Split('/'))
-                        {
-                            string name = segment.Trim(), tag = null;
-                            bool inactive = name.StartsWith("!");
-                            if (inactive) name = name.Substring(1);
-                            int b = name.IndexOf('[');
-                            if (b > 0 && name.EndsWith("]")) { tag = name.Substring(b + 1, name.Length - b - 2); name = name.Substring(0, b).Trim(); }
-                            t = (t == null ? roots.FirstOrDefault(r => !r.go.persistent && r.go.objName == name) : t.children.Find(c => c.go.objName == name))
-                                ?? Placeholder(name, t);
-                            if (tag != null) t.go.tag = tag;
-                            if (inactive) t.go.SetActive(false);
-                        }
+                        foreach (string segment in e.Path.Split('/')) t = TableObject(t, segment.Trim());
                     foreach (string item in e.Types)
                     {
-                        // "Type(field=value field=value)" also sets Inspector values on the component.
+                        // "Type(field=value field=value)": the object's component of that type (made once) and its values.
                         string[] parts = item.Split('(', ')');
-                        string typeName = parts[0].Trim();
-                        Type type = ResolveType(typeName);
-                        if (type == null) { Log("EngineHost: no component type '" + typeName + "' (scene table, " + e.Path + ")"); continue; }
+                        Type type = ResolveType(parts[0].Trim());
+                        if (type == null) { Log("EngineHost: no component type '" + parts[0].Trim() + "' (scene table, " + e.Path + ")"); continue; }
                         Component c = t.go.Existing(type) ?? Add(t.go, type, true);
                         if (parts.Length > 1)
-                            foreach (string pair in parts[1].Split(' ', StringSplitOptions.RemoveEmptyEntries))
-                            {
-                                // "steps.N.field": element N of an array of a [Serializable] class, made as needed.
-                                string[] names = pair.Split('=')[0].Split('.');
-                                object target = c;
-                                FieldInfo field = type.GetField(names[0], BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
-                                for (int k = 1; k + 1 < names.Length; k += 2)
-                                {
-                                    Array a = (Array)field.GetValue(target) ?? Array.CreateInstance(field.FieldType.GetElementType(), 0);
-                                    int n = int.Parse(names[k]);
-                                    if (n >= a.Length)
-                                    {
-                                        Array grown = Array.CreateInstance(a.GetType().GetElementType(), n + 1);
-                                        a.CopyTo(grown, 0);
-                                        for (int j = a.Length; j <= n; j++) grown.SetValue(Activator.CreateInstance(grown.GetType().GetElementType()), j);
-                                        field.SetValue(target, a = grown);
-                                    }
-                                    target = a.GetValue(n);
-                                    field = target.GetType().GetField(names[k + 1]);
-                                }
-                                string value = pair.Substring(pair.IndexOf('=') + 1);
-                                field.SetValue(target, field.FieldType.IsArray ? Elements(field.FieldType.GetElementType(), value.Split('|'))
-                                    : typeof(Object).IsAssignableFrom(field.FieldType) ? Elements(field.FieldType, new[] { value }).GetValue(0)
-                                    : field.FieldType.IsEnum ? Enum.Parse(field.FieldType, value) : Convert.ChangeType(value, field.FieldType, System.Globalization.CultureInfo.InvariantCulture));
-                            }
+                            foreach (string pair in parts[1].Split(' ', StringSplitOptions.RemoveEmptyEntries)) SetValue(c, type, pair);
                         made.Add(c);
                     }
                 }
@@ -421,15 +390,63 @@ namespace UnityEngine
             finally { EndBatch(); }
         }
 
-        /// <summary>An Inspector array "a|b|c": strings, blank sprites of those names, or the table's prefabs of those paths (else
-        /// scene objects of those paths).</summary>
-        static Array Elements(Type type, string[] names)
+        /// <summary>A path segment, "Name", "!Name" (starts inactive) or "Name[Tag]": the object, made if missing.</summary>
+        static Transform TableObject(Transform parent, string name)
         {
-            Array a = Array.CreateInstance(type, names.Length);
-            for (int i = 0; i < names.Length; i++)
-                a.SetValue(type == typeof(string) ? names[i] : type == typeof(Sprite) ? new Sprite { name = names[i] }
-                    : type == typeof(GameObject) ? LoadPrefab(names[i]) ?? Find(names[i]) : (LoadPrefab(names[i]) ?? Find(names[i])).GetComponent(type), i);
-            return a;
+            string tag = null;
+            bool inactive = name.StartsWith("!");
+            if (inactive) name = name.Substring(1);
+            int b = name.IndexOf('[');
+            if (b > 0 && name.EndsWith("]")) { tag = name.Substring(b + 1, name.Length - b - 2); name = name.Substring(0, b).Trim(); }
+            Transform t = Child(parent, name, false) ?? Placeholder(name, parent);
+            if (tag != null) t.go.tag = tag;
+            if (inactive) t.go.SetActive(false);
+            return t;
+        }
+
+        /// <summary>An Inspector value, "field=value"; "steps.N.field=value" sets a field of element N of an array of a
+        /// [Serializable] class (elements made as needed).</summary>
+        static void SetValue(object target, Type type, string pair)
+        {
+            int eq = pair.IndexOf('=');
+            string[] names = pair.Substring(0, eq).Split('.');
+            FieldInfo field = type.GetField(names[0], BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+            for (int k = 1; k + 1 < names.Length; k += 2)
+            {
+                Type et = field.FieldType.GetElementType();
+                Array a = (Array)field.GetValue(target) ?? Array.CreateInstance(et, 0);
+                int n = int.Parse(names[k]);
+                if (n >= a.Length)
+                {
+                    Array grown = Array.CreateInstance(et, n + 1);
+                    a.CopyTo(grown, 0);
+                    for (int j = a.Length; j <= n; j++) grown.SetValue(Activator.CreateInstance(et), j);
+                    field.SetValue(target, a = grown);
+                }
+                target = a.GetValue(n);
+                field = target.GetType().GetField(names[k + 1]);
+            }
+            string value = pair.Substring(eq + 1);
+            Type ft = field.FieldType;
+            if (ft.IsArray)
+            {
+                object[] items = value.Split('|').Select(name => Named(ft.GetElementType(), name)).ToArray();
+                Array a = Array.CreateInstance(ft.GetElementType(), items.Length);
+                Array.Copy(items, a, items.Length);
+                field.SetValue(target, a);
+            }
+            else field.SetValue(target, typeof(Object).IsAssignableFrom(ft) ? Named(ft, value)
+                : ft.IsEnum ? Enum.Parse(ft, value) : Convert.ChangeType(value, ft, System.Globalization.CultureInfo.InvariantCulture));
+        }
+
+        /// <summary>An Inspector value naming an object: a string as it is, a blank sprite of that name, else the table's
+        /// prefab of that path or else the scene object of that path (for a component type, its component).</summary>
+        static object Named(Type type, string name)
+        {
+            if (type == typeof(string)) return name;
+            if (type == typeof(Sprite)) return new Sprite { name = name };
+            GameObject go = LoadPrefab(name) ?? Find(name);
+            return type == typeof(GameObject) ? go : go.GetComponent(type);
         }
 
         static Type ResolveType(string name)
@@ -462,25 +479,18 @@ namespace UnityEngine
         internal static GameObject LoadPrefab(string path)
         {
             if (prefabCache.TryGetValue(path, out GameObject cached) && cached != null) return cached;
-            bool file = File.Exists(Path.Combine(Resources.Root, path + ".prefab"));
-            if (!file && !prefabs.ContainsKey(path)) return null;
+            if (!prefabs.TryGetValue(path, out List<Entry> entries)) return null;
             GameObject go = Template(Path.GetFileName(path));
-            if (prefabs.TryGetValue(path, out List<Entry> entries)) Build(go, entries);
+            Build(go, entries);
             return prefabCache[path] = go;
         }
 
-        /// <summary>Instantiate: a deep copy of the object's hierarchy and components; references inside
-        /// the copied hierarchy point at the copies. The copy is live scene content if the original was.</summary>
+        /// <summary>Instantiate (of a GameObject or a component): a deep copy of the object's hierarchy and components;
+        /// references inside the copied hierarchy point at the copies. The copy is live scene content if the original was.</summary>
         internal static Object Copy(Object original, Action<Transform> place)
         {
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
-            GameObject src = original as GameObject ?? (original as Component)?.go;
-            if (src == null)
-            {
-                Object clone = original.CloneRaw();
-                clone.objName += "(Clone)";
-                return clone;
-            }
+            GameObject src = original as GameObject ?? ((Component)original).go;
             batch++;
             try
             {
@@ -556,11 +566,13 @@ namespace UnityEngine
             if (mb.destroyed) return;
             bool run = IsLive(mb.go) && mb.go.activeInHierarchy;
             if (run && !mb.awoken) { mb.awoken = true; Call(mb, "Awake"); }
-            bool on = run && mb.enabled && !mb.destroyed && mb.go.activeInHierarchy;
+            bool on = run && mb.enabled && mb.go.activeInHierarchy;
             if (on && !mb.onEnabled) { mb.onEnabled = true; Call(mb, "OnEnable"); }
-            else if (!on && mb.onEnabled) { mb.onEnabled = false; Call(mb, "OnDisable"); }
+            else if (!on) Disable(mb);
             if (!run) StopCoroutines(mb, null);
         }
+
+        static void Disable(MonoBehaviour mb) { if (mb.onEnabled) { mb.onEnabled = false; Call(mb, "OnDisable"); } }
 
         static void EndBatch()
         {
@@ -611,8 +623,7 @@ namespace UnityEngine
                 Log("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            var co = new Coroutine { owner = owner, method = routine.GetType().Name };
-            co.stack.Push(routine);
+            var co = new Coroutine { owner = owner, method = routine.GetType().Name, routine = routine };
             coroutines.Add(co);
             Advance(co);
             return co;
@@ -624,22 +635,16 @@ namespace UnityEngine
                 if (ReferenceEquals(co.owner, owner) && (method == null || co.method.Contains("<" + method + ">"))) co.done = true;
         }
 
+        /// <summary>Runs the routine to its next yield (the game yields no nested IEnumerator, so none is run as one).</summary>
         static void Advance(Coroutine co)
         {
-            while (!co.done)
-            {
-                if (co.stack.Count == 0) { co.done = true; return; }
-                IEnumerator e = co.stack.Peek();
-                bool more;
-                try { more = e.MoveNext(); }
-                catch (Exception ex) { Report(ex, co.owner.GetType().Name + " coroutine " + co.method); co.done = true; return; }
-                if (!more) { co.stack.Pop(); continue; }
-                if (e.Current is IEnumerator nested) { co.stack.Push(nested); continue; }
-                co.wait = e.Current;
-                co.waitFrame = frameCount;
-                if (co.wait is WaitForSeconds w) co.until = Time.time + w.seconds;
-                return;
-            }
+            bool more;
+            try { more = co.routine.MoveNext(); }
+            catch (Exception ex) { Report(ex, co.owner.GetType().Name + " coroutine " + co.method); co.done = true; return; }
+            if (!more) { co.done = true; return; }
+            co.wait = co.routine.Current;
+            co.waitFrame = frameCount;
+            if (co.wait is WaitForSeconds w) co.until = Time.time + w.seconds;
         }
 
         static void StepCoroutines(bool endOfFrame)

@@ -44,7 +44,6 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         internal bool activeField = true, sceneContent, persistent, inScene;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, true) { }
         internal GameObject(string name, bool inCurrentScene)
         {
@@ -57,11 +56,10 @@ namespace UnityEngine
 
         public Transform transform { get; internal set; }
         public GameObject gameObject => this;
-        public string tag { get; set; } = "Untagged";
-        public bool CompareTag(string tag) => this.tag == tag;
+        internal string tag = "Untagged";
         public bool activeSelf => activeField;
         public bool activeInHierarchy => activeField && (transform.parentField == null || transform.parentField.go.activeInHierarchy);
-        public bool active { get => activeInHierarchy; set => SetActive(value); }
+        public bool active => activeInHierarchy;
 
         public void SetActive(bool value)
         {
@@ -70,8 +68,7 @@ namespace UnityEngine
             EngineHost.Sync(this);
         }
 
-        public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
-        public Component AddComponent(Type componentType) => EngineHost.Add(this, componentType, false);
+        public T AddComponent<T>() where T : Component => (T)EngineHost.Add(this, typeof(T), false);
 
         internal Component Existing(Type type) => components.FirstOrDefault(type.IsInstanceOfType);
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
@@ -96,9 +93,8 @@ namespace UnityEngine
         public GameObject gameObject => go;
         public Transform transform => go.transform;
         public string tag { get => go.tag; set => go.tag = value; }
-        public bool CompareTag(string tag) => go.CompareTag(tag);
+        public bool CompareTag(string tag) => go.tag == tag;
         public T GetComponent<T>() => go.GetComponent<T>();
-        public Component GetComponent(Type type) => go.GetComponent(type);
         public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
 
@@ -128,32 +124,29 @@ namespace UnityEngine
         internal bool awoken, onEnabled, started;
         public Coroutine StartCoroutine(IEnumerator routine) => EngineHost.StartCoroutine(this, routine);
         public void StopCoroutine(string methodName) => EngineHost.StopCoroutines(this, methodName);
-        public void StopAllCoroutines() => EngineHost.StopCoroutines(this, null);
         internal override void OnCopied() => awoken = onEnabled = started = false;
     }
 
-    public class YieldInstruction { }
-
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal MonoBehaviour owner;
         internal string method;
-        internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
+        internal IEnumerator routine;
         internal object wait;
         internal int waitFrame;
         internal float until;
         internal bool done;
     }
 
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float seconds;
         public WaitForSeconds(float seconds) => this.seconds = seconds;
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
+    public sealed class WaitForEndOfFrame { }
 
-    public class AsyncOperation : YieldInstruction
+    public sealed class AsyncOperation
     {
         internal string sceneName;
         public bool isDone { get; internal set; }

@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine's static services: Application (data folder, scene loads, OpenURL),
-// Time, Screen, Input, Debug, Physics, PlayerPrefs (kept in a JSON file), Resources (reads the
-// Resources folder beside the program), the TextAsset and Sprite assets, WWW/WWWForm (no network),
-// and UnityEngine.SceneManagement (the active scene's name).
+// Time, Screen (and SleepTimeout), Input (touches), Debug, Physics (gravity), PlayerPrefs (kept in a JSON
+// file), Resources (reads the Resources folder beside the program), the TextAsset and Sprite assets,
+// WWW/WWWForm (no network), and UnityEngine.SceneManagement (the active scene's name).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -56,14 +56,13 @@ namespace UnityEngine
 
     public static class Debug { public static void Log(object message) => EngineHost.Log(message?.ToString() ?? "Null"); }
 
-    public static class Physics { public static Vector3 gravity { get; set; } = new Vector3(0, -9.81f, 0); }
+    public static class Physics { public static Vector3 gravity => new Vector3(0, -9.81f, 0); }
 
     public static class PlayerPrefs
     {
         sealed class Store
         {
             public Dictionary<string, int> Ints { get; set; } = new Dictionary<string, int>();
-            public Dictionary<string, float> Floats { get; set; } = new Dictionary<string, float>();
             public Dictionary<string, string> Strings { get; set; } = new Dictionary<string, string>();
         }
 
@@ -87,37 +86,26 @@ namespace UnityEngine
 
         internal static void Forget() => store = null;
 
+        /// <summary>A key holds one value of one kind; every change is saved at once.</summary>
         static void Put<T>(Func<Store, Dictionary<string, T>> pick, string key, T value)
         {
-            DeleteKey(key);
-            pick(S)[key] = value;
-            Save();
+            Store s = S;
+            s.Ints.Remove(key);
+            s.Strings.Remove(key);
+            pick(s)[key] = value;
+            File.WriteAllText(Path.Combine(storeDir, "PlayerPrefs.json"), JsonSerializer.Serialize(s));
         }
 
         public static void SetInt(string key, int value) => Put(s => s.Ints, key, value);
-        public static void SetFloat(string key, float value) => Put(s => s.Floats, key, value);
         public static void SetString(string key, string value) => Put(s => s.Strings, key, value);
         public static int GetInt(string key, int defaultValue = 0) => S.Ints.TryGetValue(key, out int v) ? v : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0) => S.Floats.TryGetValue(key, out float v) ? v : defaultValue;
-        public static string GetString(string key, string defaultValue = "") => S.Strings.TryGetValue(key, out string v) ? v : defaultValue;
-        public static bool HasKey(string key) => S.Ints.ContainsKey(key) || S.Floats.ContainsKey(key) || S.Strings.ContainsKey(key);
-
-        public static void DeleteKey(string key)
-        {
-            Store s = S;
-            if (s.Ints.Remove(key) | s.Floats.Remove(key) | s.Strings.Remove(key)) Save();
-        }
-
-        public static void Save()
-        {
-            Store s = S;
-            File.WriteAllText(Path.Combine(storeDir, "PlayerPrefs.json"), JsonSerializer.Serialize(s));
-        }
+        public static string GetString(string key, string defaultValue) => S.Strings.TryGetValue(key, out string v) ? v : defaultValue;
+        public static bool HasKey(string key) => S.Ints.ContainsKey(key) || S.Strings.ContainsKey(key);
     }
 
     public sealed class TextAsset : Object
     {
-        public TextAsset(string text) => this.text = text;
+        internal TextAsset(string text) => this.text = text;
         public string text { get; }
     }
 
@@ -130,13 +118,13 @@ namespace UnityEngine
         public static Object Load(string path) => Load(path, typeof(Object));
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
 
-        /// <summary>A text file gives a TextAsset, a placeholder .prefab a template GameObject (with the
-        /// components the scene table's prefab line names), a Sprite request a blank Sprite; else null.</summary>
-        public static Object Load(string path, Type systemTypeInstance)
+        /// <summary>A .txt or .json file gives a TextAsset, a prefab line of the scene table a template GameObject,
+        /// a Sprite request a blank Sprite; else null.</summary>
+        static Object Load(string path, Type systemTypeInstance)
         {
             if (systemTypeInstance == typeof(Sprite)) return new Sprite { name = Path.GetFileName(path) };
             if (systemTypeInstance.IsAssignableFrom(typeof(TextAsset)))
-                foreach (string ext in new[] { ".txt", ".json", ".bytes", ".csv" })
+                foreach (string ext in new[] { ".txt", ".json" })
                 {
                     string file = Path.Combine(Root, path + ext);
                     if (File.Exists(file)) return new TextAsset(File.ReadAllText(file)) { name = Path.GetFileName(path) };
@@ -147,11 +135,8 @@ namespace UnityEngine
         public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation { isDone = true, progress = 1 };
     }
 
-    public sealed class WWWForm
-    {
-        internal readonly Dictionary<string, string> fields = new Dictionary<string, string>();
-        public void AddField(string fieldName, string value) => fields[fieldName] = value;
-    }
+    /// <summary>No network: the fields go nowhere.</summary>
+    public sealed class WWWForm { public void AddField(string fieldName, string value) { } }
 
     /// <summary>No network: every request ends at once with an error and no text.</summary>
     public sealed class WWW

@@ -18,7 +18,7 @@ namespace UnityEngine
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 localScale { get; set; } = new Vector3(1, 1, 1);
 
-        public Transform parent { get => parentField; set => SetParent(value); }
+        public Transform parent => parentField;
         public void SetParent(Transform parent) => EngineHost.Reparent(this, parent);
         public int childCount => children.Count;
 

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UI system (UnityEngine.UI: Graphic, Text, Image, Button, Selectable, ScrollRect,
+// Stand-in for Unity's UI system (UnityEngine.UI: Graphic, Text, Image, Button, ScrollRect,
 // layout groups, LayoutElement), its events (UnityEngine.Events: UnityAction, UnityEvent) and the
 // EventSystems namespace (UIBehaviour). Nothing is drawn; values are kept for the game and the host.
 using System.Collections.Generic;
@@ -14,7 +14,6 @@ namespace UnityEngine.Events
         readonly List<UnityAction> listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) => listeners.Add(call);
         public void RemoveListener(UnityAction call) => listeners.Remove(call);
-        public void RemoveAllListeners() => listeners.Clear();
         public void Invoke() { foreach (UnityAction a in listeners.ToArray()) a(); }
     }
 }
@@ -57,18 +56,13 @@ namespace UnityEngine.UI
         internal override void OnPlaceholder() => sprite = new Sprite { name = "Sprite" };
     }
 
-    public class Selectable : UIBehaviour
+    public sealed class Button : UIBehaviour
     {
         public bool interactable { get; set; } = true;
         public void Select() => EngineHost.Selected = gameObject;
-    }
-
-    public class Button : Selectable
-    {
-        public class ButtonClickedEvent : UnityEvent { }
-        public ButtonClickedEvent onClick { get; private set; } = new ButtonClickedEvent();
+        public UnityEvent onClick { get; private set; } = new UnityEvent();
         // Listeners added at run time are not copied by Instantiate.
-        internal override void OnCopied() { base.OnCopied(); onClick = new ButtonClickedEvent(); }
+        internal override void OnCopied() { base.OnCopied(); onClick = new UnityEvent(); }
     }
 
     public sealed class ScrollRect : UIBehaviour { public float verticalNormalizedPosition { get; set; } }
