@@ -219,6 +219,8 @@ public class GameData : BaseGameData {
 		}
 		
 		player = Player.loadPlayer(playerId);
+		// Match data belongs to the career it was made for.
+		myMatchData = null;
 
         loadPlayerMatchVariables(playerId);
 	}

@@ -31,7 +31,13 @@ public class CareerTests : GameTest {
 
 	[Fact]
 	public void NewCareerRunsTheTutorialDrillsToWelcomeScreenAndHome() {
+		// A first career played to Home and retired: the new career holds none of its match data.
+		NewCareer("Sam");
 		StartGame();
+		Tap("Canvas/CareerButton1:CareerButtonController.onClick");
+		LoadScene("Careers");
+		Tap("Canvas/SuspendButton1:CareerButtonController.onSuspendClick");
+		Tap("DialogManager.secondButtonClicked");
 		Tap("type playerCountryText England");
 		// Without a name no career is made.
 		Tap("UserInfoManager.onConfirmClick");
