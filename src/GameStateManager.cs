@@ -36,8 +36,18 @@ public class GameStateManager : MonoBehaviour {
 		return saved;
 	}
 
+	/// <summary>
+	/// Writes the saved game, and the loaded player's last match settings to the preferences that
+	/// GameData.loadPlayerMatchVariables reads.
+	/// </summary>
 	public void saveGameState() {
 		File.WriteAllText(getSaveFilePath(), JsonConvert.SerializeObject(gameData, Formatting.Indented));
+		if (gameData.Player != null) {
+			int playerId = gameData.Player.PlayerId;
+			PlayerPrefs.SetInt(Constants.Simulation.MatchVariables.LAST_SELECTED_WORK_RATE + playerId, (int)gameData.lastSelectedWorkRate);
+			PlayerPrefs.SetInt(Constants.Simulation.MatchVariables.LAST_SELECTED_PLAYING_POSITION + playerId, (int)gameData.lastSelectedPlayingPosition);
+			PlayerPrefs.SetInt(Constants.Simulation.MatchVariables.LAST_SELECTED_GAME_SPEED + playerId, (int)gameData.lastSelectedGameSpeed);
+		}
 	}
 
 	public GameData getGameData() {

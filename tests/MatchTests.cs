@@ -107,6 +107,12 @@ public class MatchTests : GameTest {
 		Assert.True(Data.isBribeAccepted);
 		Assert.Equal(fee * 10, Data.bribeAmount);
 		Assert.False(Active("RandomActivityManager"));
+
+		// The work rate chosen last outlives a restart and the career's load.
+		Tap("StartMatchManager.onChangeWorkRateClick");
+		StartGame();
+		Tap("Canvas/CareerButton1:CareerButtonController.onClick");
+		Assert.Equal(MyMatchData.WorkRate.HARD, Data.lastSelectedWorkRate);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
