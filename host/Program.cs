@@ -10,7 +10,7 @@
 //   touch X Y                                puts a finger at screen point X,Y (for the drag handlers that follow)
 //   frames N                                 runs N frames
 //   show                                     prints the scene's name, its visible texts and the selected UI object
-// An empty line or the end of input ends it; a command that fails prints "error: " and why.
+// An empty line or the end of input ends it, as the application quitting; a command that fails prints "error: " and why.
 using System;
 using System.IO;
 using System.Linq;
@@ -35,6 +35,7 @@ public static class Program {
 				Console.WriteLine("error: " + (e.InnerException ?? e).Message);
 			}
 		}
+		EngineHost.Quit();
 	}
 
 	/// <summary>

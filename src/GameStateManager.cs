@@ -50,6 +50,19 @@ public class GameStateManager : MonoBehaviour {
 		}
 	}
 
+	/// <summary>
+	/// The engine's messages when the application goes to the background or quits: the game is saved.
+	/// </summary>
+	void OnApplicationPause(bool paused) {
+		if (paused) {
+			saveGameState();
+		}
+	}
+
+	void OnApplicationQuit() {
+		saveGameState();
+	}
+
 	public GameData getGameData() {
 		return gameData;
 	}

@@ -245,9 +245,14 @@ public class HomeTests : GameTest {
 		// An accepted bribe is found out by the manager: manager, team and fans lose 40 each (not below 0), once.
 		before = FirstThreeRelationships();
 		Data.isBribeAccepted = true;
+		GameStateManager.instance.saveGameState();
 		RandomActivityManager.managerBribeCheck();
 		RandomActivityManager.managerBribeCheck();
 		Assert.Equal(before.Select(v => Math.Max(0, v - 40)), FirstThreeRelationships());
+		Assert.False(Data.isBribeAccepted);
+		// The program ends and starts again: the cleared flag was saved as it quit.
+		EngineHost.Quit();
+		StartGame();
 		Assert.False(Data.isBribeAccepted);
 		Assert.Empty(EngineHost.Exceptions);
 	}

@@ -100,6 +100,9 @@ namespace UnityEngine
 
         public static void RunFrames(int n) { for (int i = 0; i < n; i++) Frame(); }
 
+        /// <summary>The application quits: live behaviours get OnApplicationQuit, as Unity sends it.</summary>
+        public static void Quit() => Each("OnApplicationQuit");
+
         static void Frame()
         {
             frameCount++;
