@@ -115,7 +115,7 @@ public class SkillTests : GameTest {
 	[Fact]
 	public void ThirdMissAboveLevelOneEndsTheDrillWithNothingGained() {
 		NewCareer();
-		Query("UPDATE Player_Skill_Activity SET stars_achieved = 0 WHERE player_id = @p0 AND skill_activity_id = 2", Data.Player.PlayerId);
+		Query("UPDATE Player_Skill_Activity SET stars_achieved = 0 WHERE player_id = @p0 AND skill_activity_id IN (2, 47)", Data.Player.PlayerId);
 		Tap("GCSceneManager.switchScene SkillTraining");
 		Tap("Power2:LevelCellController.onClick");
 
@@ -128,6 +128,19 @@ public class SkillTests : GameTest {
 		Assert.Equal(0, Stars(2));
 		Assert.Equal(-1, Stars(3));
 		Assert.Equal(0, PowerValue());
+
+		// In Defending a miss is the ball's contact with the bound; the teammate stands apart.
+		Tap("GCSceneManager.switchScene SkillTraining4");
+		Tap("Defending2:LevelCellController.onClick");
+		string bound = "Activities/Defending/Activity2/Ball:BallManager.OnTriggerEnter Activities/Defending/Activity2/Bound";
+		Tap(bound);
+		Tap(bound);
+		Assert.Equal("SkillActivity", EngineHost.CurrentScene);
+		Tap(bound);
+
+		Assert.Equal("SkillTraining4", EngineHost.CurrentScene);
+		Assert.Equal(0, Stars(47));
+		Assert.Equal(0, Data.Player.PlayerSkills[4].SkillValue);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 

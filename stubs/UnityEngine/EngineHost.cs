@@ -50,7 +50,8 @@ namespace UnityEngine
         /// "Comp(field=value field=value)" sets Inspector fields: a number, bool, string or enum name; an object field takes a
         /// sprite name, a table prefab's path or a scene object's path (a component field: that object's component); an array
         /// field "a|b|c" of those; "steps.N.field=value" a field of element N of an array field. "{1-15}" in a part repeats the
-        /// part for each number. A scene or prefab named on two lines (two files) gets the parts of both.</summary>
+        /// part for each number. A scene or prefab named on two lines (two files) gets the parts of both.
+        /// "Transform(position=x|y|z)" sets the object's place.</summary>
         public static void LoadTable(string text)
         {
             foreach (string raw in text.Split('\n'))
@@ -414,6 +415,13 @@ namespace UnityEngine
             int eq = pair.IndexOf('=');
             string[] names = pair.Substring(0, eq).Split('.');
             FieldInfo field = type.GetField(names[0], BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+            // An object's place, "Transform(position=x|y|z)", is a property of its Transform.
+            if (field == null && type.GetProperty(names[0]) is PropertyInfo place && place.PropertyType == typeof(Vector3))
+            {
+                float[] xyz = pair.Substring(eq + 1).Split('|').Select(n => float.Parse(n, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+                place.SetValue(target, new Vector3(xyz[0], xyz[1], xyz[2]));
+                return;
+            }
             for (int k = 1; k + 1 < names.Length; k += 2)
             {
                 Type et = field.FieldType.GetElementType();
