@@ -1015,6 +1015,15 @@ public class HomeSceneController : MonoBehaviour
     {
         ClubContractOffersManager.offerNewContracts();
     }
+
+    /// <summary>
+    /// The renew button (true) lists the own club's offer, the offers button (false) the other clubs'.
+    /// </summary>
+    public void openContractOffers(bool isRenewRequest)
+    {
+        GameStateManager.instance.getGameData().isRenewRequest = isRenewRequest;
+        GCSceneManager.switchSceneStatic("ContractOffers");
+    }
     #region tutorial
 
     public void tutorialFirstLaunchFinishedDelegate()

@@ -379,6 +379,10 @@ public class MyMatchSimulator : MonoBehaviour {
 		// One league round is one game week; a cup match is played in the week of its league round.
 		if (md.isLeagueMatch) {
 			player.GameTime.Week++;
+			// The season's last league match: the clubs make their offers from it, before the next season is made.
+			if (LeagueMatch.getMyNextLeagueMatch(md.league) == null) {
+				ClubContractOffersManager.offerNewContracts();
+			}
 		}
 		player.savePlayer();
 

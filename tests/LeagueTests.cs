@@ -116,12 +116,20 @@ public class LeagueTests : GameTest {
 	[Fact]
 	public void SeasonEndMakesNextYearLeagueThenStats() {
 		NewCareer();
-		PlayRounds(0, 38);
-		Data.MyMatchData = new MyMatchData(LeagueMatch.getMyLeagueMatchesFromDB(League.loadCurrentLeague(PlayerId)).Last());
+		PlayRounds(0, 37);
+		// The season's last league match, simulated: the clubs make their offers, the own club's among them.
+		Data.MyMatchData = new MyMatchData(LeagueMatch.getMyNextLeagueMatch(League.loadCurrentLeague(PlayerId)));
+		Data.MyMatchData.simulateMatch = true;
+		LoadScene("MatchSimulate");
+		EngineHost.RunFrames(5000);
+		Assert.Single(ClubContract.getOfferedContractMyTeam(PlayerId, MyTeamId));
+		int offers = ClubContract.getAllOfferedContractsCount(PlayerId);
 		int matches = Int("SELECT count(*) FROM Player_Match_Stats WHERE player_id = @p0", PlayerId);
 		int oldCup = Cup.loadCurrentCup(PlayerId).CupId;
 		LoadScene("LeagueTable");
-		Assert.Contains("Season over", Texts("newsItemHeading"));
+		// The season's end and the offers are in the news (one headline dialog, the cup news drawn last).
+		foreach (string news in new[] { "league_complete", "transfer_offer" })
+			Assert.Equal(Data.Player.GameTime.getTimeInWeeks(), Int("SELECT PNI.last_displayed_time_in_weeks FROM Player_News_Item PNI JOIN News_Item NI ON NI.news_item_id = PNI.news_item_id WHERE news_item_title = @p0 AND player_id = @p1", news, PlayerId));
 
 		Tap("LeagueTable.onStartNewLeagueClick");
 		Assert.Equal("Stats", EngineHost.CurrentScene);
@@ -131,6 +139,26 @@ public class LeagueTests : GameTest {
 		Assert.Equal(1, Int("SELECT count(*) FROM League WHERE player_id = @p0 AND is_current_league = 1", PlayerId));
 		Assert.NotEqual(oldCup, Cup.loadCurrentCup(PlayerId).CupId);
 		Assert.Equal(new[] { matches.ToString() }, Texts("MatchText"));
+		// The new season's Home shows the offers on its badge.
+		LoadScene("Home");
+		Assert.Equal(offers.ToString(), GameObject.Find("contractCountImage/CounterText").GetComponent<Text>().text);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void RenewalListsTheOwnClubsOfferAndShowsTheContractRenewed() {
+		NewCareer();
+		ClubContractOffersManager.offerNewContracts();
+		ClubContract offer = ClubContract.getOfferedContractMyTeam(PlayerId, MyTeamId).Single();
+		LoadScene("Home");
+		Tap("HomeSceneController.openContractOffers true");
+		Assert.Equal("1/1", Texts("countText").Single());
+		Tap("ClubContractOffersManager.acceptContract");
+
+		Assert.Equal(offer.ContractId, ClubContract.getCurrentContract(PlayerId).ContractId);
+		Assert.Equal(new[] { "CONTRACT RENEWED", offer.Team.TeamName, offer.Duration + " Yrs", offer.MatchFee.ToString(), offer.WinBonus.ToString() },
+			new[] { "headingText", "clubName", "contractLength", "wage", "winBonus" }.Select(t => Texts(t).Single()));
+		Assert.False(Data.renewedContract || Data.acceptedContract);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
@@ -164,12 +192,13 @@ public class LeagueTests : GameTest {
 		int coins = Data.Player.SilverCoins;
 		LoadScene("Home");
 		Tap("HomeSceneController.offerContracts");
-		Tap("GCSceneManager.switchScene ContractOffers");
+		Tap("HomeSceneController.openContractOffers false");
 		Assert.Equal("1/" + ClubContract.getAllOfferedContractsExceptMyTeam(PlayerId, MyTeamId).Count, Texts("countText").Single());
 
 		ClubContract offer = ClubContract.getAllOfferedContractsExceptMyTeam(PlayerId, MyTeamId)[0];
 		Tap("ClubContractOffersManager.acceptContract");
 		Assert.Equal("Contract", EngineHost.CurrentScene);
+		Assert.Equal(new[] { "CONTRACT UPGRADED", offer.Team.TeamName }, new[] { Texts("headingText").Single(), Texts("clubName").Single() });
 		Assert.Equal(offer.Team.TeamId, MyTeamId);
 		Assert.Equal(Constants.Contract.ContractStatus.CURRENT, Status(offer.ContractId));
 		Assert.Equal(Constants.Contract.ContractStatus.PREVIOUS, Status(oldContract));
