@@ -17,11 +17,27 @@ public class HomeTests : GameTest {
 
 	static bool Open(string name) => EngineHost.LiveComponents().Any(c => c.gameObject.name == name && c.gameObject.activeInHierarchy);
 
+	/// <summary>A running tutorial played as a player would: each step of the scene table shows its text (as `show`
+	/// prints it) with the object it points at raised onto the tutorial, and the Next button moves on; the last ends it.</summary>
+	void PlayTutorial(string path) {
+		var tutorial = GameObject.Find(path).GetComponent<TutorialController>();
+		Assert.NotEmpty(tutorial.tutorialSequence);
+		foreach (TutorialStep step in tutorial.tutorialSequence) {
+			Assert.Contains(": " + step.message, Texts);
+			Assert.Same(tutorial.transform, step.gameObjectInQuestion.transform.parent);
+			Tap(path + ":TutorialController.skipStep");
+		}
+		Assert.True(tutorial.isCompleted());
+		Assert.False(tutorial.gameObject.activeSelf);
+	}
+
 	/// <summary>A new career whose first two Home visits have run the two launch tutorials.</summary>
 	void CareerPastTutorials() {
 		NewCareer();
 		LoadScene("Home");
+		PlayTutorial("HomeContainerPanel/tutorialFirstLaunch");
 		LoadScene("Home");
+		PlayTutorial("HomeContainerPanel/tutorialAfterFirstLaunch");
 		// No achievement news waiting (its random draw would take a visit's pop-up).
 		AchievementsManager.instance.IsAchievementUnlocked = false;
 	}
@@ -81,33 +97,19 @@ public class HomeTests : GameTest {
 	[Fact]
 	public void TutorialRunsItsStepsAndIsMarkedComplete() {
 		NewCareer();
-		EngineHost.LoadScene("Home");
-		var tutorial = GameObject.Find("HomeContainerPanel/tutorialFirstLaunch").GetComponent<TutorialController>();
-		GameObject play = GameObject.Find("HomeContainerPanel/playButton");
-		tutorial.tutorialSequence = new[] {
-			new TutorialStep { messageTarget = MessageTarget.kAvatar, message = "Welcome to your career", timeToLive = 1 },
-			new TutorialStep { messageTarget = MessageTarget.kBubble, message = "Play your first match", timeToLive = 1, gameObjectInQuestion = play },
-		};
-		EngineHost.RunFrames(20);
-		Assert.Equal("Welcome to your career", tutorial.avatarMessage.text);
-		Assert.False(tutorial.isCompleted());
-		EngineHost.RunFrames(15);
-		Assert.Equal("Play your first match", tutorial.messageBubbleTop.text);
-		Assert.Same(tutorial.transform, play.transform.parent);
-		EngineHost.RunFrames(25);
-		Assert.True(tutorial.isCompleted());
-		Assert.False(tutorial.gameObject.activeSelf);
+		LoadScene("Home");
+		PlayTutorial("HomeContainerPanel/tutorialFirstLaunch");
 		// The finished tutorial points at the play button: back in its place, then raised over the navigation panel.
 		Assert.True(GameObject.Find("HomeContainerPanel/matchNavigationPanel").activeSelf);
-		Assert.Equal("Canvas", play.transform.parent.name);
+		Assert.Equal("Canvas", ((HomeSceneController)EngineHost.FindComponent("HomeSceneController")).playButton.transform.parent.name);
 
-		// The next visit runs the after-first-launch tutorial (no steps set): it ends at once, marked complete.
+		// The next visit runs the after-first-launch tutorial.
 		LoadScene("Home");
-		Assert.Equal(1, PlayerPrefs.GetInt("NorvoRo:Tutorial:HomeAfterFirstLaunch" + Pid));
+		PlayTutorial("HomeContainerPanel/tutorialAfterFirstLaunch");
 		// From week 2 the button panel shows: its own after-launch tutorial, then the training button raised.
 		AdvanceWeeks(1);
 		LoadScene("Home");
-		Assert.Equal(1, PlayerPrefs.GetInt("NorvoRo:Tutorial:ButtonPanelAfterFirstLaunch" + Pid));
+		PlayTutorial("ButtonPanel/tutorialAfterFirstLaunch");
 		LoadScene("Home");
 		Assert.Equal("Canvas", ((ButtonPanelHandler)EngineHost.FindComponent("ButtonPanelHandler")).skillPanel.transform.parent.name);
 		Assert.Empty(EngineHost.Exceptions);
@@ -306,7 +308,7 @@ public class HomeTests : GameTest {
 
 		// A training nudge: the dribbling tutorial runs, then the dribbling button is raised over the navigation panel.
 		Tap("HomeSceneController.checkMatchRatingForSkills dribbling");
-		Assert.Equal(1, PlayerPrefs.GetInt("NorvoRo:Tutorial:DRIBBLING"));
+		PlayTutorial("HomeContainerPanel/DribblingTutorial");
 		Assert.Equal("Canvas", ((HomeSceneController)EngineHost.FindComponent("HomeSceneController")).dribblingButton.transform.parent.name);
 		Assert.Empty(EngineHost.Exceptions);
 	}

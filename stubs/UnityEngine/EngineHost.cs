@@ -49,8 +49,9 @@ namespace UnityEngine
         /// A path is "Name/Child/..."; a segment "!Name" starts inactive (a hidden panel, a template), "Name[Tag]" gets that tag.
         /// "Comp(field=value field=value)" sets Inspector fields: a number, bool, string or enum name; an object field takes a
         /// sprite name, a table prefab's path or a scene object's path (a component field: that object's component); an array
-        /// field "a|b|c" of those; "steps.N.field=value" a field of element N of an array field. "{1-15}" in a part repeats the
-        /// part for each number. A scene or prefab named on two lines (two files) gets the parts of both.
+        /// field "a|b|c" of those; "steps.N.field=value" a field of element N of an array field; a value in double quotes may
+        /// hold spaces (no ';' ',' '(' ')' '#'). "{1-15}" in a part repeats the part for each number. A scene or prefab named
+        /// on two lines (two files) gets the parts of both.
         /// "Transform(position=x|y|z)" sets the object's place.</summary>
         public static void LoadTable(string text)
         {
@@ -385,7 +386,7 @@ namespace UnityEngine
                         if (type == null) { Log("EngineHost: no component type '" + parts[0].Trim() + "' (scene table, " + e.Path + ")"); continue; }
                         Component c = t.go.Existing(type) ?? Add(t.go, type, true);
                         if (parts.Length > 1)
-                            foreach (string pair in parts[1].Split(' ', StringSplitOptions.RemoveEmptyEntries)) SetValue(c, type, pair);
+                            foreach (Match pair in Regex.Matches(parts[1], "[^ \"]+(\"[^\"]*\")?")) SetValue(c, type, pair.Value);
                         made.Add(c);
                     }
                 }
@@ -437,7 +438,7 @@ namespace UnityEngine
                 target = a.GetValue(n);
                 field = target.GetType().GetField(names[k + 1]);
             }
-            string value = pair.Substring(eq + 1);
+            string value = pair.Substring(eq + 1).Trim('"');
             Type ft = field.FieldType;
             if (ft.IsArray)
             {
