@@ -821,7 +821,7 @@ public class HomeSceneController : MonoBehaviour
     private bool loadRelationshipActivity()
     {
         bool isActivityAvaliable = false;
-        isActivityAvaliable = showRelationshipActivity();
+        isActivityAvaliable = showDilemmaActivities() || showRelationshipActivity();
         return isActivityAvaliable;
     }
 

@@ -56,6 +56,18 @@ public class HomeTests : GameTest {
 		LoadScene("Home");
 	}
 
+	/// <summary>Home visits after matches, five weeks on, until the visit's relationship slot fills the text at path.</summary>
+	string VisitUntilShown(string path) {
+		AdvanceWeeks(5);
+		for (int visit = 0; visit < 100; visit++) {
+			HomeAfterMatch();
+			string text = GameObject.Find(path).GetComponent<Text>().text;
+			if (!string.IsNullOrEmpty(text))
+				return text;
+		}
+		throw new Exception(path + " never shown");
+	}
+
 	int[] FirstThreeRelationships() => Enumerable.Range(1, 3).Select(Relationship).ToArray();
 
 	void AdvanceWeeks(int weeks) {
@@ -200,10 +212,10 @@ public class HomeTests : GameTest {
 	public void AcceptingARelationshipActivityCostsEnergyAndAddsItsPoints() {
 		CareerPastTutorials();
 		Query("INSERT INTO Player_Match_Stats (player_id, match_id, match_rating) SELECT @p0, match_id, 6 FROM Match LIMIT 4", Pid);
+		// With 4 to 9 matches played, the visit's relationship slot offers a single activity.
+		string title = VisitUntilShown("relationshipActivityActivityPanel/TitleText");
 		int energy = Data.Player.Energy;
 		int[] before = FirstThreeRelationships();
-		Tap("HomeSceneController.showRelationshipActivity");
-		string title = GameObject.Find("relationshipActivityActivityPanel/TitleText").GetComponent<Text>().text;
 		var activity = Query("SELECT relationship_id r, points p, coins_spent c FROM Relationship_Activities WHERE name = @p0", title).Rows[0];
 		Assert.Contains("It will cost you " + (int)activity["c"] * 2 + "% of your energy", Texts);
 
@@ -238,9 +250,9 @@ public class HomeTests : GameTest {
 		Assert.Equal(5, FirstThreeRelationships().Sum() - after.Sum());
 
 		// A dilemma: the chosen side gains the points, the other loses twice as many.
-		LoadScene("Home");
+		// With 10 matches played, the visit's relationship slot offers a dilemma instead.
+		VisitUntilShown("relationshipActivityPanel1/DescriptionText");
 		before = FirstThreeRelationships();
-		Tap("HomeSceneController.showDilemmaActivities");
 		Tap("HomeSceneController.onDilemmaActivitySelect 1");
 		Assert.Equal(-5, FirstThreeRelationships().Sum() - before.Sum());
 
