@@ -142,7 +142,7 @@ public class LeagueMatch
 
 	public static List<MatchDay> getAllLeagueMatchDaysFromDB(League league)
 	{
-		string query = string.Format("SELECT * FROM League_Match where league_id = {0};", league.LeagueId);
+		string query = string.Format("SELECT * FROM League_Match where league_id = {0} ORDER BY match_day;", league.LeagueId);
 		
 		DataTable result = Model.sqlDB.ExecuteQuery(query);
 		return createMatchDaysList(result);
@@ -152,7 +152,7 @@ public class LeagueMatch
 	{
 		// Pairs each day with its partner from the same rotation: 4 pairs with 5, 5 with 4.
 		int previousMatchDay = (matchDay%2 == 0) ? (matchDay+1) : (matchDay-1);
-		string query = string.Format("SELECT lm.* FROM League_Match lm join match m on lm.match_id = m.match_id WHERE lm.league_id = {0} AND (lm.match_day = {1} OR lm.match_day = {2}) and m.is_completed=0;",
+		string query = string.Format("SELECT lm.* FROM League_Match lm join match m on lm.match_id = m.match_id WHERE lm.league_id = {0} AND (lm.match_day = {1} OR lm.match_day = {2}) and m.is_completed=0 ORDER BY lm.match_day;",
 		                             league.LeagueId, matchDay, previousMatchDay);
 		DataTable result = Model.sqlDB.ExecuteQuery(query);
 		return createMatchDaysList(result);

@@ -93,6 +93,21 @@ public class LeagueTests : GameTest {
 	}
 
 	[Fact]
+	public void MatchDaysComeInDayOrderOneGroupADay() {
+		NewCareer();
+		League league = League.loadCurrentLeague(PlayerId);
+		// A swap as the first weeks' force-win makes: the first match of day 4 trades days with the first of day 5.
+		int[] first = new[] { 4, 5 }.Select(d => Int("SELECT min(match_id) FROM League_Match WHERE league_id = @p0 AND match_day = @p1", league.LeagueId, d)).ToArray();
+		LeagueMatch.updateLeagueMatchDayFromDB(first[0], league.LeagueId, 5);
+		LeagueMatch.updateLeagueMatchDayFromDB(first[1], league.LeagueId, 4);
+
+		List<MatchDay> days = LeagueMatch.getAllLeagueMatchDaysFromDB(league);
+		Assert.Equal(Enumerable.Range(0, 76), days.Select(d => d.DayNumber));
+		Assert.All(days, d => Assert.Equal(5, d.LeagueMatches.Count));
+		Assert.Equal(new[] { 4, 5 }, LeagueMatch.getLeagueMatchDayFromDB(league, 4).Select(d => d.DayNumber));
+	}
+
+	[Fact]
 	public void CupRoundWinnersAreDrawnIntoTheNextRound() {
 		NewCareer();
 		PlayRounds(0, 7);
