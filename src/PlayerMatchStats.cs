@@ -89,9 +89,13 @@ public class PlayerMatchStats
 		return playerMatchStats;
 	}
 
+	/// <summary>
+	/// The player's last nPreviousMatches matches averaged, each figure rounded to a whole number;
+	/// the match is the latest of them (the highest match_id).
+	/// </summary>
 	public static PlayerMatchStats getAvgPlayerMatchStats(int playerId, int nPreviousMatches){
-		string query = string.Format (@"SELECT avg(player_id) player_id, avg(match_id) match_id, avg(total_chances) total_chances, avg(goals) goals, avg(assists) assists, avg(passes) passes, avg(match_rating) match_rating, avg(manager_rating) manager_rating, avg(team_rating) team_rating, avg(fans_rating) fans_rating FROM Player_Match_Stats where player_id = {0} ORDER BY player_match_stat_id DESC LIMIT {1}", playerId, nPreviousMatches);
-		DataTable dataTable = Model.sqlDB.ExecuteQuery(query);
+		string query = @"SELECT @p0 player_id, max(match_id) match_id, CAST(round(avg(total_chances)) AS INTEGER) total_chances, CAST(round(avg(goals)) AS INTEGER) goals, CAST(round(avg(assists)) AS INTEGER) assists, CAST(round(avg(passes)) AS INTEGER) passes, CAST(round(avg(match_rating)) AS INTEGER) match_rating, CAST(round(avg(manager_rating)) AS INTEGER) manager_rating, CAST(round(avg(team_rating)) AS INTEGER) team_rating, CAST(round(avg(fans_rating)) AS INTEGER) fans_rating, CAST(round(avg(player_fitness)) AS INTEGER) player_fitness FROM (SELECT * FROM Player_Match_Stats where player_id = @p0 ORDER BY player_match_stat_id DESC LIMIT @p1)";
+		DataTable dataTable = Model.sqlDB.ExecuteQuery(query, playerId, nPreviousMatches);
 		PlayerMatchStats playerMatchStats = new PlayerMatchStats (dataTable.Rows [0]);
 		return playerMatchStats;
 	}

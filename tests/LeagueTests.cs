@@ -194,6 +194,9 @@ public class LeagueTests : GameTest {
 		Assert.Equal(new[] { "4", "9" }, Texts("Rating"));
 		Assert.Equal(9f, Data.Player.getAvgPlayerMatchStats(2)[Constants.Activity.MatchRating.FANS]);
 		Assert.InRange(Data.Player.getAvgPlayerMatchStats(10)[Constants.Activity.MatchRating.MATCH], 4.1f, 8.9f);
+		// The stats of the last two matches' average, saved as a row: their rating, not the career's.
+		PlayerMatchStats.getAvgPlayerMatchStats(PlayerId, 2).saveNewPlayerMatchStats();
+		Assert.Equal(9, Int("SELECT match_rating FROM Player_Match_Stats ORDER BY player_match_stat_id DESC LIMIT 1"));
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
