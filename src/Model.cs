@@ -52,6 +52,7 @@ public class Model {
 	 */
 
 	public static void updateDB() {
+		int firstScriptNo = GameStateManager.instance.getGameData().getLastUpdateScript();
 		sqlDB.TransactionStart ();
 		try {
 			while (true) {
@@ -68,12 +69,14 @@ public class Model {
 				sqlDB.ExecuteScript (updateDBScript);
 				LoggingUtils.LogTime ("UPDATE DB SCRIPT EXECUTED: " + scriptNo);
 				GameStateManager.instance.getGameData().bumpLastUpdateScript();
-				GameStateManager.instance.saveGameState();
 			}
 			sqlDB.TransactionCommit ();
+			// The counter is saved only with the scripts committed; a rollback puts it back.
+			GameStateManager.instance.saveGameState();
 		} catch (Exception e) {
 			LoggingUtils.LogException (e);
 			sqlDB.TransactionRollback ();
+			GameStateManager.instance.getGameData().lastUpdateScript = firstScriptNo;
 		}
 	}
 
@@ -106,6 +109,7 @@ public class Model {
 	public static int getMaxValue(string tableName, string columnName) {
 		string query = string.Format("SELECT MAX({0}) max FROM {1};", columnName, tableName);
 		DataTable dt = sqlDB.ExecuteQuery (query);
-		return (int) dt.Rows[0]["max"];
+		// MAX of a table with no rows is NULL, which gives 0.
+		return (int?) dt.Rows[0]["max"] ?? 0;
 	}
 }
