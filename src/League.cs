@@ -156,7 +156,7 @@ public class League
 
 	public void updateLeague()
 	{
-		string query = string.Format("UPDATE League SET number_of_teams=10 where league_id={0};", leagueId);
+		string query = string.Format("UPDATE League SET number_of_teams={0} where league_id={1};", numberOfTeams, leagueId);
 
 		Model.sqlDB.ExecuteNonQuery(query);
 	}
