@@ -207,8 +207,7 @@ public class StatsScreenManager : MonoBehaviour {
 
 		List<PlayerStats> temp = GameStateManager.instance.getGameData ().Player.getPlayerTeamWiseStats ();
 
-		// The animation trigger is fired before the header row is hidden by
-		// onEndStatsButtonClicked below.
+		// The animation trigger is fired on the header row that onEndStatsButtonClicked below shows.
 		EndSeasonHeaderRow.transform.FindChild ("AnimationPanel/StatsTableRow").gameObject.GetComponent<Animator>().SetTrigger ("start");
 		foreach (PlayerStats stat in temp)
 		{
@@ -225,7 +224,7 @@ public class StatsScreenManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Shows only the season-end table and hides all three header rows.
+	/// Shows only the season-end table and its header row, and hides the other two header rows.
 	/// </summary>
 	public void onEndStatsButtonClicked()
 	{
@@ -233,7 +232,7 @@ public class StatsScreenManager : MonoBehaviour {
 		TeamStatsTableContainerPanel.SetActive (false);
 		SeasonEndTableContainerPanel.SetActive(true);
 		TeamHeaderRow.SetActive(false);
-		EndSeasonHeaderRow.SetActive(false);
+		EndSeasonHeaderRow.SetActive(true);
 		YearHeaderRow.SetActive(false);
 	}
 
