@@ -325,11 +325,9 @@ public class PlayerManager : MonoBehaviour {
 		isDownSprite = false;
 		isRightSprite = false;
 		isLeftSprite = false;
-		if (!isPlayer) {
-			// My player keeps lastDirection so the same run trigger isn't repeated when it
-			// restarts in the same direction.
-			lastDirection = string.Empty;
-		}
+		// Every player forgets lastDirection, so the run trigger fires again when it restarts,
+		// even in the same direction: the stop below has left the run animation.
+		lastDirection = string.Empty;
 		// Pending run and turn triggers are cleared so a queued one can't fire after the stop.
 		resetAnimator();
 		setDirectionSprite ();

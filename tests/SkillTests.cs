@@ -145,6 +145,28 @@ public class SkillTests : GameTest {
 	}
 
 	[Fact]
+	public void MyPlayerStoppedThenStartedRunsAgainTheSameWay() {
+		NewCareer();
+		Tap("GCSceneManager.switchScene SkillTraining4");
+		Tap("Defending1:LevelCellController.onClick");
+		// The drill's teammate wired as my player, the ball 2 in front of him (inside his run radius).
+		var mate = GameObject.Find("Activities/Defending/Activity1/TeamMates/TeamMate1").GetComponent<PlayerManager>();
+		mate.isPlayer = true;
+		mate.ball.transform.position = new Vector3(0, 0, 4);
+		Animator animator = mate.GetComponent<Animator>();
+
+		mate.startAllPlayers();
+		EngineHost.RunFrames(3);
+		Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("playerRunDown"));
+		mate.stopAllPlayers();
+		Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("turnDown"));
+		mate.startAllPlayers();
+		EngineHost.RunFrames(3);
+		Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("playerRunDown"));
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
 	public void CellRefusesWithTooLittleBuxOrEnergyOrAfterTwoDrills() {
 		OpenPowerGrid();
 		Data.Player.SilverCoins = 9;
