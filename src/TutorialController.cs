@@ -79,6 +79,10 @@ public class TutorialController : MonoBehaviour
 
 	public void startTutorial(TutorialFinishedDelegate tutorialFinished)
 	{
+		// A second run starts again from the first step, with the Next button back.
+		tutorialStep = -1;
+		nextButton.SetActive (true);
+		doneButton.SetActive (false);
 		gameObject.SetActive (true);
 		tutorialFinishedDelegate = tutorialFinished;
 		

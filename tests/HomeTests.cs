@@ -322,6 +322,9 @@ public class HomeTests : GameTest {
 		Tap("HomeSceneController.checkMatchRatingForSkills dribbling");
 		PlayTutorial("HomeContainerPanel/DribblingTutorial");
 		Assert.Equal("Canvas", ((HomeSceneController)EngineHost.FindComponent("HomeSceneController")).dribblingButton.transform.parent.name);
+		// A second nudge on the same visit shows its step again.
+		Tap("HomeSceneController.checkMatchRatingForSkills dribbling");
+		PlayTutorial("HomeContainerPanel/DribblingTutorial");
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
