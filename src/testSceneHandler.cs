@@ -53,6 +53,8 @@ public class testSceneHandler : MonoBehaviour {
         if (useStaicPowerIncrement)
         {
             powerSkill = powerSkillStatic;
+            // Each shot raises the shared value by factor for the next one, up to 45.
+            powerSkillStatic = powerSkillStatic + factor > maxAllowedSkillLevel ? maxAllowedSkillLevel : powerSkillStatic + factor;
         }
 
         float powerRangeMax = 10;

@@ -204,4 +204,18 @@ public class SkillTests : GameTest {
 		Assert.Null(Data.currentMatchActivityTutorialStep);
 		Assert.Empty(EngineHost.Exceptions);
 	}
+
+	[Fact]
+	public void BallRigShootsHarderEachTimeTheBallComesToRest() {
+		StartGame();
+		LoadScene("BallRig");
+		Rigidbody ball = GameObject.Find("Ball").GetComponent<Rigidbody>();
+		float shot = ball.velocity.magnitude;
+		for (int i = 0; i < 3; i++) {
+			Tap("Ball:testSceneHandler.stopBall");
+			Assert.True(ball.velocity.magnitude > shot);
+			shot = ball.velocity.magnitude;
+		}
+		Assert.Empty(EngineHost.Exceptions);
+	}
 }
