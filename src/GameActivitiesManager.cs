@@ -311,9 +311,9 @@ public class GameActivitiesManager : MonoBehaviour
             this.shoesSwingFactor = playerItem.ItemProperties["swing"];
         }
         
-        this.dribbleSpeed += (int)System.Math.Floor((dribbleSkill / GameStateManager.instance.getGameData().MyMatchData.maxDribblingSkillLevel + this.shoesPaceFactor / 100) * this.dribbleSpeed);
+        this.dribbleSpeed += (int)System.Math.Floor((dribbleSkill / GameStateManager.instance.getGameData().MyMatchData.maxDribblingSkillLevel + this.shoesPaceFactor / 100f) * this.dribbleSpeed);
 
-		this.torquePower += (int)System.Math.Floor ((float)(this.shoesSwingFactor/100) * (float)this.torquePower);
+		this.torquePower += (int)System.Math.Floor ((this.shoesSwingFactor/100f) * (float)this.torquePower);
 
 		GameObject activityGO;
         string activityKey;
@@ -1129,7 +1129,7 @@ public class GameActivitiesManager : MonoBehaviour
 
         float dragTimeFactor = UtilsGeneral.normalize (0f,1f,5f,45f,1 - x);
 
-        dragTimeFactor += (float)System.Math.Floor ((dribbleSkill / GameStateManager.instance.getGameData().MyMatchData.maxDribblingSkillLevel + this.shoesPaceFactor / 100) * (dragTimeFactor + this.power)) * 0.5f;
+        dragTimeFactor += (float)System.Math.Floor ((dribbleSkill / GameStateManager.instance.getGameData().MyMatchData.maxDribblingSkillLevel + this.shoesPaceFactor / 100f) * (dragTimeFactor + this.power)) * 0.5f;
 
 		if (this.activityBall != null) 
         {
@@ -1742,14 +1742,14 @@ public class GameActivitiesManager : MonoBehaviour
                 if (!AdvertisementManager.instance.isAdAvailable() && replayButtonsPanel != null && watchVideoButton != null)
                 {
                     watchVideoButton.gameObject.SetActive(false);
-                    replayButtonsPanel.GetComponent<RectTransform>().offsetMin = new Vector2(0.2f, 0.4f);
-                    replayButtonsPanel.GetComponent<RectTransform>().offsetMax = new Vector2(0.8f, 0.6f);
+                    replayButtonsPanel.GetComponent<RectTransform>().anchorMin = new Vector2(0.2f, 0.4f);
+                    replayButtonsPanel.GetComponent<RectTransform>().anchorMax = new Vector2(0.8f, 0.6f);
                 }
                 else if (replayButtonsPanel != null && watchVideoButton != null)
                 {
                     watchVideoButton.gameObject.SetActive(true);
-                    replayButtonsPanel.GetComponent<RectTransform>().offsetMin = new Vector2(0.2f, 0.35f);
-                    replayButtonsPanel.GetComponent<RectTransform>().offsetMax = new Vector2(0.8f, 0.65f);
+                    replayButtonsPanel.GetComponent<RectTransform>().anchorMin = new Vector2(0.2f, 0.35f);
+                    replayButtonsPanel.GetComponent<RectTransform>().anchorMax = new Vector2(0.8f, 0.65f);
                 }
 
                 this.replayActivityPanel.SetActive(true);
@@ -2502,10 +2502,10 @@ public class GameActivitiesManager : MonoBehaviour
         this.powerSkill = 10;
         this.dribbleSkill = 10;
         
-        this.dribbleSpeed += (int)System.Math.Floor((dribbleSkill / 100 + this.shoesPaceFactor / 100) * this.dribbleSpeed);
+        this.dribbleSpeed += (int)System.Math.Floor((dribbleSkill / 100f + this.shoesPaceFactor / 100f) * this.dribbleSpeed);
 
-		this.power += (int)System.Math.Floor ((powerSkill/100 + this.shoesPowerFactor/100) * this.power);
-        this.torquePower += (int)System.Math.Floor((float)(shoesSwingFactor / 100) * (float)this.torquePower);
+		this.power += (int)System.Math.Floor ((powerSkill/100f + this.shoesPowerFactor/100f) * this.power);
+        this.torquePower += (int)System.Math.Floor((shoesSwingFactor / 100f) * (float)this.torquePower);
 
 		this.matchActivityGO = tutorialActivity;
 
@@ -2537,7 +2537,7 @@ public class GameActivitiesManager : MonoBehaviour
 
 		this.activityBallRigidbody.sleepThreshold = 0.4f;
 
-		if (this.matchActivityGO == null) 
+		if (this.matchActivityGO != null) 
         {
 			this.ballInitialPosition = this.activityBall.transform.position;
 			if (this.goalie != null) 

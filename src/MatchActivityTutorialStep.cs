@@ -40,12 +40,11 @@ public class MatchActivityTutorialStep
 				tutorialBallTextBox.SetActive(false);
 				tutorialTextBox.SetActive (true);	
 				if((UnityEngine.SceneManagement.SceneManager.GetActiveScene().name.Equals("SkillActivity") && GameStateManager.instance.getLastLoadedLevel().Equals("UserInfoScreen"))) {
-					// This prepends extraText on every call under these scene conditions, so
-					// repeated calls stack the extra text.
-					tutorialText = extraText  + "\n" + tutorialText;
+					// Under these scene conditions extraText is shown above the text; the stored
+					// tutorialText stays as it is, so repeated calls show it once.
+					text = extraText  + "\n" + text;
 				}
-				// The normal box always shows tutorialText, not the text argument.
-				tutorialTextBox.transform.FindChild("TutorialText").GetComponent<Text> ().text = tutorialText;
+				tutorialTextBox.transform.FindChild("TutorialText").GetComponent<Text> ().text = text;
 
 			}
 		} else {
