@@ -408,9 +408,9 @@ public class ClubContract {
 			int numberOfCompletedMatches = curTeam.getLeague(playerId).numberOfCompletedMatches();
 			int numOfRoundsCompleted = 0;
 			if(numberOfCompletedMatches>0) {
-				// The division is done on integers before the cast, so the result is rounded down:
-				// 12 matches gives 2 rounds, not 3.
-				numOfRoundsCompleted = (int) Math.Ceiling((float) (numberOfCompletedMatches/5));
+				// Five matches a match day, rounded up so that a part-played day counts: 12 matches
+				// gives 3.
+				numOfRoundsCompleted = (int) Math.Ceiling((float) numberOfCompletedMatches/5);
 			}
 			curTeam.getLeague(playerId).updateLeagueStatus(false);
 			League playerLeague = League.newPlayerLeague(player, team, null);

@@ -214,6 +214,20 @@ public class LeagueTests : GameTest {
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
+	[Fact]
+	public void MovingLeagueMidMatchDayCatchesUpThePartPlayedRound() {
+		NewCareer();
+		PlayRounds(0, 3, 9);
+		SetMyPoints(100);
+		// The player's fourth match is played, the rest of its match day not yet: 31 matches.
+		LeagueMatch.getMyNextLeagueMatch(League.loadCurrentLeague(PlayerId)).updatePostMatch();
+		ClubContractOffersManager.offerNewContracts();
+		ClubContract offer = ClubContract.getAllOfferedContractsExceptMyTeam(PlayerId, MyTeamId).First(o => o.Team.Division != Team.loadTeam(MyTeamId).Division);
+
+		offer.acceptClubContract();
+		Assert.Equal(4, LeagueTeam.loadLeagueTeam(MyTeamId, League.loadCurrentLeague(PlayerId).LeagueId).MatchesPlayed);
+	}
+
 	/// <summary>Turns up the memory game's cards: every pair when winning, else mismatches until lost.</summary>
 	void PlayMemoryGame(bool win) {
 		List<int> cards = ((MemoryGame)EngineHost.FindComponent("MemoryGame")).cards;
