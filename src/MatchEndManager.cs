@@ -188,7 +188,7 @@ public class MatchEndManager : MonoBehaviour {
                     addNewsItemToList(newsItems, NewsItem.loadNewsItemOfTitle(NewsItem.News_Title.poor_performance_due_to_lack_of_training_or_energy, GameStateManager.instance.getGameData().Player.PlayerId));
                 }
 
-                if (finalMatchRating <= 4.0 && boughAgentItem != null) {
+                if (finalMatchRating <= 4.0 && boughAgentItem == null) {
                     addNewsItemToList(newsItems, NewsItem.loadNewsItemOfTitle(NewsItem.News_Title.poor_performance_due_to_no_trainer, GameStateManager.instance.getGameData().Player.PlayerId));
                 }
 

@@ -209,6 +209,29 @@ public class MatchTests : GameTest {
 	}
 
 	[Fact]
+	public void PoorMatchWithoutATrainerGivesTheTrainerNews() {
+		NewCareer();
+		foreach (DataRow row in Query("SELECT match_id FROM Match LIMIT 10").Rows)
+			new PlayerMatchStats(Data.Player, Match.loadMatch((int)row["match_id"]), 3, 0, 0, 1, 3, 3, 3, 3, 1).saveNewPlayerMatchStats();
+		Data.Player.GameTime.Week = 10;
+		// The poor-form stories of any player were shown this week, so only the trainer's can come up.
+		foreach (NewsItem.News_Title title in new[] { NewsItem.News_Title.poor_performance_in_match, NewsItem.News_Title.poor_performance_in_match_early })
+			NewsItem.loadNewsItemOfTitle(title, Pid).updateLastDisplayedTime(Data.Player.GameTime, Pid);
+		Data.MyMatchData = new MyMatchData(LeagueMatch.getMyNextLeagueMatch(League.loadCurrentLeague(Pid)));
+		Md.simulateMatch = true;
+		Md.isNewMatch = false;
+		LoadScene("MatchSimulate");
+		Md.isPlaying = true;
+		Md.totalActivities = 1;
+		Md.matchRating = 3;
+		((MyMatchSimulator)EngineHost.FindComponent("MyMatchSimulator")).matchEndPanel.SetActive(true);
+		EngineHost.RunFrames(5);
+
+		Assert.Equal("poor_performance_due_to_no_trainer", EngineHost.LiveComponents().OfType<NewsItemManager>().Single().newsItem.NewsItemTitle);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
 	public void TooLittleEnergyAsksForEnergyInsteadOfSimulating() {
 		NewCareer();
 		Data.Player.Energy = 40;
