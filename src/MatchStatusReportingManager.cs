@@ -77,6 +77,7 @@ public class MatchStatusReportingManager : MonoBehaviour
             {
                 GameStateManager.instance.getGameData().updatePlayerActivityTrackingValue(GameStateManager.instance.getGameData().Player.PlayerId, 0, GameStateManager.instance.getGameData().Player.GameTime.getTimeInWeeks());
                 GameStateManager.instance.getGameData().updatePlayerActivityTrackingValue(GameStateManager.instance.getGameData().Player.PlayerId, 1, 1);
+                GameStateManager.instance.getGameData().Player.Energy -= 15;
                 GameStateManager.instance.saveGameState();
                 GCSceneManager.switchSceneStatic("KeepBallInAir");
             }

@@ -195,8 +195,8 @@ public class StoreTests : GameTest {
 			Tap("MatchStatusReportingManager.onManagerClicked");
 			Assert.Equal(meeting < 3 ? "KeepBallInAir" : "Home", EngineHost.CurrentScene);
 		}
-		// The second meeting of the week costs 15 energy, the first none.
-		Assert.Equal(85, Data.Player.Energy);
+		// Each of the week's two meetings costs 15 energy.
+		Assert.Equal(70, Data.Player.Energy);
 		Assert.Equal(2, Data.getPlayerActivityTrackingValue(Pid, 1));
 
 		Tap("StartMatchHomeManager.onPlayClick");
