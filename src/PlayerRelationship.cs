@@ -67,7 +67,7 @@ public class PlayerRelationship {
 		string query = string.Format (@"SELECT PR.relationship_id, R.relationship_name, PR.relationship_value
 										 FROM Player_Relationship PR 
 										 JOIN Relationship R ON R.relationship_id = PR.relationship_id
-										WHERE relationship_id = {0}
+										WHERE PR.relationship_id = {0}
 										  AND player_id = {1}", relationshipId, playerId);
 		DataTable dataTable = Model.sqlDB.ExecuteQuery(query);
 		return new PlayerRelationship(dataTable.Rows[0]);

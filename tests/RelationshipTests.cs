@@ -74,6 +74,15 @@ public class RelationshipTests : GameTest {
 	}
 
 	[Fact]
+	public void OneRelationshipLoadsWithItsSavedValue() {
+		NewCareer();
+		PlayerRelationship team = PlayerRelationship.loadPlayerRelationship(Constants.DB.Relationships.TEAM_RELATIONSHIP_ID, Data.Player.PlayerId);
+
+		Assert.Equal("Team", team.Relationship.RelationshipName);
+		Assert.Equal(60, team.RelationshipValue);
+	}
+
+	[Fact]
 	public void ManagerMeetingCountsAndLoadsKeepBallInAirThenTheThirdIsRefused() {
 		NewCareer();
 		LoadScene("Relationships_Lifestyle");
