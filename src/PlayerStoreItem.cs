@@ -239,12 +239,11 @@ public class PlayerStoreItem
 	}
 
 	/// <summary>
-	/// Looks for bought rows in the same category, excluding this item id. No player filter is
-	/// applied.
+	/// Looks for this player's bought rows in the same category, excluding this item id.
 	/// </summary>
 	public bool sameCategoryItemExists() {
-		string sql_query = string.Format("SELECT PSI.* FROM Player_Store_Item PSI JOIN Store_Item SI ON PSI.item_id = SI.item_id WHERE PSI.item_id <> {0} AND SI.item_category = '{1}' AND PSI.is_item_bought = 1;", this.itemId, escapeSql(this.itemCategory));
-		DataTable dt = Model.sqlDB.ExecuteQuery(sql_query);
+		string sql_query = string.Format("SELECT PSI.* FROM Player_Store_Item PSI JOIN Store_Item SI ON PSI.item_id = SI.item_id WHERE PSI.item_id <> {0} AND SI.item_category = '{1}' AND PSI.is_item_bought = 1 AND PSI.player_id = @p0;", this.itemId, escapeSql(this.itemCategory));
+		DataTable dt = Model.sqlDB.ExecuteQuery(sql_query, this.playerId);
 
 		if(dt.Rows.Count > 0)
 			return true;

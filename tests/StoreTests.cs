@@ -75,6 +75,22 @@ public class StoreTests : GameTest {
 	}
 
 	[Fact]
+	public void OnlyThePlayersOwnBoughtItemCountsInTheCategory() {
+		Store("BuyShoesContainerPanel");
+		Tap("basic_shoes:StoreItemManager.onClickBuy");
+		int sam = Pid;
+		StartGame();
+		Tap("Canvas/CareerButton2:CareerButtonController.onClick");
+		Tap("type playerNameText Ann");
+		Tap("type playerCountryText Wales");
+		Tap("UserInfoManager.onConfirmClick");
+
+		Assert.True(PlayerStoreItem.loadPlayerStoreItem(sam, "shoes").sameCategoryItemExists());
+		Assert.False(PlayerStoreItem.loadPlayerStoreItem(Pid, "shoes").sameCategoryItemExists());
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
 	public void CoinPackShowsItsPriceAndIsRefusedUnpaid() {
 		Store(null);
 		Assert.Equal("10 COINS", TextOf("premiumcoinsmallCoinsText"));
