@@ -35,8 +35,9 @@ public class ShoppingItemsManager : MonoBehaviour
         lifestyleStatusBarImage.GetComponent<StatusBarController>().updateStatusBarColor();
 
         // The old tiles are removed at the end of the frame, after the new ones are added in this
-        // frame.
+        // frame, so they are taken out of the container now and not counted in its height.
         UtilsGeneral.deleteChildren(shoppingItemsContainer);
+        shoppingItemsContainer.transform.DetachChildren();
 
         List<ShoppingItem> items = ShoppingItem.loadAllShoppingItemOfCategory(itemType);
         

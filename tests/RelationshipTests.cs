@@ -22,6 +22,10 @@ public class RelationshipTests : GameTest {
 		return GameObject.Find("RelationshipsLifestyleContainerPanel").GetComponent<RelationshipSceneController>();
 	}
 
+	static RectTransform Container() {
+		return Object.FindObjectOfType<ShoppingItemsManager>().shoppingItemsContainer.GetComponent<RectTransform>();
+	}
+
 	static void GiveBux(int bux) {
 		Data.Player.SilverCoins = bux;
 		Data.Player.savePlayer();
@@ -165,6 +169,22 @@ public class RelationshipTests : GameTest {
 		// A second tap on an owned item buys nothing.
 		Tap(Tiles + "Tile2:ShoppingItemPrefab.onClick");
 		Assert.Equal(200, PlayerColumn("silver_coins"));
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void ATileLeftInTheShopsContainerIsNotCountedInItsHeight() {
+		NewCareer();
+		LoadScene("ShoppingProperty");
+		float height = Container().rect.height;
+		EngineHost.LoadScene("ShoppingProperty");
+		GameObject old = new GameObject("OldTile");
+		old.AddComponent<LayoutElement>().flexibleHeight = 1;
+		old.transform.SetParent(Container());
+		EngineHost.RunFrames(60);
+
+		Assert.Equal(height, Container().rect.height);
+		Assert.Equal(1, Container().childCount);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 

@@ -20,6 +20,7 @@ namespace UnityEngine
 
         public Transform parent => parentField;
         public void SetParent(Transform parent) => EngineHost.Reparent(this, parent);
+        public void DetachChildren() { foreach (Transform child in children.ToArray()) child.SetParent(null); }
         public int childCount => children.Count;
 
         public Transform GetChild(int index)
