@@ -151,24 +151,24 @@ public class StoreDialogManager : MonoBehaviour {
 			if(properitiesPanel.GetComponent<HorizontalLayoutGroup> ()!=null)
 			{
 				// The gaps together take 5% of the panel width, e.g. a 400-wide panel with 3
-				// properties gives 400*0.05/2 = 10 per gap; with one property the divisor is 0 and
-				// the float result is infinite or NaN, not an exception.
-				float propertySpacing = properitiesPanel.GetComponent<RectTransform> ().rect.width * 0.05f / (itemPropertiesCount - 1);
+				// properties gives 400*0.05/2 = 10 per gap; with one property or none there is no gap,
+				// and the divisor stays at least 1.
+				float propertySpacing = properitiesPanel.GetComponent<RectTransform> ().rect.width * 0.05f / Math.Max(itemPropertiesCount - 1, 1);
 				// A width of 0 happens before layout has run, so the fallback uses 65% of the
 				// container width as the estimated panel width.
 				if(propertySpacing == 0.0f)
 				{
-					propertySpacing = itemsContainerPanel.GetComponent<RectTransform> ().rect.width * 0.65f * 0.05f / (itemPropertiesCount - 1);
+					propertySpacing = itemsContainerPanel.GetComponent<RectTransform> ().rect.width * 0.65f * 0.05f / Math.Max(itemPropertiesCount - 1, 1);
 				}
 				properitiesPanel.GetComponent<HorizontalLayoutGroup> ().spacing = propertySpacing;
 			}
 			else if(properitiesPanel.GetComponent<VerticalLayoutGroup> ()!=null)
 			{
-				float propertySpacing = properitiesPanel.gameObject.GetComponent<RectTransform> ().rect.height * 0.05f / (itemPropertiesCount - 1);
+				float propertySpacing = properitiesPanel.gameObject.GetComponent<RectTransform> ().rect.height * 0.05f / Math.Max(itemPropertiesCount - 1, 1);
 				if(propertySpacing == 0.0f)
 				{
 					// The vertical fallback estimates the panel as 80% of the container height.
-					propertySpacing = itemsContainerPanel.GetComponent<RectTransform> ().rect.height * 0.8f * 0.05f / (itemPropertiesCount - 1);
+					propertySpacing = itemsContainerPanel.GetComponent<RectTransform> ().rect.height * 0.8f * 0.05f / Math.Max(itemPropertiesCount - 1, 1);
 				}
 				properitiesPanel.GetComponent<VerticalLayoutGroup> ().spacing = propertySpacing;
 			}
@@ -180,15 +180,15 @@ public class StoreDialogManager : MonoBehaviour {
 		if(itemsContainerPanel.GetComponent<HorizontalLayoutGroup> ()!=null)
 		{
 			// Item gaps use 5% of the container size split across itemCount-1 gaps, e.g. 1000 wide
-			// with 5 items gives 12.5.
+			// with 5 items gives 12.5; with one item or none the divisor stays at least 1.
 			itemsContainerPanel.GetComponent<HorizontalLayoutGroup> ().spacing 
-				= itemsContainerPanel.GetComponent<RectTransform>().rect.width*0.05f/(itemCount-1);
+				= itemsContainerPanel.GetComponent<RectTransform>().rect.width*0.05f/Math.Max(itemCount-1, 1);
 			
 		}
 		else if(itemsContainerPanel.GetComponent<VerticalLayoutGroup> ()!=null)
 		{
 			itemsContainerPanel.GetComponent<VerticalLayoutGroup> ().spacing 
-				= itemsContainerPanel.GetComponent<RectTransform>().rect.height*0.05f/(itemCount-1);
+				= itemsContainerPanel.GetComponent<RectTransform>().rect.height*0.05f/Math.Max(itemCount-1, 1);
 		}
 		
 	}

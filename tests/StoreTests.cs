@@ -45,6 +45,22 @@ public class StoreTests : GameTest {
 	}
 
 	[Fact]
+	public void ADialogOfOneItemWithOnePropertyOrOfNoneGetsAFiniteSpacing() {
+		Store(null);
+		Query("DELETE FROM Store_Item_Property WHERE item_id = 5 AND property_name <> 'duration'");
+		Query("DELETE FROM Player_Store_Item WHERE player_id = @p0 AND item_id IN (6, 7)", Pid);
+		Tap("HUDPanelController.openBuyDialog HireAgentContainerPanel");
+		StoreDialogManager dialog = Object.FindObjectOfType<StoreDialogManager>();
+		Assert.InRange(dialog.itemsContainerPanel.GetComponent<HorizontalLayoutGroup>().spacing, 0f, float.MaxValue);
+		Assert.InRange(GameObject.Find("basic_agent/PropertiesPanel").GetComponent<HorizontalLayoutGroup>().spacing, 0f, float.MaxValue);
+
+		Query("DELETE FROM Player_Store_Item WHERE player_id = @p0 AND item_id = 5", Pid);
+		dialog.init();
+		Assert.InRange(dialog.itemsContainerPanel.GetComponent<HorizontalLayoutGroup>().spacing, 0f, float.MaxValue);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
 	public void BuyingClearsTheCategoryLockedOrUnaffordableItemsAreNotBought() {
 		Store(null);
 		SetPlayer(100, 25, 3);
