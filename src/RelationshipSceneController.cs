@@ -301,6 +301,9 @@ public class RelationshipSceneController : MonoBehaviour
         // With -1 the fill becomes negative, and Unity clamps it to an empty bar.
         girlfriendBarImage.GetComponent<UnityEngine.UI.Image>().fillAmount = (float)GameStateManager.instance.getGameData().Player.PlayerRelationships[Constants.DB.Relationships.GIRLFRIEND_RELATIONSHIP_ID].RelationshipValue / 100;
         girlfriendBarImage.GetComponent<StatusBarController>().updateStatusBarColor();
+        // As in Start, -1 masks the bar and hides the dump button.
+        girlfriendBarMask.SetActive(true);
+        dumpGfButton.SetActive(false);
         LoggingUtils.Log("GfRel Rating prev: " + GameStateManager.instance.getGameData().getStatusBarsPreviousValue(Constants.StatusKeys.gfRelationship) + ", Now: " + GameStateManager.instance.getGameData().Player.PlayerRelationships[Constants.DB.Relationships.GIRLFRIEND_RELATIONSHIP_ID].RelationshipValue);
         GameStateManager.instance.saveGameState();
         dumpGFConfirmationDialog.transform.SetAsFirstSibling();
