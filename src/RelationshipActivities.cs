@@ -38,7 +38,7 @@ public class RelationshipActivities
 	public RelationshipActivities(DataRow dataRow)
 	{
 		this.relationship = global::Relationship.loadRelationship((int)dataRow["relationship_id"]);
-		this.relationshipActivityId = (int)dataRow["relationship_activities_id"];
+		this.relationshipActivityId = (int)dataRow["relationship_activity_id"];
 		this.title = (string)dataRow["name"];
 		this.description = (string)dataRow["description"];
 		this.points = (int)dataRow["points"];
