@@ -92,6 +92,7 @@ public class DialogManager : MonoBehaviour {
 	/// </summary>
 	void cleanup(){
 		
+		resetHudParent ();
 		this.GetComponent<Animator> ().SetTrigger ("PopOut");
 
 		if (dialogCallback != null) {
@@ -102,8 +103,7 @@ public class DialogManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Returns the borrowed HUD to its saved place; button clicks that go through cleanup do not
-	/// call this.
+	/// Returns the borrowed HUD to its saved place before the dialog is hidden or destroyed.
 	/// </summary>
 	private void resetHudParent()
 	{

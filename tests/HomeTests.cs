@@ -143,6 +143,25 @@ public class HomeTests : GameTest {
 	}
 
 	[Fact]
+	public void ADialogShowingTheHudGivesItBackWhenAButtonClosesIt() {
+		NewCareer();
+		LoadScene("Home");
+		var hud = (HUDPanelController)EngineHost.FindComponent("HUDPanelController");
+		Transform canvas = hud.transform.parent;
+		GameObject.Find("Canvas").GetComponent<GCSceneManager>().showOneButtonDialog("Shown with the HUD", "OK", dialog => { });
+		DialogManager shown = EngineHost.LiveComponents().OfType<DialogManager>().Last();
+		shown.displayHUD = true;
+		EngineHost.RunFrames(5);
+		Assert.Same(shown.transform, hud.transform.parent);
+
+		shown.firstButtonClicked();
+		EngineHost.RunFrames(5);
+		Assert.True(hud);
+		Assert.Same(canvas, hud.transform.parent);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
 	public void DailyRewardOnANewDayLandsInThePlayerRowAndSchedulesThePush() {
 		CareerPastTutorials();
 		Query("UPDATE Player SET is_free_stuff_given = 1 WHERE player_id = @p0", Pid);
