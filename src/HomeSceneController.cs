@@ -305,8 +305,8 @@ public class HomeSceneController : MonoBehaviour
                     }
                     else
                     {
-                        // In week 4 the dribbling skill tutorial is forced. Any pending
-                        // expired-item dialog takes precedence over it.
+                        // In week 4 the dribbling skill tutorial is forced. An expired-item
+                        // dialog shown above has already set expiredItem back to null.
                         if (GameStateManager.instance.getGameData().Player.GameTime.getTimeInWeeks() == 4 && !newsGiven &&
                             !tutorialInProgress && expiredItem == null)
                         {
@@ -561,9 +561,9 @@ public class HomeSceneController : MonoBehaviour
                         }
                     });
             }
-            // The field is reset to an empty string rather than null. Because the field is static,
-            // the expiredItem == null checks in Start stay false for the rest of the session.
-            expiredItem = string.Empty;
+            // The field is static: it goes back to null once shown, so later visits in the
+            // session can offer the skill tutorials again.
+            expiredItem = null;
         }
     }
 

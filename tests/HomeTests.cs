@@ -345,6 +345,25 @@ public class HomeTests : GameTest {
 	}
 
 	[Fact]
+	public void SkillTutorialIsOfferedInWeekFourAfterAnExpiredItemWasShown() {
+		CareerPastTutorials();
+		HomeSceneController.expiredItem = "trainer";
+		HomeAfterMatch();
+		Assert.Contains("The contract with your TRAINER has expired", Texts);
+		Tap("DialogManager.firstButtonClicked");
+
+		// Week 4 forces the dribbling tutorial on a visit after a match (when no other pop-up takes the visit).
+		AdvanceWeeks(4 - Data.Player.GameTime.getTimeInWeeks());
+		bool offered = false;
+		for (int visit = 0; visit < 20 && !offered; visit++) {
+			HomeAfterMatch();
+			offered = Texts.Contains("Train your DRIBBLING here");
+		}
+		Assert.True(offered);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
 	public void LifestyleItemWearsOncePerDeprecationPeriod() {
 		CareerPastTutorials();
 		ShoppingItem flat = ShoppingItem.loadShoppingItem(1);
