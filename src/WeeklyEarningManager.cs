@@ -74,10 +74,12 @@ public class WeeklyEarningManager : MonoBehaviour {
 		// Offered only in the first league and only when game time is exactly week 2.
 		if (League.isFirstLeague (GameStateManager.instance.getGameData ().Player.PlayerId) && GameStateManager.instance.getGameData ().Player.GameTime.getTimeInWeeks () == 2) {
 			PlayerStoreItem pStoreItem = PlayerStoreItem.loadPlayerStoreItem (GameStateManager.instance.getGameData ().Player.PlayerId, "shoes");
-			GameObject shoppingPopUp = (GameObject) Instantiate (Resources.Load ("Prefabs/ShoppingAndStoreItems"));
-			// Parented to this screen so the popup sits under it in the hierarchy.
-			shoppingPopUp.transform.SetParent (transform);
-			if (!pStoreItem.IsItemBought) {shoppingPopUp.GetComponent<ShoppingPopUpManager> ().initialize ("shoes", pStoreItem.ItemId, pStoreItem);}
+			if (!pStoreItem.IsItemBought) {
+				GameObject shoppingPopUp = (GameObject) Instantiate (Resources.Load ("Prefabs/ShoppingAndStoreItems"));
+				// Parented to this screen so the popup sits under it in the hierarchy.
+				shoppingPopUp.transform.SetParent (transform);
+				shoppingPopUp.GetComponent<ShoppingPopUpManager> ().initialize ("shoes", pStoreItem.ItemId, pStoreItem);
+			}
 		}
 	}
 }

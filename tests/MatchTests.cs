@@ -260,6 +260,21 @@ public class MatchTests : GameTest {
 	}
 
 	[Fact]
+	public void EarningsInWeekTwoOfferUsedShoesOnlyToAPlayerWithoutBoughtShoes() {
+		NewCareer();
+		LoadScene("Home");
+		Data.Player.GameTime.Week = 2;
+		Data.Player.savePlayer();
+		LoadScene("EarningUpdate");
+		Assert.Contains("offered you his old pair of shoes", string.Join("\n", EngineHost.VisibleTexts()));
+
+		PlayerStoreItem.loadPlayerStoreItem(Pid, "shoes").buyItem();
+		LoadScene("EarningUpdate");
+		Assert.False(Active("ShoppingPopUpManager"));
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
 	public void CupSecondLegLevelOnAggregateGoesToExtraTimeAndTheStoredScoreDecidesTheTie() {
 		NewCareer();
 		Cup cup = Cup.loadCurrentCup(Pid);
