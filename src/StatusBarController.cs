@@ -204,6 +204,7 @@ public class StatusBarController : MonoBehaviour
                 from = Mathf.MoveTowards(from, to, 0.02f);
                 gameObject.GetComponent<Image>().fillAmount = from;
                 updateStatusBarColor();
+                yield return null;
             }
         }
         else
@@ -214,6 +215,7 @@ public class StatusBarController : MonoBehaviour
             {
                 from = Mathf.MoveTowards(from, to, 0.02f);
                 AnimationBarImage.fillAmount = from;
+                yield return null;
             }
         }
 

@@ -238,11 +238,15 @@ public class HomeTests : GameTest {
 		var activity = Query("SELECT relationship_id r, points p, coins_spent c FROM Relationship_Activities WHERE name = @p0", title).Rows[0];
 		Assert.Contains("It will cost you " + (int)activity["c"] * 2 + "% of your energy", Texts);
 
+		Image drained = ((HomeSceneController)EngineHost.FindComponent("HomeSceneController")).relationshipActivityEnergyStatusBar.GetComponent<StatusBarController>().AnimationBarImage;
 		Tap("HomeSceneController.onRelationshipActivitySelect 1");
 		int id = (int)activity["r"];
 		Assert.Equal(before[id - 1] + (int)activity["p"], Relationship(id));
 		Assert.Equal(energy - (int)activity["c"] * 2, PlayerInt("energy"));
-		// The energy bar animation then goes on to the relationships screen.
+		// The energy bar drains a step a frame, then goes on to the relationships screen.
+		Assert.Equal("Home", EngineHost.CurrentScene);
+		Assert.InRange(drained.fillAmount, 0.01f, 0.99f);
+		EngineHost.RunFrames(60);
 		Assert.Equal("Relationships_Lifestyle", EngineHost.CurrentScene);
 		Assert.Empty(EngineHost.Exceptions);
 	}
