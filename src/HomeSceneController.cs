@@ -127,7 +127,7 @@ public class HomeSceneController : MonoBehaviour
                             "Here are 5 free coins from our side\nEnjoy",
                             "Receive", response =>
                             {
-                                GameStateManager.instance.getGameData().Player.bumpGoldCoins(10, "FREEBIE", "COINS: 5");
+                                GameStateManager.instance.getGameData().Player.bumpGoldCoins(5, "FREEBIE", "COINS: 5");
                                 GameStateManager.instance.getGameData().Player.IsFreeStuffGiven = true;
                                 GameStateManager.instance.getGameData().Player.savePlayer();
                             });

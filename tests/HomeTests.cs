@@ -134,7 +134,7 @@ public class HomeTests : GameTest {
 		OpenFromCareers();
 		Assert.Contains("free coins", Texts);
 		Tap("DialogManager.firstButtonClicked");
-		Assert.Equal(gold + 10, PlayerInt("gold_coins"));
+		Assert.Equal(gold + 5, PlayerInt("gold_coins"));
 		Assert.Equal(1, PlayerInt("is_free_stuff_given"));
 
 		OpenFromCareers();
