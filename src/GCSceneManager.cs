@@ -290,7 +290,7 @@ public class GCSceneManager : MonoBehaviour {
 				
 				dialog.GetComponent<Animator> ().SetTrigger ("PopIn");
 			}
-			else
+			else if (AdvertisementManager.instance != null)
 			{
 				AdvertisementManager.instance.showInterstitial();
 			}
