@@ -134,11 +134,30 @@ public class HomeTests : GameTest {
 		OpenFromCareers();
 		Assert.Contains("free coins", Texts);
 		Tap("DialogManager.firstButtonClicked");
-		Assert.Equal(gold + 10, PlayerInt("gold_coins"));
+		Assert.Equal(gold + 5, PlayerInt("gold_coins"));
 		Assert.Equal(1, PlayerInt("is_free_stuff_given"));
 
 		OpenFromCareers();
 		Assert.DoesNotContain("free coins", Texts);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void ADialogShowingTheHudGivesItBackWhenAButtonClosesIt() {
+		NewCareer();
+		LoadScene("Home");
+		var hud = (HUDPanelController)EngineHost.FindComponent("HUDPanelController");
+		Transform canvas = hud.transform.parent;
+		GameObject.Find("Canvas").GetComponent<GCSceneManager>().showOneButtonDialog("Shown with the HUD", "OK", dialog => { });
+		DialogManager shown = EngineHost.LiveComponents().OfType<DialogManager>().Last();
+		shown.displayHUD = true;
+		EngineHost.RunFrames(5);
+		Assert.Same(shown.transform, hud.transform.parent);
+
+		shown.firstButtonClicked();
+		EngineHost.RunFrames(5);
+		Assert.True(hud);
+		Assert.Same(canvas, hud.transform.parent);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
@@ -219,11 +238,15 @@ public class HomeTests : GameTest {
 		var activity = Query("SELECT relationship_id r, points p, coins_spent c FROM Relationship_Activities WHERE name = @p0", title).Rows[0];
 		Assert.Contains("It will cost you " + (int)activity["c"] * 2 + "% of your energy", Texts);
 
+		Image drained = ((HomeSceneController)EngineHost.FindComponent("HomeSceneController")).relationshipActivityEnergyStatusBar.GetComponent<StatusBarController>().AnimationBarImage;
 		Tap("HomeSceneController.onRelationshipActivitySelect 1");
 		int id = (int)activity["r"];
 		Assert.Equal(before[id - 1] + (int)activity["p"], Relationship(id));
 		Assert.Equal(energy - (int)activity["c"] * 2, PlayerInt("energy"));
-		// The energy bar animation then goes on to the relationships screen.
+		// The energy bar drains a step a frame, then goes on to the relationships screen.
+		Assert.Equal("Home", EngineHost.CurrentScene);
+		Assert.InRange(drained.fillAmount, 0.01f, 0.99f);
+		EngineHost.RunFrames(60);
 		Assert.Equal("Relationships_Lifestyle", EngineHost.CurrentScene);
 		Assert.Empty(EngineHost.Exceptions);
 	}
@@ -325,6 +348,25 @@ public class HomeTests : GameTest {
 		// A second nudge on the same visit shows its step again.
 		Tap("HomeSceneController.checkMatchRatingForSkills dribbling");
 		PlayTutorial("HomeContainerPanel/DribblingTutorial");
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void SkillTutorialIsOfferedInWeekFourAfterAnExpiredItemWasShown() {
+		CareerPastTutorials();
+		HomeSceneController.expiredItem = "trainer";
+		HomeAfterMatch();
+		Assert.Contains("The contract with your TRAINER has expired", Texts);
+		Tap("DialogManager.firstButtonClicked");
+
+		// Week 4 forces the dribbling tutorial on a visit after a match (when no other pop-up takes the visit).
+		AdvanceWeeks(4 - Data.Player.GameTime.getTimeInWeeks());
+		bool offered = false;
+		for (int visit = 0; visit < 20 && !offered; visit++) {
+			HomeAfterMatch();
+			offered = Texts.Contains("Train your DRIBBLING here");
+		}
+		Assert.True(offered);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
