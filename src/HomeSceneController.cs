@@ -106,6 +106,10 @@ public class HomeSceneController : MonoBehaviour
         // of the method.
         Model.sqlDB.TransactionStart();
         newsGiven = false;
+        if (expiredItem == string.Empty)
+        {
+            expiredItem = null;
+        }
         if (GameStateManager.instance.getGameData().Player != null)
         {
             homeLoadChecks();
@@ -306,7 +310,7 @@ public class HomeSceneController : MonoBehaviour
                     else
                     {
                         // In week 4 the dribbling skill tutorial is forced. An expired-item
-                        // dialog shown above has already set expiredItem back to null.
+                        // dialog shown on this visit takes precedence over it.
                         if (GameStateManager.instance.getGameData().Player.GameTime.getTimeInWeeks() == 4 && !newsGiven &&
                             !tutorialInProgress && expiredItem == null)
                         {
@@ -561,9 +565,9 @@ public class HomeSceneController : MonoBehaviour
                         }
                     });
             }
-            // The field is static: it goes back to null once shown, so later visits in the
-            // session can offer the skill tutorials again.
-            expiredItem = null;
+            // The field is static: the empty string holds the skill tutorials back on this visit
+            // only, and the next visit's Start sets it back to null.
+            expiredItem = string.Empty;
         }
     }
 
