@@ -143,7 +143,7 @@ public class GCSceneManager : MonoBehaviour {
 			GameStateManager.instance.setLastLoadedLevel(GCSceneManager.FindObjectOfType<GCSceneManager>().sceneName);
 		}
 
-		GameStateManager.instance.doSomething(sceneName);
+		GameStateManager.instance.switchScene(sceneName);
 
 	}
 

@@ -79,7 +79,7 @@ public class GameStateManager : MonoBehaviour {
 	/// Switches to the given scene behind the scene's curtain fade, or at once when the scene has
 	/// no GCSceneManager.
 	/// </summary>
-	public void doSomething(string sceneName) {
+	public void switchScene(string sceneName) {
 		GCSceneManager sceneManager = FindObjectOfType<GCSceneManager>();
 		if (sceneManager != null) {
 			sceneManager.StartCoroutine(sceneManager.fadeOut(sceneName));

@@ -29,6 +29,6 @@ public class Initial : MonoBehaviour {
 		}
 		GameStateManager.instance.saveGameState();
 
-		GameStateManager.instance.doSomething("Careers");
+		GameStateManager.instance.switchScene("Careers");
 	}
 }
