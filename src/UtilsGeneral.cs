@@ -278,22 +278,22 @@ public class UtilsGeneral
         // Fitness is recalculated before PlayerFitness is read below.
         GameStateManager.instance.getGameData().Player.calculatePlayerMatchFitness();
         isPlaying = false;
-        Dictionary<string, float> playerRatingOverview = GameStateManager.instance.getGameData().Player.getAvgPlayerMatchStats(10);
+        Dictionary<string, float> playerRatingOverview = GameStateManager.instance.getGameData().Player.getAvgPlayerMatchStats(Constants.Simulation.MatchStartChecks.N_LAST_MATCHES);
         // The stats dictionary must contain a "MATCH" key, otherwise the indexer throws.
         LoggingUtils.Log("Avg. Match Rating: " + playerRatingOverview["MATCH"]);
-        if (GameStateManager.instance.getGameData().Player.PlayerFitness == 3) //low energy and low happiness(will not be selected)
+        if (GameStateManager.instance.getGameData().Player.PlayerFitness == Constants.PlayerFitness.ENERGY_ZERO) //low energy and low happiness(will not be selected)
         {
             participationStatus = "NOT SELECTED - NO ENERGY";
         }
-        else if (GameStateManager.instance.getGameData().Player.PlayerFitness == 2) //low energy or low average rating
+        else if (GameStateManager.instance.getGameData().Player.PlayerFitness == Constants.PlayerFitness.ENERGY_LOW) //low energy or low average rating
         {
             participationStatus = "SUBSTITUTE - LOW ENERGY";
         }
-        else if (GameStateManager.instance.getGameData().Player.PlayerFitness == 4) //low happiness(will not be selected)
+        else if (GameStateManager.instance.getGameData().Player.PlayerFitness == Constants.PlayerFitness.MANAGER_UNHAPPY) //low happiness(will not be selected)
         {
             participationStatus = "NOT SELECTED - MANAGER UNHAPPY";
         }
-        else if (GameStateManager.instance.getGameData().Player.PlayerFitness == 5) //low average rating(will not be selected)
+        else if (GameStateManager.instance.getGameData().Player.PlayerFitness == Constants.PlayerFitness.POOR_FORM) //low average rating(will not be selected)
         {
             participationStatus = "SUBSTITUTE - POOR FORM";
         }
