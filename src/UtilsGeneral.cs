@@ -314,23 +314,23 @@ public class UtilsGeneral
     public static Constants.StatusKeys getRelationshipStatusKey(int relId)
     {
         // These ids must match the PlayerRelationships indexes used in getBarValues.
-        if (relId == 1)
+        if (relId == Constants.DB.Relationships.MANAGER_RELATIONSHIP_ID)
         {
             return Constants.StatusKeys.managerRelationship;
         }
-        else if (relId == 3)
+        else if (relId == Constants.DB.Relationships.FANS_RELATIONSHIP_ID)
         {
             return Constants.StatusKeys.fanRelationship;
         }
-        else if (relId == 2)
+        else if (relId == Constants.DB.Relationships.TEAM_RELATIONSHIP_ID)
         {
             return Constants.StatusKeys.teamRelationship;
         }
-        else if (relId == 5)
+        else if (relId == Constants.DB.Relationships.SPONSORS_RELATIONSHIP_ID)
         {
             return Constants.StatusKeys.sponsorRelationship;
         }
-        else if (relId == 4)
+        else if (relId == Constants.DB.Relationships.GIRLFRIEND_RELATIONSHIP_ID)
         {
             return Constants.StatusKeys.gfRelationship;
         }
@@ -345,23 +345,23 @@ public class UtilsGeneral
     public static Constants.StatusKeys getSkillStatusKey(int skillId)
     {
         // Skill id 5 and unknown ids both map to none.
-        if (skillId == 2)
+        if (skillId == Constants.DB.Skills.PASSING_SKILL_ID)
         {
             return Constants.StatusKeys.passingSkillRating;
         }
-        else if (skillId == 1)
+        else if (skillId == Constants.DB.Skills.POWER_SKILL_ID)
         {
             return Constants.StatusKeys.powerSkillRating;
         }
-        else if (skillId == 3)
+        else if (skillId == Constants.DB.Skills.DRIBBLING_SKILL_ID)
         {
             return Constants.StatusKeys.dribblingSkillRating;
         }
-        else if (skillId == 4)
+        else if (skillId == Constants.DB.Skills.DEFENDING_SKILL_ID)
         {
             return Constants.StatusKeys.defendingSkillRating;
         }
-        else if (skillId == 5)
+        else if (skillId == Constants.DB.Skills.HEADING_SKILL_ID)
         {
             return Constants.StatusKeys.none;
         }
@@ -385,27 +385,27 @@ public class UtilsGeneral
 
         if (key == Constants.StatusKeys.managerRelationship)
         {
-            currVal = GameStateManager.instance.getGameData().Player.PlayerRelationships[1].RelationshipValue;
+            currVal = GameStateManager.instance.getGameData().Player.PlayerRelationships[Constants.DB.Relationships.MANAGER_RELATIONSHIP_ID].RelationshipValue;
             maxVal = 100.0f;
         }
         else if (key == Constants.StatusKeys.fanRelationship)
         {
-            currVal = GameStateManager.instance.getGameData().Player.PlayerRelationships[3].RelationshipValue;
+            currVal = GameStateManager.instance.getGameData().Player.PlayerRelationships[Constants.DB.Relationships.FANS_RELATIONSHIP_ID].RelationshipValue;
             maxVal = 100.0f;
         }
         else if (key == Constants.StatusKeys.teamRelationship)
         {
-            currVal = GameStateManager.instance.getGameData().Player.PlayerRelationships[2].RelationshipValue;
+            currVal = GameStateManager.instance.getGameData().Player.PlayerRelationships[Constants.DB.Relationships.TEAM_RELATIONSHIP_ID].RelationshipValue;
             maxVal = 100.0f;
         }
         else if (key == Constants.StatusKeys.sponsorRelationship)
         {
-            currVal = GameStateManager.instance.getGameData().Player.PlayerRelationships[5].RelationshipValue;
+            currVal = GameStateManager.instance.getGameData().Player.PlayerRelationships[Constants.DB.Relationships.SPONSORS_RELATIONSHIP_ID].RelationshipValue;
             maxVal = 100.0f;
         }
         else if (key == Constants.StatusKeys.gfRelationship)
         {
-            currVal = GameStateManager.instance.getGameData().Player.PlayerRelationships[4].RelationshipValue;
+            currVal = GameStateManager.instance.getGameData().Player.PlayerRelationships[Constants.DB.Relationships.GIRLFRIEND_RELATIONSHIP_ID].RelationshipValue;
             maxVal = 100.0f;
         }
         else if (key == Constants.StatusKeys.lifestyleRating)
@@ -426,24 +426,24 @@ public class UtilsGeneral
         }
         else if (key == Constants.StatusKeys.powerSkillRating)
         {
-            currVal = GameStateManager.instance.getGameData().Player.PlayerSkills[1].SkillValue;
+            currVal = GameStateManager.instance.getGameData().Player.PlayerSkills[Constants.DB.Skills.POWER_SKILL_ID].SkillValue;
             // The maximum is three per skill activity of this type. For example 4 activities give
             // 12.
             maxVal = (float)PlayerSkillActivity.numberOfPlayerSkillActivitiesOfSkillType(GameStateManager.instance.getGameData().Player.PlayerId, 1) * 3;
         }
         else if (key == Constants.StatusKeys.passingSkillRating)
         {
-            currVal = GameStateManager.instance.getGameData().Player.PlayerSkills[2].SkillValue;
+            currVal = GameStateManager.instance.getGameData().Player.PlayerSkills[Constants.DB.Skills.PASSING_SKILL_ID].SkillValue;
             maxVal = (float)PlayerSkillActivity.numberOfPlayerSkillActivitiesOfSkillType(GameStateManager.instance.getGameData().Player.PlayerId, 2) * 3;
         }
         else if (key == Constants.StatusKeys.dribblingSkillRating)
         {
-            currVal = GameStateManager.instance.getGameData().Player.PlayerSkills[3].SkillValue;
+            currVal = GameStateManager.instance.getGameData().Player.PlayerSkills[Constants.DB.Skills.DRIBBLING_SKILL_ID].SkillValue;
             maxVal = (float)PlayerSkillActivity.numberOfPlayerSkillActivitiesOfSkillType(GameStateManager.instance.getGameData().Player.PlayerId, 3) * 3;
         }
         else if (key == Constants.StatusKeys.defendingSkillRating)
         {
-            currVal = GameStateManager.instance.getGameData().Player.PlayerSkills[4].SkillValue;
+            currVal = GameStateManager.instance.getGameData().Player.PlayerSkills[Constants.DB.Skills.DEFENDING_SKILL_ID].SkillValue;
             maxVal = (float)PlayerSkillActivity.numberOfPlayerSkillActivitiesOfSkillType(GameStateManager.instance.getGameData().Player.PlayerId, 4) * 3;
         }
         else if (key == Constants.StatusKeys.energy)
