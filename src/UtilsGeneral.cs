@@ -386,70 +386,70 @@ public class UtilsGeneral
         if (key == Constants.StatusKeys.managerRelationship)
         {
             currVal = GameStateManager.instance.getGameData().Player.PlayerRelationships[Constants.DB.Relationships.MANAGER_RELATIONSHIP_ID].RelationshipValue;
-            maxVal = 100.0f;
+            maxVal = Constants.MaxThreshold.Player.MANAGER_RELATIONSHIP;
         }
         else if (key == Constants.StatusKeys.fanRelationship)
         {
             currVal = GameStateManager.instance.getGameData().Player.PlayerRelationships[Constants.DB.Relationships.FANS_RELATIONSHIP_ID].RelationshipValue;
-            maxVal = 100.0f;
+            maxVal = Constants.MaxThreshold.Player.FANS_RELATIONSHIP;
         }
         else if (key == Constants.StatusKeys.teamRelationship)
         {
             currVal = GameStateManager.instance.getGameData().Player.PlayerRelationships[Constants.DB.Relationships.TEAM_RELATIONSHIP_ID].RelationshipValue;
-            maxVal = 100.0f;
+            maxVal = Constants.MaxThreshold.Player.TEAM_RELATIONSHIP;
         }
         else if (key == Constants.StatusKeys.sponsorRelationship)
         {
             currVal = GameStateManager.instance.getGameData().Player.PlayerRelationships[Constants.DB.Relationships.SPONSORS_RELATIONSHIP_ID].RelationshipValue;
-            maxVal = 100.0f;
+            maxVal = Constants.MaxThreshold.Player.SPONSORS_RELATIONSHIP;
         }
         else if (key == Constants.StatusKeys.gfRelationship)
         {
             currVal = GameStateManager.instance.getGameData().Player.PlayerRelationships[Constants.DB.Relationships.GIRLFRIEND_RELATIONSHIP_ID].RelationshipValue;
-            maxVal = 100.0f;
+            maxVal = Constants.MaxThreshold.Player.GIRLFRIEND_RELATIONSHIP;
         }
         else if (key == Constants.StatusKeys.lifestyleRating)
         {
             currVal = GameStateManager.instance.getGameData().Player.LifestyleRating;
             // 296 must match the divisor used for the lifestyle bar in the shop.
-            maxVal = 296f;
+            maxVal = Constants.MaxThreshold.Player.LIFESTYLE_RATING;
         }
         else if (key == Constants.StatusKeys.happinessRating)
         {
             currVal = GameStateManager.instance.getGameData().Player.Happiness;
-            maxVal = 100.0f;
+            maxVal = Constants.MaxThreshold.Player.HAPPINESS;
         }
         else if (key == Constants.StatusKeys.skillRating)
         {
             currVal = GameStateManager.instance.getGameData().Player.SkillRating;
-            maxVal = 100.0f;
+            maxVal = Constants.MaxThreshold.Player.SKILL_RATING;
         }
         else if (key == Constants.StatusKeys.powerSkillRating)
         {
             currVal = GameStateManager.instance.getGameData().Player.PlayerSkills[Constants.DB.Skills.POWER_SKILL_ID].SkillValue;
             // The maximum is three per skill activity of this type. For example 4 activities give
             // 12.
-            maxVal = (float)PlayerSkillActivity.numberOfPlayerSkillActivitiesOfSkillType(GameStateManager.instance.getGameData().Player.PlayerId, 1) * 3;
+            maxVal = PlayerSkillActivity.numberOfPlayerSkillActivitiesOfSkillType(GameStateManager.instance.getGameData().Player.PlayerId, Constants.DB.Skills.POWER_SKILL_ID) * Constants.Defaults.Skill.STARS_PER_SKILL_LEVEL;
         }
         else if (key == Constants.StatusKeys.passingSkillRating)
         {
             currVal = GameStateManager.instance.getGameData().Player.PlayerSkills[Constants.DB.Skills.PASSING_SKILL_ID].SkillValue;
-            maxVal = (float)PlayerSkillActivity.numberOfPlayerSkillActivitiesOfSkillType(GameStateManager.instance.getGameData().Player.PlayerId, 2) * 3;
+            maxVal = PlayerSkillActivity.numberOfPlayerSkillActivitiesOfSkillType(GameStateManager.instance.getGameData().Player.PlayerId, Constants.DB.Skills.PASSING_SKILL_ID) * Constants.Defaults.Skill.STARS_PER_SKILL_LEVEL;
         }
         else if (key == Constants.StatusKeys.dribblingSkillRating)
         {
             currVal = GameStateManager.instance.getGameData().Player.PlayerSkills[Constants.DB.Skills.DRIBBLING_SKILL_ID].SkillValue;
-            maxVal = (float)PlayerSkillActivity.numberOfPlayerSkillActivitiesOfSkillType(GameStateManager.instance.getGameData().Player.PlayerId, 3) * 3;
+            maxVal = PlayerSkillActivity.numberOfPlayerSkillActivitiesOfSkillType(GameStateManager.instance.getGameData().Player.PlayerId, Constants.DB.Skills.DRIBBLING_SKILL_ID) * Constants.Defaults.Skill.STARS_PER_SKILL_LEVEL;
         }
         else if (key == Constants.StatusKeys.defendingSkillRating)
         {
             currVal = GameStateManager.instance.getGameData().Player.PlayerSkills[Constants.DB.Skills.DEFENDING_SKILL_ID].SkillValue;
-            maxVal = (float)PlayerSkillActivity.numberOfPlayerSkillActivitiesOfSkillType(GameStateManager.instance.getGameData().Player.PlayerId, 4) * 3;
+            maxVal = PlayerSkillActivity.numberOfPlayerSkillActivitiesOfSkillType(GameStateManager.instance.getGameData().Player.PlayerId, Constants.DB.Skills.DEFENDING_SKILL_ID) * Constants.Defaults.Skill.STARS_PER_SKILL_LEVEL;
         }
         else if (key == Constants.StatusKeys.energy)
         {
             currVal = GameStateManager.instance.getGameData().Player.Energy;
-            maxVal = 100;
+            maxVal = Constants.MaxThreshold.Player.ENERGY;
         }
         else if (key == Constants.StatusKeys.starRating)
         {
