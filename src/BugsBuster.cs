@@ -95,7 +95,7 @@ public static class BugsBuster {
 					}
 					if (lastSameTeamContract != null) {
 						// Status 1 marks the chosen contract as the current one.
-						lastSameTeamContract.updateContractStatus (1);
+						lastSameTeamContract.updateContractStatus (Constants.Contract.ContractStatus.CURRENT);
 					}
 				}
 			}

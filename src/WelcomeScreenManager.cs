@@ -10,7 +10,7 @@ public class WelcomeScreenManager : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		// Energy is reset to full and saved as soon as the new contract screen opens.
-		GameStateManager.instance.getGameData ().Player.Energy = 100;
+		GameStateManager.instance.getGameData ().Player.Energy = Constants.MaxThreshold.Player.ENERGY;
 		GameStateManager.instance.getGameData ().Player.savePlayer ();
 
 		ContractInformationText.text = LanguageManager.instance.formatString ("CONTRACT INFORMATION");
