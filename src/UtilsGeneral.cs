@@ -278,22 +278,22 @@ public class UtilsGeneral
         // Fitness is recalculated before PlayerFitness is read below.
         GameStateManager.instance.getGameData().Player.calculatePlayerMatchFitness();
         isPlaying = false;
-        Dictionary<string, float> playerRatingOverview = GameStateManager.instance.getGameData().Player.getAvgPlayerMatchStats(10);
+        Dictionary<string, float> playerRatingOverview = GameStateManager.instance.getGameData().Player.getAvgPlayerMatchStats(Constants.Simulation.MatchStartChecks.N_LAST_MATCHES);
         // The stats dictionary must contain a "MATCH" key, otherwise the indexer throws.
         LoggingUtils.Log("Avg. Match Rating: " + playerRatingOverview["MATCH"]);
-        if (GameStateManager.instance.getGameData().Player.PlayerFitness == 3) //low energy and low happiness(will not be selected)
+        if (GameStateManager.instance.getGameData().Player.PlayerFitness == Constants.PlayerFitness.ENERGY_ZERO) //low energy and low happiness(will not be selected)
         {
             participationStatus = "NOT SELECTED - NO ENERGY";
         }
-        else if (GameStateManager.instance.getGameData().Player.PlayerFitness == 2) //low energy or low average rating
+        else if (GameStateManager.instance.getGameData().Player.PlayerFitness == Constants.PlayerFitness.ENERGY_LOW) //low energy or low average rating
         {
             participationStatus = "SUBSTITUTE - LOW ENERGY";
         }
-        else if (GameStateManager.instance.getGameData().Player.PlayerFitness == 4) //low happiness(will not be selected)
+        else if (GameStateManager.instance.getGameData().Player.PlayerFitness == Constants.PlayerFitness.MANAGER_UNHAPPY) //low happiness(will not be selected)
         {
             participationStatus = "NOT SELECTED - MANAGER UNHAPPY";
         }
-        else if (GameStateManager.instance.getGameData().Player.PlayerFitness == 5) //low average rating(will not be selected)
+        else if (GameStateManager.instance.getGameData().Player.PlayerFitness == Constants.PlayerFitness.POOR_FORM) //low average rating(will not be selected)
         {
             participationStatus = "SUBSTITUTE - POOR FORM";
         }
@@ -314,23 +314,23 @@ public class UtilsGeneral
     public static Constants.StatusKeys getRelationshipStatusKey(int relId)
     {
         // These ids must match the PlayerRelationships indexes used in getBarValues.
-        if (relId == 1)
+        if (relId == Constants.DB.Relationships.MANAGER_RELATIONSHIP_ID)
         {
             return Constants.StatusKeys.managerRelationship;
         }
-        else if (relId == 3)
+        else if (relId == Constants.DB.Relationships.FANS_RELATIONSHIP_ID)
         {
             return Constants.StatusKeys.fanRelationship;
         }
-        else if (relId == 2)
+        else if (relId == Constants.DB.Relationships.TEAM_RELATIONSHIP_ID)
         {
             return Constants.StatusKeys.teamRelationship;
         }
-        else if (relId == 5)
+        else if (relId == Constants.DB.Relationships.SPONSORS_RELATIONSHIP_ID)
         {
             return Constants.StatusKeys.sponsorRelationship;
         }
-        else if (relId == 4)
+        else if (relId == Constants.DB.Relationships.GIRLFRIEND_RELATIONSHIP_ID)
         {
             return Constants.StatusKeys.gfRelationship;
         }
@@ -345,23 +345,23 @@ public class UtilsGeneral
     public static Constants.StatusKeys getSkillStatusKey(int skillId)
     {
         // Skill id 5 and unknown ids both map to none.
-        if (skillId == 2)
+        if (skillId == Constants.DB.Skills.PASSING_SKILL_ID)
         {
             return Constants.StatusKeys.passingSkillRating;
         }
-        else if (skillId == 1)
+        else if (skillId == Constants.DB.Skills.POWER_SKILL_ID)
         {
             return Constants.StatusKeys.powerSkillRating;
         }
-        else if (skillId == 3)
+        else if (skillId == Constants.DB.Skills.DRIBBLING_SKILL_ID)
         {
             return Constants.StatusKeys.dribblingSkillRating;
         }
-        else if (skillId == 4)
+        else if (skillId == Constants.DB.Skills.DEFENDING_SKILL_ID)
         {
             return Constants.StatusKeys.defendingSkillRating;
         }
-        else if (skillId == 5)
+        else if (skillId == Constants.DB.Skills.HEADING_SKILL_ID)
         {
             return Constants.StatusKeys.none;
         }
@@ -385,71 +385,71 @@ public class UtilsGeneral
 
         if (key == Constants.StatusKeys.managerRelationship)
         {
-            currVal = GameStateManager.instance.getGameData().Player.PlayerRelationships[1].RelationshipValue;
-            maxVal = 100.0f;
+            currVal = GameStateManager.instance.getGameData().Player.PlayerRelationships[Constants.DB.Relationships.MANAGER_RELATIONSHIP_ID].RelationshipValue;
+            maxVal = Constants.MaxThreshold.Player.MANAGER_RELATIONSHIP;
         }
         else if (key == Constants.StatusKeys.fanRelationship)
         {
-            currVal = GameStateManager.instance.getGameData().Player.PlayerRelationships[3].RelationshipValue;
-            maxVal = 100.0f;
+            currVal = GameStateManager.instance.getGameData().Player.PlayerRelationships[Constants.DB.Relationships.FANS_RELATIONSHIP_ID].RelationshipValue;
+            maxVal = Constants.MaxThreshold.Player.FANS_RELATIONSHIP;
         }
         else if (key == Constants.StatusKeys.teamRelationship)
         {
-            currVal = GameStateManager.instance.getGameData().Player.PlayerRelationships[2].RelationshipValue;
-            maxVal = 100.0f;
+            currVal = GameStateManager.instance.getGameData().Player.PlayerRelationships[Constants.DB.Relationships.TEAM_RELATIONSHIP_ID].RelationshipValue;
+            maxVal = Constants.MaxThreshold.Player.TEAM_RELATIONSHIP;
         }
         else if (key == Constants.StatusKeys.sponsorRelationship)
         {
-            currVal = GameStateManager.instance.getGameData().Player.PlayerRelationships[5].RelationshipValue;
-            maxVal = 100.0f;
+            currVal = GameStateManager.instance.getGameData().Player.PlayerRelationships[Constants.DB.Relationships.SPONSORS_RELATIONSHIP_ID].RelationshipValue;
+            maxVal = Constants.MaxThreshold.Player.SPONSORS_RELATIONSHIP;
         }
         else if (key == Constants.StatusKeys.gfRelationship)
         {
-            currVal = GameStateManager.instance.getGameData().Player.PlayerRelationships[4].RelationshipValue;
-            maxVal = 100.0f;
+            currVal = GameStateManager.instance.getGameData().Player.PlayerRelationships[Constants.DB.Relationships.GIRLFRIEND_RELATIONSHIP_ID].RelationshipValue;
+            maxVal = Constants.MaxThreshold.Player.GIRLFRIEND_RELATIONSHIP;
         }
         else if (key == Constants.StatusKeys.lifestyleRating)
         {
             currVal = GameStateManager.instance.getGameData().Player.LifestyleRating;
             // 296 must match the divisor used for the lifestyle bar in the shop.
-            maxVal = 296f;
+            maxVal = Constants.MaxThreshold.Player.LIFESTYLE_RATING;
         }
         else if (key == Constants.StatusKeys.happinessRating)
         {
             currVal = GameStateManager.instance.getGameData().Player.Happiness;
-            maxVal = 100.0f;
+            maxVal = Constants.MaxThreshold.Player.HAPPINESS;
         }
         else if (key == Constants.StatusKeys.skillRating)
         {
             currVal = GameStateManager.instance.getGameData().Player.SkillRating;
-            maxVal = 100.0f;
+            maxVal = Constants.MaxThreshold.Player.SKILL_RATING;
         }
         else if (key == Constants.StatusKeys.powerSkillRating)
         {
-            currVal = GameStateManager.instance.getGameData().Player.PlayerSkills[1].SkillValue;
+            currVal = GameStateManager.instance.getGameData().Player.PlayerSkills[Constants.DB.Skills.POWER_SKILL_ID].SkillValue;
             // The maximum is three per skill activity of this type. For example 4 activities give
             // 12.
-            maxVal = (float)PlayerSkillActivity.numberOfPlayerSkillActivitiesOfSkillType(GameStateManager.instance.getGameData().Player.PlayerId, 1) * 3;
+            maxVal = PlayerSkillActivity.numberOfPlayerSkillActivitiesOfSkillType(GameStateManager.instance.getGameData().Player.PlayerId, Constants.DB.Skills.POWER_SKILL_ID) * Constants.Defaults.Skill.STARS_PER_SKILL_LEVEL;
         }
         else if (key == Constants.StatusKeys.passingSkillRating)
         {
-            currVal = GameStateManager.instance.getGameData().Player.PlayerSkills[2].SkillValue;
-            maxVal = (float)PlayerSkillActivity.numberOfPlayerSkillActivitiesOfSkillType(GameStateManager.instance.getGameData().Player.PlayerId, 2) * 3;
+            currVal = GameStateManager.instance.getGameData().Player.PlayerSkills[Constants.DB.Skills.PASSING_SKILL_ID].SkillValue;
+            maxVal = PlayerSkillActivity.numberOfPlayerSkillActivitiesOfSkillType(GameStateManager.instance.getGameData().Player.PlayerId, Constants.DB.Skills.PASSING_SKILL_ID) * Constants.Defaults.Skill.STARS_PER_SKILL_LEVEL;
         }
         else if (key == Constants.StatusKeys.dribblingSkillRating)
         {
-            currVal = GameStateManager.instance.getGameData().Player.PlayerSkills[3].SkillValue;
-            maxVal = (float)PlayerSkillActivity.numberOfPlayerSkillActivitiesOfSkillType(GameStateManager.instance.getGameData().Player.PlayerId, 3) * 3;
+            currVal = GameStateManager.instance.getGameData().Player.PlayerSkills[Constants.DB.Skills.DRIBBLING_SKILL_ID].SkillValue;
+            maxVal = PlayerSkillActivity.numberOfPlayerSkillActivitiesOfSkillType(GameStateManager.instance.getGameData().Player.PlayerId, Constants.DB.Skills.DRIBBLING_SKILL_ID) * Constants.Defaults.Skill.STARS_PER_SKILL_LEVEL;
         }
         else if (key == Constants.StatusKeys.defendingSkillRating)
         {
-            currVal = GameStateManager.instance.getGameData().Player.PlayerSkills[4].SkillValue;
-            maxVal = (float)PlayerSkillActivity.numberOfPlayerSkillActivitiesOfSkillType(GameStateManager.instance.getGameData().Player.PlayerId, 4) * 3;
+            currVal = GameStateManager.instance.getGameData().Player.PlayerSkills[Constants.DB.Skills.DEFENDING_SKILL_ID].SkillValue;
+            maxVal = PlayerSkillActivity.numberOfPlayerSkillActivitiesOfSkillType(GameStateManager.instance.getGameData().Player.PlayerId, Constants.DB.Skills.DEFENDING_SKILL_ID) * Constants.Defaults.Skill.STARS_PER_SKILL_LEVEL;
         }
         else if (key == Constants.StatusKeys.energy)
         {
             currVal = GameStateManager.instance.getGameData().Player.Energy;
-            maxVal = 100;
+            maxVal = Constants.MaxThreshold.Player.ENERGY;
         }
         else if (key == Constants.StatusKeys.starRating)
         {
