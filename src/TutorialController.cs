@@ -22,8 +22,8 @@ public class TutorialController : MonoBehaviour
 	/// Screen points at 34% and 66% of width and height, turned into this overlay's local space;
 	/// they split the screen into thirds for choosing the bubble side.
 	/// </summary>
-	private Vector2 lowerQurter;
-	private Vector2 higherQurter;
+	private Vector2 lowerThird;
+	private Vector2 upperThird;
 	
 	public GameObject nextButton;
 	public GameObject doneButton;
@@ -50,8 +50,8 @@ public class TutorialController : MonoBehaviour
 	{
 		LoggingUtils.LogTime ("START Tutorial");
 
-		RectTransformUtility.ScreenPointToLocalPointInRectangle (gameObject.GetComponent<RectTransform> (), new Vector2 (Screen.width * 0.34f, Screen.height * 0.34f), null, out lowerQurter);
-		RectTransformUtility.ScreenPointToLocalPointInRectangle (gameObject.GetComponent<RectTransform> (), new Vector2 (Screen.width * 0.66f, Screen.height * 0.66f), null, out higherQurter);
+		RectTransformUtility.ScreenPointToLocalPointInRectangle (gameObject.GetComponent<RectTransform> (), new Vector2 (Screen.width * 0.34f, Screen.height * 0.34f), null, out lowerThird);
+		RectTransformUtility.ScreenPointToLocalPointInRectangle (gameObject.GetComponent<RectTransform> (), new Vector2 (Screen.width * 0.66f, Screen.height * 0.66f), null, out upperThird);
 
 		nextButton.SetActive (true);
 		doneButton.SetActive (false);
@@ -239,7 +239,7 @@ public class TutorialController : MonoBehaviour
 			// A target left of the first third gets its bubble to the right; one right of the
 			// second third gets a mirrored bubble to the left; otherwise the centred bubble is
 			// used.
-			if(position.x < lowerQurter.x)
+			if(position.x < lowerThird.x)
 			{
 				xOffset += message.rect.width / 2f;
 				xOffset -= rect.rect.width / 2f;
@@ -254,7 +254,7 @@ public class TutorialController : MonoBehaviour
 				messageBubbleLeft.GetComponent<Image>().CrossFadeAlpha(1, 0.5f, true);
 				
 			}
-			else if(position.x > higherQurter.x)
+			else if(position.x > upperThird.x)
 			{
 				xOffset -= message.rect.width / 2f;
 				xOffset += (Screen.width/50);
@@ -274,7 +274,7 @@ public class TutorialController : MonoBehaviour
 
 			// Targets in the lower third get the bubble above them and the arrow flipped by a
 			// 180-degree rotation; all others get it below.
-			if(position.y < lowerQurter.y)
+			if(position.y < lowerThird.y)
 			{
 				yOffset += message.rect.height / 2f; 
 				yOffset += (rect.rect.height / 2f); 
