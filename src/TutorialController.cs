@@ -233,8 +233,8 @@ public class TutorialController : MonoBehaviour
 			messageBubbleTop.gameObject.SetActive(false);
 			messageBubbleBottom.gameObject.SetActive(false);
 
-			Int32 zRot = 0;
-			Int32 xRot = 0;
+			Int32 xRotation = 0;
+			Int32 yRotation = 0;
 
 			// A target left of the first third gets its bubble to the right; one right of the
 			// second third gets a mirrored bubble to the left; otherwise the centred bubble is
@@ -263,7 +263,7 @@ public class TutorialController : MonoBehaviour
 				messageBubbleLeft.GetComponent<Image>().CrossFadeAlpha(0, 0f, true);
 				messageBubbleLeft.GetComponent<Image>().CrossFadeAlpha(1, 0.5f, true);
 				
-				xRot = 180;
+				yRotation = 180;
 			}
 			else
 			{
@@ -279,7 +279,7 @@ public class TutorialController : MonoBehaviour
 				yOffset += message.rect.height / 2f; 
 				yOffset += (rect.rect.height / 2f); 
 				yOffset += (Screen.height/50); 
-				zRot = 180;
+				xRotation = 180;
 				messageBubbleBottom.gameObject.SetActive(true);
 			}
 			else
@@ -290,8 +290,8 @@ public class TutorialController : MonoBehaviour
 				messageBubbleTop.gameObject.SetActive(true);
 			}
 
-			messageBubbleLeft.GetComponent<RectTransform>().transform.rotation = Quaternion.Euler(zRot,xRot, 0f);
-			messageBubbleCentre.GetComponent<RectTransform>().transform.rotation = Quaternion.Euler(zRot,xRot, 0f);
+			messageBubbleLeft.GetComponent<RectTransform>().transform.rotation = Quaternion.Euler(xRotation,yRotation, 0f);
+			messageBubbleCentre.GetComponent<RectTransform>().transform.rotation = Quaternion.Euler(xRotation,yRotation, 0f);
 			message.position = new Vector3 (rect.position.x + xOffset, rect.position.y + yOffset, rect.position.z);
 		}
 	}
