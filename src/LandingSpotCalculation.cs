@@ -7,15 +7,15 @@ using UnityEngine;
 public class LandingSpotCalculation : MonoBehaviour
 {
     public GameObject goalPost;
-    private SpriteRenderer sp;
+    private SpriteRenderer landingMarker;
     private GameObject ballRef;
     private Transform parent;
     private Vector3 initialPos;
     private Vector3 velocity;
     private Vector3 force;
     private bool isMatchActivity;
-    private Vector3 AirD;
-    public static bool updateFun = false;
+    private Vector3 airDirection;
+    public static bool isSimulating = false;
     private float windSpeed;
 
     void OnCollisionEnter(Collision collision)
@@ -25,15 +25,15 @@ public class LandingSpotCalculation : MonoBehaviour
             // Only horizontal distance from the kick spot counts, so touching ground within 1 unit
             // of it is ignored.
             if (Vector3.Distance(new Vector3(this.transform.position.x, initialPos.y, this.transform.position.z),
-                    initialPos) > 1.0f && updateFun == true)
+                    initialPos) > 1.0f && isSimulating == true)
             {
                 ballRef.SetActive(true);
 
-                sp.transform.position = new Vector3(this.transform.position.x, 0.01f, this.transform.position.z);
-                sp.enabled = true;
+                landingMarker.transform.position = new Vector3(this.transform.position.x, 0.01f, this.transform.position.z);
+                landingMarker.enabled = true;
 
-                // updateFun is static, so clearing it stops the simulation on every instance.
-                updateFun = false;
+                // isSimulating is static, so clearing it stops the simulation on every instance.
+                isSimulating = false;
                 goalPost.SetActive(true);
                 this.gameObject.SetActive(false);
             }
@@ -56,15 +56,15 @@ public class LandingSpotCalculation : MonoBehaviour
         gameObject.transform.position = ballInitialPos;
         gameObject.GetComponent<Rigidbody>().velocity = velocity1;
         velocity = velocity1;
-        AirD = airDirection;
+        this.airDirection = airDirection;
         isMatchActivity = IsMatchActivity;
-        sp = ballRenderer;
-        updateFun = true;
+        landingMarker = ballRenderer;
+        isSimulating = true;
     }
 
     private void FixedUpdate()
     {
-        if (gameObject.active && updateFun == true)
+        if (gameObject.active && isSimulating == true)
         {
             // Ends on near-stop, or low inside a 0.5–0.7 z band from the start.
             if (gameObject.GetComponent<Rigidbody>().velocity.magnitude < 0.8f
@@ -73,19 +73,19 @@ public class LandingSpotCalculation : MonoBehaviour
             {
                 ballRef.SetActive(true);
 
-                updateFun = false;
+                isSimulating = false;
                 goalPost.SetActive(true);
                 this.gameObject.SetActive(false);
 
-                sp.transform.position = new Vector3(this.transform.position.x, 0.01f, this.transform.position.z);
-                sp.enabled = true;
+                landingMarker.transform.position = new Vector3(this.transform.position.x, 0.01f, this.transform.position.z);
+                landingMarker.enabled = true;
             }
             else
             {
                 // Launch direction times current velocity, per axis: direction (0,0,1), velocity
                 // (2,0,10) gives 10. Spin scales with speed along launch.
-                float force1 = (Vector3.Scale(Vector3.Normalize(velocity), gameObject.GetComponent<Rigidbody>().velocity)).magnitude;
-				gameObject.GetComponent<Rigidbody>().AddForce(force * force1 * 0.75f);
+                float forwardSpeed = (Vector3.Scale(Vector3.Normalize(velocity), gameObject.GetComponent<Rigidbody>().velocity)).magnitude;
+				gameObject.GetComponent<Rigidbody>().AddForce(force * forwardSpeed * 0.75f);
 
 
                 if (isMatchActivity)
@@ -96,7 +96,7 @@ public class LandingSpotCalculation : MonoBehaviour
                 // Wind only pushes above 0.135 height and with positive speed.
                 if (gameObject.transform.position.y > 0.135f && windSpeed > 0f)
                 {
-                    gameObject.GetComponent<Rigidbody>().AddForce(AirD * force1 *
+                    gameObject.GetComponent<Rigidbody>().AddForce(airDirection * forwardSpeed *
                                                                   UtilsGeneral.normalize(0.01f, 0.40f, 3.0f, 2.0f, windSpeed) * windSpeed);
                 }
             }
