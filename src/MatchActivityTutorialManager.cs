@@ -252,8 +252,8 @@ public class MatchActivityTutorialManager : MonoBehaviour {
 				tapHandPosition = Camera.main.WorldToScreenPoint(trajectoryBall.transform.position);
 				break;
 			}
-			RectTransform arrowImageRectTransform = tutorialStep.tutorialBallHelp.transform.FindChild ("HandImage").GetComponent<RectTransform> ();
-			arrowImageRectTransform.position = tapHandPosition;
+			RectTransform handImageRectTransform = tutorialStep.tutorialBallHelp.transform.FindChild ("HandImage").GetComponent<RectTransform> ();
+			handImageRectTransform.position = tapHandPosition;
 		}
 	}
 
