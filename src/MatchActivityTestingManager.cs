@@ -131,10 +131,10 @@ public class MatchActivityTestingManager: MonoBehaviour
 		tutorialStep.setTextTutorial ();
 		// A copy of the activity is run under the same parent, leaving the template object
 		// unchanged for replays.
-		GameObject activityPrefab = UnityEngine.Object.Instantiate(tutorialStep.tutorialActivity);
-		activityPrefab.transform.SetParent(tutorialStep.tutorialActivity.transform.parent);
-		activityPrefab.SetActive (true); 
-		activitiesScriptObject.GetComponent<GameActivitiesManager> ().initializeTutorialActivity (activityPrefab);
+		GameObject tutorialActivity = UnityEngine.Object.Instantiate(tutorialStep.tutorialActivity);
+		tutorialActivity.transform.SetParent(tutorialStep.tutorialActivity.transform.parent);
+		tutorialActivity.SetActive (true); 
+		activitiesScriptObject.GetComponent<GameActivitiesManager> ().initializeTutorialActivity (tutorialActivity);
 		isTutorialDisplayed = true;
 
 	}
@@ -145,7 +145,7 @@ public class MatchActivityTestingManager: MonoBehaviour
 		GameStateManager.instance.getGameData ().nextTutorialActivityNumber++;
 		GameStateManager.instance.getGameData ().currentMatchActivityTutorialStep = tutorialStep;
 		tutorialStep.setTextTutorial ();
-		isTutorialDisplayed = true;;
+		isTutorialDisplayed = true;
 
 	}
 
