@@ -33,8 +33,8 @@ public class SkillTrainingSceneController : MonoBehaviour {
 		float gridPanelWidth = gridParentPanel.GetComponent<RectTransform>().rect.width;
 		// With a 3-column grid and a 0.95 padding ratio, a 600-wide panel gives cells 190 wide and
 		// 15 of spacing, so cells use 95% of the width and the two gaps share the other 5%.
-		float cellSideLength = (float) (gridPanelWidth * paddingRatio / numberOfColumns);
-		float spacingLength = (float) (gridPanelWidth *  (1-paddingRatio)/(numberOfColumns-1));
+		float cellSideLength = gridPanelWidth * paddingRatio / numberOfColumns;
+		float spacingLength = gridPanelWidth *  (1-paddingRatio)/(numberOfColumns-1);
 		// Cells are 1.5 times wider than tall, so a 190-wide cell is about 126.7 tall.
 		gridLayoutGroup.cellSize = new Vector2(cellSideLength,cellSideLength/1.5f);
 		gridLayoutGroup.spacing = new Vector2(spacingLength,spacingLength);
