@@ -28,7 +28,7 @@ public class testSceneHandler : MonoBehaviour {
     private static float powerSkillStatic = 0;
     private Vector3 velocity = new Vector3();
     [Range(-1, 1)]
-    private static int firstBallInDirection = -1;
+    private static int ballRoute = -1;
 
     [Tooltip("if true: power will be incremented on its own by a factor of bool-factor till it reaches maximum value of 45 else: set power manually")]
     public bool useStaicPowerIncrement = true;
@@ -64,13 +64,13 @@ public class testSceneHandler : MonoBehaviour {
         power = shootScale * ( ( powerRangeMax - powerRangeMin ) * powerSkill / maxAllowedSkillLevel ) + powerRangeMin;
         direction.y = 0;
         direction.z = 1;
-        direction.x = testSceneHandler.firstBallInDirection * angle;
+        direction.x = testSceneHandler.ballRoute * angle;
         // The step comes after direction.x is read, so the cross-product choice below sees the
         // next shot's slot, not this one's.
-        firstBallInDirection = firstBallInDirection == 1 ? -1 : firstBallInDirection + 1;
+        ballRoute = ballRoute == 1 ? -1 : ballRoute + 1;
         direction.x = wantAngleBehavior ? direction.x : 0;
         Vector3 crossDirection;
-        if (testSceneHandler.firstBallInDirection == -1)
+        if (testSceneHandler.ballRoute == -1)
             crossDirection = Vector3.Cross(direction, new Vector3(Mathf.Abs(direction.x), 1, 1));
         else
             crossDirection = Vector3.Cross(new Vector3(Mathf.Abs(direction.x), 1, 1), direction);
