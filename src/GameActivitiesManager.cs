@@ -313,7 +313,7 @@ public class GameActivitiesManager : MonoBehaviour
         
         this.dribbleSpeed += (int)System.Math.Floor((dribbleSkill / GameStateManager.instance.getGameData().MyMatchData.maxDribblingSkillLevel + this.shoesPaceFactor / 100f) * this.dribbleSpeed);
 
-		this.torquePower += (int)System.Math.Floor ((this.shoesSwingFactor/100f) * (float)this.torquePower);
+		this.torquePower += (int)System.Math.Floor ((this.shoesSwingFactor/100f) * this.torquePower);
 
 		GameObject activityGO;
         string activityKey;
@@ -354,7 +354,7 @@ public class GameActivitiesManager : MonoBehaviour
             // difficulty groups apart even when they share a name.
             this.activitiesPlayed.Add(activityKey + matchActivityGOToFind.name);
 
-            this.matchActivityGO = GameObject.Instantiate(matchActivityGOToFind) as GameObject;
+            this.matchActivityGO = GameObject.Instantiate(matchActivityGOToFind);
             this.matchActivityGO.transform.SetParent(matchActivityGOToFind.transform.parent);
         }
         else
@@ -366,7 +366,7 @@ public class GameActivitiesManager : MonoBehaviour
             GameObject matchActivityGOToFind = matchActivityToShow.transform.parent.FindChild(matchActivityToShow.name.Substring(0, matchActivityToShow.name.Length - "(Clone)".Length)).gameObject;
             GameObject.Destroy(matchActivityToShow);
 
-            this.matchActivityGO = GameObject.Instantiate(matchActivityGOToFind) as GameObject;
+            this.matchActivityGO = GameObject.Instantiate(matchActivityGOToFind);
             this.matchActivityGO.transform.SetParent(matchActivityGOToFind.transform.parent);
         }
 
@@ -1341,13 +1341,13 @@ public class GameActivitiesManager : MonoBehaviour
             }
 
             Rect ballRect = new Rect(minX, maxY, maxX - minX, maxY - minY);
-            GameObject bangObj = Instantiate(bangPrefab) as GameObject;
+            GameObject bangObj = Instantiate(bangPrefab);
             bangObj.transform.SetParent(this.trajectoryBallPanel.transform.parent);
             bangObj.transform.position = clickPosition;
             bangObj.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, ballRect.width * 15);
             bangObj.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, ballRect.height * 15);
             bangObj.GetComponent<Animator>().SetTrigger("start");
-            GameObject markerObj = Instantiate(markerPrefab) as GameObject;
+            GameObject markerObj = Instantiate(markerPrefab);
             markerObj.transform.SetParent(this.trajectoryBallPanel.transform.parent);
             markerObj.transform.position = clickPosition;
             markerObj.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, ballRect.width * 2);
@@ -2505,7 +2505,7 @@ public class GameActivitiesManager : MonoBehaviour
         this.dribbleSpeed += (int)System.Math.Floor((dribbleSkill / 100f + this.shoesPaceFactor / 100f) * this.dribbleSpeed);
 
 		this.power += (int)System.Math.Floor ((powerSkill/100f + this.shoesPowerFactor/100f) * this.power);
-        this.torquePower += (int)System.Math.Floor((shoesSwingFactor / 100f) * (float)this.torquePower);
+        this.torquePower += (int)System.Math.Floor((shoesSwingFactor / 100f) * this.torquePower);
 
 		this.matchActivityGO = tutorialActivity;
 
