@@ -1114,20 +1114,20 @@ public class GameActivitiesManager : MonoBehaviour
 		this.shootPower = new Vector3(dragVect.x/(Screen.width/2), 0, dragVect.z/(Screen.height/2)).magnitude;
 		this.power = UtilsGeneral.normalize (0f, 1f, 20f, 45f, this.shootPower);
 
-        float x = this.dragEndTime - this.dragStartTime;
+        float dragTime = this.dragEndTime - this.dragStartTime;
 
-        // Drag time is kept within 0.01–0.99 s. Faster flicks give more force: 1 - x is mapped
+        // Drag time is kept within 0.01–0.99 s. Faster flicks give more force: 1 - dragTime is mapped
         // onto 5–45, so a 0.25 s flick feeds in 0.75.
-        if (x > 0.99f)
+        if (dragTime > 0.99f)
         {
-            x = 0.99f;
+            dragTime = 0.99f;
         }
-        else if(x < 0.01f)
+        else if(dragTime < 0.01f)
         {
-            x = 0.01f;
+            dragTime = 0.01f;
         }
 
-        float dragTimeFactor = UtilsGeneral.normalize (0f,1f,5f,45f,1 - x);
+        float dragTimeFactor = UtilsGeneral.normalize (0f,1f,5f,45f,1 - dragTime);
 
         dragTimeFactor += (float)System.Math.Floor ((dribbleSkill / GameStateManager.instance.getGameData().MyMatchData.maxDribblingSkillLevel + this.shoesPaceFactor / 100f) * (dragTimeFactor + this.power)) * 0.5f;
 
