@@ -2018,7 +2018,7 @@ public class GameActivitiesManager : MonoBehaviour
             // cannot be counted twice, and the third cone loses the drill.
             this.currentTry = this.conesDisturbed;
             this.cancelLife();
-            if(this.conesDisturbed == 3)
+            if(this.conesDisturbed == TOTAL_TRIES)
             {
                 this.activityFinished = true;
                 this.dribbleActivityLost();
