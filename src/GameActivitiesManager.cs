@@ -671,7 +671,7 @@ public class GameActivitiesManager : MonoBehaviour
             // The ball counts as at rest below 0.4, which matches the 0.4 sleepThreshold set at
             // initialisation, but only while the player is not running. Only then is the attempt
             // judged.
-            if (this.activityBallRigidbody.velocity.magnitude < 0.4f && !GameStateManager.instance.getGameData().isMyPlayerRunning)
+            if (this.activityBallRigidbody.velocity.magnitude < Constants.Simulation.BALL_STOP_THRESHOLD_VELOCITY && !GameStateManager.instance.getGameData().isMyPlayerRunning)
             {
                 this.startRot = false;
                 this.activityBallManager.stopBall(false);
@@ -719,7 +719,7 @@ public class GameActivitiesManager : MonoBehaviour
             {
                 // Between 0.4 and 1 the ball is damped by slowDownBall(0.9f) each physics step so
                 // it settles quickly.
-                if (this.activityBallRigidbody.velocity.magnitude < 1f)
+                if (this.activityBallRigidbody.velocity.magnitude < Constants.Simulation.BALL_SLOW_DOWN_THRESHOLD_VELOCITY)
                 {
                     this.activityBallManager.slowDownBall(0.9f);
                 }
@@ -960,7 +960,7 @@ public class GameActivitiesManager : MonoBehaviour
         else
         {
             float directionFactor = 1 - (this.passSkill / GameStateManager.instance.getGameData().MyMatchData.maxPassSkillLevel);
-            float randomYRotationAngle = UnityEngine.Random.Range(-5f, 5f);
+            float randomYRotationAngle = UnityEngine.Random.Range(-Constants.Simulation.MAX_INACCURACY_ANGLE, Constants.Simulation.MAX_INACCURACY_ANGLE);
             this.direction = Quaternion.Euler(0, (directionFactor * randomYRotationAngle), 0) * this.shootDirection;
             this.direction = this.shootDirection;
 
