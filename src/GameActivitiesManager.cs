@@ -1505,7 +1505,7 @@ public class GameActivitiesManager : MonoBehaviour
         // Replays cost 2 to the power of matchActivityReplayCount coins. A fresh chance sets the
         // count to 1, and each paid replay raises it, capped at 3. So the first replay costs 2,
         // the next 4, and every later one 8.
-        int itemsPrice = (int)(System.Math.Pow(2, GameStateManager.instance.getGameData().MyMatchData.matchActivityReplayCount));
+        int itemsPrice = (int)(System.Math.Pow(Constants.Simulation.MATCH_ACTIVITY_REPLAY_PRICE, GameStateManager.instance.getGameData().MyMatchData.matchActivityReplayCount));
         // The free replay credits exactly the price that onReplayButtonClicked is about to spend.
         // The net coin change is therefore zero, but both movements are still recorded.
         GameStateManager.instance.getGameData().Player.bumpGoldCoins(itemsPrice, "FREEBIE", 
@@ -1517,7 +1517,7 @@ public class GameActivitiesManager : MonoBehaviour
 
 	public void onReplayButtonClicked()
 	{
-        int itemsPrice = (int)(System.Math.Pow(2, GameStateManager.instance.getGameData().MyMatchData.matchActivityReplayCount));
+        int itemsPrice = (int)(System.Math.Pow(Constants.Simulation.MATCH_ACTIVITY_REPLAY_PRICE, GameStateManager.instance.getGameData().MyMatchData.matchActivityReplayCount));
 
         if (GameStateManager.instance.getGameData().Player.spendGoldCoins(itemsPrice, "REPLAY",
             string.Format("S{0}_W{1}", GameStateManager.instance.getGameData().Player.GameTime.Year, GameStateManager.instance.getGameData().Player.GameTime.Week)))
@@ -1707,7 +1707,7 @@ public class GameActivitiesManager : MonoBehaviour
             {
                 // Shows the same 2^count price that onReplayButtonClicked will charge, so the
                 // button label and the charge must use the same formula.
-                this.replayActivityPanelPriceButtonText.text = ((int)(System.Math.Pow(2, GameStateManager.instance.getGameData().MyMatchData.matchActivityReplayCount))).ToString();
+                this.replayActivityPanelPriceButtonText.text = ((int)(System.Math.Pow(Constants.Simulation.MATCH_ACTIVITY_REPLAY_PRICE, GameStateManager.instance.getGameData().MyMatchData.matchActivityReplayCount))).ToString();
 
                 //Analytics to record match activity play
                 if (this.activityLevel != null && this.activityType != null && this.matchActivityGO != null)
