@@ -267,7 +267,7 @@ public class GameActivitiesManager : MonoBehaviour
         // Dribbling (SkillId 3) levels 1–3 run untimed. The bar is hidden here, and
         // onDribbleDragStart never starts the timer for them.
         if(this.playerSkillActivity != null && 
-           this.playerSkillActivity.SkillActivity.Skill.SkillId == 3 && 
+           this.playerSkillActivity.SkillActivity.Skill.SkillId == Constants.DB.Skills.DRIBBLING_SKILL_ID && 
            this.playerSkillActivity.SkillActivity.Level <= 3)
         {
             this.dribbleTimeBarImage.transform.parent.gameObject.SetActive(false);
@@ -549,9 +549,9 @@ public class GameActivitiesManager : MonoBehaviour
         if (GameStateManager.instance.getGameData() != null && GameStateManager.instance.getGameData().Player != null)
         {
             // Skill slots 1, 2 and 3 are read as power, pass and dribbling.
-            this.powerSkill = GameStateManager.instance.getGameData().Player.PlayerSkills[1].SkillValue;
-            this.passSkill = GameStateManager.instance.getGameData().Player.PlayerSkills[2].SkillValue;
-            this.dribbleSkill = GameStateManager.instance.getGameData().Player.PlayerSkills[3].SkillValue;
+            this.powerSkill = GameStateManager.instance.getGameData().Player.PlayerSkills[Constants.DB.Skills.POWER_SKILL_ID].SkillValue;
+            this.passSkill = GameStateManager.instance.getGameData().Player.PlayerSkills[Constants.DB.Skills.PASSING_SKILL_ID].SkillValue;
+            this.dribbleSkill = GameStateManager.instance.getGameData().Player.PlayerSkills[Constants.DB.Skills.DRIBBLING_SKILL_ID].SkillValue;
         }
 
         // In the Match, Tutorial and Tutorial1 scenes init is not run here.
@@ -1060,7 +1060,7 @@ public class GameActivitiesManager : MonoBehaviour
 		dragStartTime = Time.time;
 
         if(this.playerSkillActivity != null && 
-           this.playerSkillActivity.SkillActivity.Skill.SkillId == 3 && 
+           this.playerSkillActivity.SkillActivity.Skill.SkillId == Constants.DB.Skills.DRIBBLING_SKILL_ID && 
            this.playerSkillActivity.SkillActivity.Level <= 3)
         {
             this.timerStart = false;

@@ -68,8 +68,8 @@ public class MatchActivityTestingManager: MonoBehaviour
 		} else {
 			foreach (MatchActivityTutorialStep stepActivity in activitiesToTest) {
 				stepActivity.tutorialText = stepActivity.tutorialActivity.transform.parent.parent.name + "-" + stepActivity.tutorialActivity.transform.parent.name + "-" + stepActivity.tutorialActivity.transform.name;
-				stepActivity.tutorialText += "\n POWER: " + GameStateManager.instance.getGameData ().Player.PlayerSkills [1].SkillValue;
-				powerSkill = GameStateManager.instance.getGameData ().Player.PlayerSkills [1].SkillValue;
+				stepActivity.tutorialText += "\n POWER: " + GameStateManager.instance.getGameData ().Player.PlayerSkills [Constants.DB.Skills.POWER_SKILL_ID].SkillValue;
+				powerSkill = GameStateManager.instance.getGameData ().Player.PlayerSkills [Constants.DB.Skills.POWER_SKILL_ID].SkillValue;
 			}
 		}
 

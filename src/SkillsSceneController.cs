@@ -47,29 +47,29 @@ public class SkillsSceneController : MonoBehaviour
 				tutorialFinishedDelegate();
 			}
 			// A skill's maximum is three times its activity count; skill ids 1 to 4 are used here.
-			float maximumSkillValue = PlayerSkillActivity.numberOfPlayerSkillActivitiesOfSkillType(GameStateManager.instance.getGameData().Player.PlayerId, 1) * 3.0f;
+			float maximumSkillValue = PlayerSkillActivity.numberOfPlayerSkillActivitiesOfSkillType(GameStateManager.instance.getGameData().Player.PlayerId, Constants.DB.Skills.POWER_SKILL_ID) * 3.0f;
 			float totalMaximumSkillValue = maximumSkillValue;
-			powerBarImage.GetComponent<Image>().fillAmount = GameStateManager.instance.getGameData().Player.PlayerSkills[1].SkillValue/maximumSkillValue;
+			powerBarImage.GetComponent<Image>().fillAmount = GameStateManager.instance.getGameData().Player.PlayerSkills[Constants.DB.Skills.POWER_SKILL_ID].SkillValue/maximumSkillValue;
 			powerBarImage.GetComponent<StatusBarController>().updateStatusBarColor();
-			powerText.text = LanguageManager.instance.formatString(GameStateManager.instance.getGameData().Player.PlayerSkills[1].SkillValue.ToString());
+			powerText.text = LanguageManager.instance.formatString(GameStateManager.instance.getGameData().Player.PlayerSkills[Constants.DB.Skills.POWER_SKILL_ID].SkillValue.ToString());
 
-			maximumSkillValue = PlayerSkillActivity.numberOfPlayerSkillActivitiesOfSkillType(GameStateManager.instance.getGameData().Player.PlayerId, 2) * 3.0f;
+			maximumSkillValue = PlayerSkillActivity.numberOfPlayerSkillActivitiesOfSkillType(GameStateManager.instance.getGameData().Player.PlayerId, Constants.DB.Skills.PASSING_SKILL_ID) * 3.0f;
 			totalMaximumSkillValue += maximumSkillValue;
-			passingBarImage.GetComponent<Image>().fillAmount = GameStateManager.instance.getGameData().Player.PlayerSkills[2].SkillValue/maximumSkillValue;
+			passingBarImage.GetComponent<Image>().fillAmount = GameStateManager.instance.getGameData().Player.PlayerSkills[Constants.DB.Skills.PASSING_SKILL_ID].SkillValue/maximumSkillValue;
 			passingBarImage.GetComponent<StatusBarController>().updateStatusBarColor();
-			passingText.text = LanguageManager.instance.formatString(GameStateManager.instance.getGameData().Player.PlayerSkills[2].SkillValue.ToString());
+			passingText.text = LanguageManager.instance.formatString(GameStateManager.instance.getGameData().Player.PlayerSkills[Constants.DB.Skills.PASSING_SKILL_ID].SkillValue.ToString());
 
-			maximumSkillValue = PlayerSkillActivity.numberOfPlayerSkillActivitiesOfSkillType(GameStateManager.instance.getGameData().Player.PlayerId, 3) * 3.0f;
+			maximumSkillValue = PlayerSkillActivity.numberOfPlayerSkillActivitiesOfSkillType(GameStateManager.instance.getGameData().Player.PlayerId, Constants.DB.Skills.DRIBBLING_SKILL_ID) * 3.0f;
 			totalMaximumSkillValue += maximumSkillValue;
-			dribblingBarImage.GetComponent<Image>().fillAmount = GameStateManager.instance.getGameData().Player.PlayerSkills[3].SkillValue/maximumSkillValue;
+			dribblingBarImage.GetComponent<Image>().fillAmount = GameStateManager.instance.getGameData().Player.PlayerSkills[Constants.DB.Skills.DRIBBLING_SKILL_ID].SkillValue/maximumSkillValue;
 			dribblingBarImage.GetComponent<StatusBarController>().updateStatusBarColor();
-			dribblingText.text = LanguageManager.instance.formatString(GameStateManager.instance.getGameData().Player.PlayerSkills[3].SkillValue.ToString());
+			dribblingText.text = LanguageManager.instance.formatString(GameStateManager.instance.getGameData().Player.PlayerSkills[Constants.DB.Skills.DRIBBLING_SKILL_ID].SkillValue.ToString());
 
-			maximumSkillValue = PlayerSkillActivity.numberOfPlayerSkillActivitiesOfSkillType(GameStateManager.instance.getGameData().Player.PlayerId, 4) * 3.0f;
+			maximumSkillValue = PlayerSkillActivity.numberOfPlayerSkillActivitiesOfSkillType(GameStateManager.instance.getGameData().Player.PlayerId, Constants.DB.Skills.DEFENDING_SKILL_ID) * 3.0f;
 			totalMaximumSkillValue += maximumSkillValue;
-			defendingBarImage.GetComponent<Image>().fillAmount = GameStateManager.instance.getGameData().Player.PlayerSkills[4].SkillValue/maximumSkillValue;
+			defendingBarImage.GetComponent<Image>().fillAmount = GameStateManager.instance.getGameData().Player.PlayerSkills[Constants.DB.Skills.DEFENDING_SKILL_ID].SkillValue/maximumSkillValue;
 			defendingBarImage.GetComponent<StatusBarController>().updateStatusBarColor();
-			defendingText.text = LanguageManager.instance.formatString(GameStateManager.instance.getGameData().Player.PlayerSkills[4].SkillValue.ToString());
+			defendingText.text = LanguageManager.instance.formatString(GameStateManager.instance.getGameData().Player.PlayerSkills[Constants.DB.Skills.DEFENDING_SKILL_ID].SkillValue.ToString());
 
 			// The overall rating is divided by the sum of the four maximums, e.g. maximums 30, 30,
 			// 30, 30 give 120.
