@@ -1793,7 +1793,7 @@ public class GameActivitiesManager : MonoBehaviour
         // and a success after two misses gives 1. Only the improvement over the stored best is
         // added to the skill value and SkillRating. For example, a best of 1 followed by a new
         // result of 3 adds 2, and a result no better than the best adds nothing.
-        int stars = 3 - currentTry;
+        int stars = Constants.Defaults.Skill.STARS_PER_SKILL_LEVEL - currentTry;
         if (stars > playerSkillActivity.StarsAcheived)
         {
             GameStateManager.instance.getGameData().Player.PlayerSkills[playerSkillActivity.SkillActivity.Skill.SkillId].SkillValue += (stars - playerSkillActivity.StarsAcheived);
@@ -1860,7 +1860,7 @@ public class GameActivitiesManager : MonoBehaviour
 
 	private void dribbleActivityWon()
 	{
-        int stars = 3 - currentTry;
+        int stars = Constants.Defaults.Skill.STARS_PER_SKILL_LEVEL - currentTry;
         if (stars > playerSkillActivity.StarsAcheived)
         {
             GameStateManager.instance.getGameData().Player.PlayerSkills[playerSkillActivity.SkillActivity.Skill.SkillId].SkillValue += (stars - playerSkillActivity.StarsAcheived);

@@ -39,7 +39,7 @@ public class LevelCellController : MonoBehaviour
         // state.
         if (playerSkillActivity.StarsAcheived != -1)
         {
-            for (int i = 1; i <= 3; i++)
+            for (int i = 1; i <= Constants.Defaults.Skill.STARS_PER_SKILL_LEVEL; i++)
             {
                 Transform star = this.transform.FindChild("LevelCellButton/StarPanel/Star" + i + "Image");
                 if (i <= playerSkillActivity.StarsAcheived)

@@ -44,7 +44,7 @@ public class SkillTrainingSceneController : MonoBehaviour {
 
 		// Each activity of this skill is worth at most 3, so the bar is full when the skill value
 		// equals three times the activity count; with no activities this divides by zero.
-		float maximumSkillValue = PlayerSkillActivity.numberOfPlayerSkillActivitiesOfSkillType (GameStateManager.instance.getGameData ().Player.PlayerId, skillId) * 3.0f;
+		float maximumSkillValue = PlayerSkillActivity.numberOfPlayerSkillActivitiesOfSkillType (GameStateManager.instance.getGameData ().Player.PlayerId, skillId) * Constants.Defaults.Skill.STARS_PER_SKILL_LEVEL;
 		barImage.GetComponent<Image> ().fillAmount = GameStateManager.instance.getGameData ().Player.PlayerSkills [skillId].SkillValue / maximumSkillValue;
 		barImage.GetComponent<StatusBarController> ().updateStatusBarColor ();
 

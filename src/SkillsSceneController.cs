@@ -47,25 +47,25 @@ public class SkillsSceneController : MonoBehaviour
 				tutorialFinishedDelegate();
 			}
 			// A skill's maximum is three times its activity count; skill ids 1 to 4 are used here.
-			float maximumSkillValue = PlayerSkillActivity.numberOfPlayerSkillActivitiesOfSkillType(GameStateManager.instance.getGameData().Player.PlayerId, Constants.DB.Skills.POWER_SKILL_ID) * 3.0f;
+			float maximumSkillValue = PlayerSkillActivity.numberOfPlayerSkillActivitiesOfSkillType(GameStateManager.instance.getGameData().Player.PlayerId, Constants.DB.Skills.POWER_SKILL_ID) * Constants.Defaults.Skill.STARS_PER_SKILL_LEVEL;
 			float totalMaximumSkillValue = maximumSkillValue;
 			powerBarImage.GetComponent<Image>().fillAmount = GameStateManager.instance.getGameData().Player.PlayerSkills[Constants.DB.Skills.POWER_SKILL_ID].SkillValue/maximumSkillValue;
 			powerBarImage.GetComponent<StatusBarController>().updateStatusBarColor();
 			powerText.text = LanguageManager.instance.formatString(GameStateManager.instance.getGameData().Player.PlayerSkills[Constants.DB.Skills.POWER_SKILL_ID].SkillValue.ToString());
 
-			maximumSkillValue = PlayerSkillActivity.numberOfPlayerSkillActivitiesOfSkillType(GameStateManager.instance.getGameData().Player.PlayerId, Constants.DB.Skills.PASSING_SKILL_ID) * 3.0f;
+			maximumSkillValue = PlayerSkillActivity.numberOfPlayerSkillActivitiesOfSkillType(GameStateManager.instance.getGameData().Player.PlayerId, Constants.DB.Skills.PASSING_SKILL_ID) * Constants.Defaults.Skill.STARS_PER_SKILL_LEVEL;
 			totalMaximumSkillValue += maximumSkillValue;
 			passingBarImage.GetComponent<Image>().fillAmount = GameStateManager.instance.getGameData().Player.PlayerSkills[Constants.DB.Skills.PASSING_SKILL_ID].SkillValue/maximumSkillValue;
 			passingBarImage.GetComponent<StatusBarController>().updateStatusBarColor();
 			passingText.text = LanguageManager.instance.formatString(GameStateManager.instance.getGameData().Player.PlayerSkills[Constants.DB.Skills.PASSING_SKILL_ID].SkillValue.ToString());
 
-			maximumSkillValue = PlayerSkillActivity.numberOfPlayerSkillActivitiesOfSkillType(GameStateManager.instance.getGameData().Player.PlayerId, Constants.DB.Skills.DRIBBLING_SKILL_ID) * 3.0f;
+			maximumSkillValue = PlayerSkillActivity.numberOfPlayerSkillActivitiesOfSkillType(GameStateManager.instance.getGameData().Player.PlayerId, Constants.DB.Skills.DRIBBLING_SKILL_ID) * Constants.Defaults.Skill.STARS_PER_SKILL_LEVEL;
 			totalMaximumSkillValue += maximumSkillValue;
 			dribblingBarImage.GetComponent<Image>().fillAmount = GameStateManager.instance.getGameData().Player.PlayerSkills[Constants.DB.Skills.DRIBBLING_SKILL_ID].SkillValue/maximumSkillValue;
 			dribblingBarImage.GetComponent<StatusBarController>().updateStatusBarColor();
 			dribblingText.text = LanguageManager.instance.formatString(GameStateManager.instance.getGameData().Player.PlayerSkills[Constants.DB.Skills.DRIBBLING_SKILL_ID].SkillValue.ToString());
 
-			maximumSkillValue = PlayerSkillActivity.numberOfPlayerSkillActivitiesOfSkillType(GameStateManager.instance.getGameData().Player.PlayerId, Constants.DB.Skills.DEFENDING_SKILL_ID) * 3.0f;
+			maximumSkillValue = PlayerSkillActivity.numberOfPlayerSkillActivitiesOfSkillType(GameStateManager.instance.getGameData().Player.PlayerId, Constants.DB.Skills.DEFENDING_SKILL_ID) * Constants.Defaults.Skill.STARS_PER_SKILL_LEVEL;
 			totalMaximumSkillValue += maximumSkillValue;
 			defendingBarImage.GetComponent<Image>().fillAmount = GameStateManager.instance.getGameData().Player.PlayerSkills[Constants.DB.Skills.DEFENDING_SKILL_ID].SkillValue/maximumSkillValue;
 			defendingBarImage.GetComponent<StatusBarController>().updateStatusBarColor();
