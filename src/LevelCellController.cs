@@ -62,7 +62,7 @@ public class LevelCellController : MonoBehaviour
         // match.
         if (GameStateManager.instance.getGameData().Player.SilverCoins >= playerSkillActivity.SkillActivity.Price
          && GameStateManager.instance.getGameData().Player.Energy >= playerSkillActivity.SkillActivity.EnergySpent
-         && GameStateManager.instance.getGameData().skillActivitiesCompletedBeforeMatch < 2)
+         && GameStateManager.instance.getGameData().skillActivitiesCompletedBeforeMatch < Constants.Defaults.Skill.MAX_SKILL_TRAININGS_PER_MATCH)
         {
             // The counter goes up and is saved before coins and energy are spent and the scene
             // switches, so a third training is blocked even after a reload.
@@ -87,7 +87,7 @@ public class LevelCellController : MonoBehaviour
             GameStateManager.instance.getGameData().lastButtonClickedForEnergy = levelCellButton.gameObject;
             GameStateManager.instance.getGameData().Player.spendEnergy(playerSkillActivity.SkillActivity.EnergySpent);
         }
-        else if (GameStateManager.instance.getGameData().skillActivitiesCompletedBeforeMatch >= 2)
+        else if (GameStateManager.instance.getGameData().skillActivitiesCompletedBeforeMatch >= Constants.Defaults.Skill.MAX_SKILL_TRAININGS_PER_MATCH)
         {
             // Display message that player already did 
             GameObject.Find("Canvas").GetComponent<GCSceneManager>().showOneButtonDialog(LanguageManager.instance.formatString("You cannot attempt more than 2 skill trainings before a match."), "OK", (DialogManager response) =>
