@@ -1728,7 +1728,7 @@ public class GameActivitiesManager : MonoBehaviour
 
             // In the first three weeks a failed match chance offers the free replay panel instead
             // of the paid or ad one.
-            if (this.isMatchActivity && GameStateManager.instance.getGameData().Player.GameTime.getTimeInWeeks() <= 3)
+            if (this.isMatchActivity && GameStateManager.instance.getGameData().Player.GameTime.getTimeInWeeks() <= Constants.Defaults.GameTime.FREE_REPLAY_WEEKS)
             {
                 this.freeReplayActivityPanel.SetActive(true);
             }
