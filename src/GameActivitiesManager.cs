@@ -992,7 +992,7 @@ public class GameActivitiesManager : MonoBehaviour
             this.power = shootScale * (from * this.powerSkill / powerFactor) + to;
         }
 
-        this.power += (this.powerSkill / powerFactor) * 3;
+        this.power += (this.powerSkill / powerFactor) * Constants.Activity.BallPowerDefaults.SKILL_FACTOR;
         // shoesPowerFactor is a percentage, so 10 adds 10% of the power.
         this.power += (this.shoesPowerFactor / 100f) * this.power;
 

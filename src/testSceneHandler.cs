@@ -77,7 +77,7 @@ public class testSceneHandler : MonoBehaviour {
         torqueDirection = Vector3.zero;
         // Adds up to 3 more at full skill, then the shoe factor is a percentage: 20 adds 20% of
         // power.
-        power += (powerSkill / maxAllowedSkillLevel) * 3f;
+        power += (powerSkill / maxAllowedSkillLevel) * Constants.Activity.BallPowerDefaults.SKILL_FACTOR;
         power = power + shoesPowerFactor / 100 * power;
         float xDirection = crossDirection.x > 0 ? -crossDirection.x : crossDirection.x;
         Vector3 axis = new Vector3(xDirection, 0f, 0f);
