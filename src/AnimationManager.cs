@@ -96,11 +96,11 @@ public class AnimationManager : MonoBehaviour
         //Random Fade In animation off All the remaining objects in the game
         while (remainingRandomAnimations.Count > 0)
         {
-            int objToAnimate = CommonUtils.getNextRandomInt(0, remainingRandomAnimations.Count);
-            remainingRandomAnimations[objToAnimate].GetComponent<Animator>().SetTrigger("start");
+            int indexToAnimate = CommonUtils.getNextRandomInt(0, remainingRandomAnimations.Count);
+            remainingRandomAnimations[indexToAnimate].GetComponent<Animator>().SetTrigger("start");
             // Each picked entry is removed, so every object fades in once, in random order, and
             // the list is empty afterwards.
-            remainingRandomAnimations.RemoveAt(objToAnimate);
+            remainingRandomAnimations.RemoveAt(indexToAnimate);
             yield return new WaitForSeconds(RandomFadeInAnimationTimeOffset);
         }
 
