@@ -86,7 +86,7 @@ public class PlayerSkill {
 	}
 
     public static Dictionary<int, PlayerSkill> loadAllPlayerSkills(int playerId){
-        Dictionary<int, PlayerSkill> playerSkill = new Dictionary<int, PlayerSkill>();
+        Dictionary<int, PlayerSkill> playerSkills = new Dictionary<int, PlayerSkill>();
 		string query = string.Format (@"SELECT S.skill_id, S.skill_name, S.max_skill_value, 
 											  PS.skill_value, PS.last_trained_time_id, 
 											  GT.time_id, GT.year, GT.week
@@ -98,9 +98,9 @@ public class PlayerSkill {
 
 		foreach(DataRow dataRow in dataTable.Rows){
 			PlayerSkill skill = new PlayerSkill(dataRow);
-			playerSkill.Add(skill.skill.SkillId, skill);
+			playerSkills.Add(skill.skill.SkillId, skill);
 		}
-		return playerSkill;
+		return playerSkills;
     }
 
 	/// <summary>
