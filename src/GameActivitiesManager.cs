@@ -267,7 +267,7 @@ public class GameActivitiesManager : MonoBehaviour
         // Dribbling (SkillId 3) levels 1–3 run untimed. The bar is hidden here, and
         // onDribbleDragStart never starts the timer for them.
         if(this.playerSkillActivity != null && 
-           this.playerSkillActivity.SkillActivity.Skill.SkillId == 3 && 
+           this.playerSkillActivity.SkillActivity.Skill.SkillId == Constants.DB.Skills.DRIBBLING_SKILL_ID && 
            this.playerSkillActivity.SkillActivity.Level <= 3)
         {
             this.dribbleTimeBarImage.transform.parent.gameObject.SetActive(false);
@@ -313,7 +313,7 @@ public class GameActivitiesManager : MonoBehaviour
         
         this.dribbleSpeed += (int)System.Math.Floor((dribbleSkill / GameStateManager.instance.getGameData().MyMatchData.maxDribblingSkillLevel + this.shoesPaceFactor / 100f) * this.dribbleSpeed);
 
-		this.torquePower += (int)System.Math.Floor ((this.shoesSwingFactor/100f) * (float)this.torquePower);
+		this.torquePower += (int)System.Math.Floor ((this.shoesSwingFactor/100f) * this.torquePower);
 
 		GameObject activityGO;
         string activityKey;
@@ -354,7 +354,7 @@ public class GameActivitiesManager : MonoBehaviour
             // difficulty groups apart even when they share a name.
             this.activitiesPlayed.Add(activityKey + matchActivityGOToFind.name);
 
-            this.matchActivityGO = GameObject.Instantiate(matchActivityGOToFind) as GameObject;
+            this.matchActivityGO = GameObject.Instantiate(matchActivityGOToFind);
             this.matchActivityGO.transform.SetParent(matchActivityGOToFind.transform.parent);
         }
         else
@@ -366,7 +366,7 @@ public class GameActivitiesManager : MonoBehaviour
             GameObject matchActivityGOToFind = matchActivityToShow.transform.parent.FindChild(matchActivityToShow.name.Substring(0, matchActivityToShow.name.Length - "(Clone)".Length)).gameObject;
             GameObject.Destroy(matchActivityToShow);
 
-            this.matchActivityGO = GameObject.Instantiate(matchActivityGOToFind) as GameObject;
+            this.matchActivityGO = GameObject.Instantiate(matchActivityGOToFind);
             this.matchActivityGO.transform.SetParent(matchActivityGOToFind.transform.parent);
         }
 
@@ -549,9 +549,9 @@ public class GameActivitiesManager : MonoBehaviour
         if (GameStateManager.instance.getGameData() != null && GameStateManager.instance.getGameData().Player != null)
         {
             // Skill slots 1, 2 and 3 are read as power, pass and dribbling.
-            this.powerSkill = GameStateManager.instance.getGameData().Player.PlayerSkills[1].SkillValue;
-            this.passSkill = GameStateManager.instance.getGameData().Player.PlayerSkills[2].SkillValue;
-            this.dribbleSkill = GameStateManager.instance.getGameData().Player.PlayerSkills[3].SkillValue;
+            this.powerSkill = GameStateManager.instance.getGameData().Player.PlayerSkills[Constants.DB.Skills.POWER_SKILL_ID].SkillValue;
+            this.passSkill = GameStateManager.instance.getGameData().Player.PlayerSkills[Constants.DB.Skills.PASSING_SKILL_ID].SkillValue;
+            this.dribbleSkill = GameStateManager.instance.getGameData().Player.PlayerSkills[Constants.DB.Skills.DRIBBLING_SKILL_ID].SkillValue;
         }
 
         // In the Match, Tutorial and Tutorial1 scenes init is not run here.
@@ -671,7 +671,7 @@ public class GameActivitiesManager : MonoBehaviour
             // The ball counts as at rest below 0.4, which matches the 0.4 sleepThreshold set at
             // initialisation, but only while the player is not running. Only then is the attempt
             // judged.
-            if (this.activityBallRigidbody.velocity.magnitude < 0.4f && !GameStateManager.instance.getGameData().isMyPlayerRunning)
+            if (this.activityBallRigidbody.velocity.magnitude < Constants.Simulation.BALL_STOP_THRESHOLD_VELOCITY && !GameStateManager.instance.getGameData().isMyPlayerRunning)
             {
                 this.startRot = false;
                 this.activityBallManager.stopBall(false);
@@ -719,7 +719,7 @@ public class GameActivitiesManager : MonoBehaviour
             {
                 // Between 0.4 and 1 the ball is damped by slowDownBall(0.9f) each physics step so
                 // it settles quickly.
-                if (this.activityBallRigidbody.velocity.magnitude < 1f)
+                if (this.activityBallRigidbody.velocity.magnitude < Constants.Simulation.BALL_SLOW_DOWN_THRESHOLD_VELOCITY)
                 {
                     this.activityBallManager.slowDownBall(0.9f);
                 }
@@ -960,7 +960,7 @@ public class GameActivitiesManager : MonoBehaviour
         else
         {
             float directionFactor = 1 - (this.passSkill / GameStateManager.instance.getGameData().MyMatchData.maxPassSkillLevel);
-            float randomYRotationAngle = UnityEngine.Random.Range(-5f, 5f);
+            float randomYRotationAngle = UnityEngine.Random.Range(-Constants.Simulation.MAX_INACCURACY_ANGLE, Constants.Simulation.MAX_INACCURACY_ANGLE);
             this.direction = Quaternion.Euler(0, (directionFactor * randomYRotationAngle), 0) * this.shootDirection;
             this.direction = this.shootDirection;
 
@@ -992,7 +992,7 @@ public class GameActivitiesManager : MonoBehaviour
             this.power = shootScale * (from * this.powerSkill / powerFactor) + to;
         }
 
-        this.power += (this.powerSkill / powerFactor) * 3;
+        this.power += (this.powerSkill / powerFactor) * Constants.Activity.BallPowerDefaults.SKILL_FACTOR;
         // shoesPowerFactor is a percentage, so 10 adds 10% of the power.
         this.power += (this.shoesPowerFactor / 100f) * this.power;
 
@@ -1060,7 +1060,7 @@ public class GameActivitiesManager : MonoBehaviour
 		dragStartTime = Time.time;
 
         if(this.playerSkillActivity != null && 
-           this.playerSkillActivity.SkillActivity.Skill.SkillId == 3 && 
+           this.playerSkillActivity.SkillActivity.Skill.SkillId == Constants.DB.Skills.DRIBBLING_SKILL_ID && 
            this.playerSkillActivity.SkillActivity.Level <= 3)
         {
             this.timerStart = false;
@@ -1114,20 +1114,20 @@ public class GameActivitiesManager : MonoBehaviour
 		this.shootPower = new Vector3(dragVect.x/(Screen.width/2), 0, dragVect.z/(Screen.height/2)).magnitude;
 		this.power = UtilsGeneral.normalize (0f, 1f, 20f, 45f, this.shootPower);
 
-        float x = this.dragEndTime - this.dragStartTime;
+        float dragTime = this.dragEndTime - this.dragStartTime;
 
-        // Drag time is kept within 0.01–0.99 s. Faster flicks give more force: 1 - x is mapped
+        // Drag time is kept within 0.01–0.99 s. Faster flicks give more force: 1 - dragTime is mapped
         // onto 5–45, so a 0.25 s flick feeds in 0.75.
-        if (x > 0.99f)
+        if (dragTime > 0.99f)
         {
-            x = 0.99f;
+            dragTime = 0.99f;
         }
-        else if(x < 0.01f)
+        else if(dragTime < 0.01f)
         {
-            x = 0.01f;
+            dragTime = 0.01f;
         }
 
-        float dragTimeFactor = UtilsGeneral.normalize (0f,1f,5f,45f,1 - x);
+        float dragTimeFactor = UtilsGeneral.normalize (0f,1f,5f,45f,1 - dragTime);
 
         dragTimeFactor += (float)System.Math.Floor ((dribbleSkill / GameStateManager.instance.getGameData().MyMatchData.maxDribblingSkillLevel + this.shoesPaceFactor / 100f) * (dragTimeFactor + this.power)) * 0.5f;
 
@@ -1341,13 +1341,13 @@ public class GameActivitiesManager : MonoBehaviour
             }
 
             Rect ballRect = new Rect(minX, maxY, maxX - minX, maxY - minY);
-            GameObject bangObj = Instantiate(bangPrefab) as GameObject;
+            GameObject bangObj = Instantiate(bangPrefab);
             bangObj.transform.SetParent(this.trajectoryBallPanel.transform.parent);
             bangObj.transform.position = clickPosition;
             bangObj.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, ballRect.width * 15);
             bangObj.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, ballRect.height * 15);
             bangObj.GetComponent<Animator>().SetTrigger("start");
-            GameObject markerObj = Instantiate(markerPrefab) as GameObject;
+            GameObject markerObj = Instantiate(markerPrefab);
             markerObj.transform.SetParent(this.trajectoryBallPanel.transform.parent);
             markerObj.transform.position = clickPosition;
             markerObj.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, ballRect.width * 2);
@@ -1505,7 +1505,7 @@ public class GameActivitiesManager : MonoBehaviour
         // Replays cost 2 to the power of matchActivityReplayCount coins. A fresh chance sets the
         // count to 1, and each paid replay raises it, capped at 3. So the first replay costs 2,
         // the next 4, and every later one 8.
-        int itemsPrice = (int)(System.Math.Pow(2, GameStateManager.instance.getGameData().MyMatchData.matchActivityReplayCount));
+        int itemsPrice = (int)(System.Math.Pow(Constants.Simulation.MATCH_ACTIVITY_REPLAY_PRICE, GameStateManager.instance.getGameData().MyMatchData.matchActivityReplayCount));
         // The free replay credits exactly the price that onReplayButtonClicked is about to spend.
         // The net coin change is therefore zero, but both movements are still recorded.
         GameStateManager.instance.getGameData().Player.bumpGoldCoins(itemsPrice, "FREEBIE", 
@@ -1517,7 +1517,7 @@ public class GameActivitiesManager : MonoBehaviour
 
 	public void onReplayButtonClicked()
 	{
-        int itemsPrice = (int)(System.Math.Pow(2, GameStateManager.instance.getGameData().MyMatchData.matchActivityReplayCount));
+        int itemsPrice = (int)(System.Math.Pow(Constants.Simulation.MATCH_ACTIVITY_REPLAY_PRICE, GameStateManager.instance.getGameData().MyMatchData.matchActivityReplayCount));
 
         if (GameStateManager.instance.getGameData().Player.spendGoldCoins(itemsPrice, "REPLAY",
             string.Format("S{0}_W{1}", GameStateManager.instance.getGameData().Player.GameTime.Year, GameStateManager.instance.getGameData().Player.GameTime.Week)))
@@ -1707,7 +1707,7 @@ public class GameActivitiesManager : MonoBehaviour
             {
                 // Shows the same 2^count price that onReplayButtonClicked will charge, so the
                 // button label and the charge must use the same formula.
-                this.replayActivityPanelPriceButtonText.text = ((int)(System.Math.Pow(2, GameStateManager.instance.getGameData().MyMatchData.matchActivityReplayCount))).ToString();
+                this.replayActivityPanelPriceButtonText.text = ((int)(System.Math.Pow(Constants.Simulation.MATCH_ACTIVITY_REPLAY_PRICE, GameStateManager.instance.getGameData().MyMatchData.matchActivityReplayCount))).ToString();
 
                 //Analytics to record match activity play
                 if (this.activityLevel != null && this.activityType != null && this.matchActivityGO != null)
@@ -1728,7 +1728,7 @@ public class GameActivitiesManager : MonoBehaviour
 
             // In the first three weeks a failed match chance offers the free replay panel instead
             // of the paid or ad one.
-            if (this.isMatchActivity && GameStateManager.instance.getGameData().Player.GameTime.getTimeInWeeks() <= 3)
+            if (this.isMatchActivity && GameStateManager.instance.getGameData().Player.GameTime.getTimeInWeeks() <= Constants.Defaults.GameTime.FREE_REPLAY_WEEKS)
             {
                 this.freeReplayActivityPanel.SetActive(true);
             }
@@ -1793,7 +1793,7 @@ public class GameActivitiesManager : MonoBehaviour
         // and a success after two misses gives 1. Only the improvement over the stored best is
         // added to the skill value and SkillRating. For example, a best of 1 followed by a new
         // result of 3 adds 2, and a result no better than the best adds nothing.
-        int stars = 3 - currentTry;
+        int stars = Constants.Defaults.Skill.STARS_PER_SKILL_LEVEL - currentTry;
         if (stars > playerSkillActivity.StarsAcheived)
         {
             GameStateManager.instance.getGameData().Player.PlayerSkills[playerSkillActivity.SkillActivity.Skill.SkillId].SkillValue += (stars - playerSkillActivity.StarsAcheived);
@@ -1860,7 +1860,7 @@ public class GameActivitiesManager : MonoBehaviour
 
 	private void dribbleActivityWon()
 	{
-        int stars = 3 - currentTry;
+        int stars = Constants.Defaults.Skill.STARS_PER_SKILL_LEVEL - currentTry;
         if (stars > playerSkillActivity.StarsAcheived)
         {
             GameStateManager.instance.getGameData().Player.PlayerSkills[playerSkillActivity.SkillActivity.Skill.SkillId].SkillValue += (stars - playerSkillActivity.StarsAcheived);
@@ -2018,7 +2018,7 @@ public class GameActivitiesManager : MonoBehaviour
             // cannot be counted twice, and the third cone loses the drill.
             this.currentTry = this.conesDisturbed;
             this.cancelLife();
-            if(this.conesDisturbed == 3)
+            if(this.conesDisturbed == TOTAL_TRIES)
             {
                 this.activityFinished = true;
                 this.dribbleActivityLost();
@@ -2505,7 +2505,7 @@ public class GameActivitiesManager : MonoBehaviour
         this.dribbleSpeed += (int)System.Math.Floor((dribbleSkill / 100f + this.shoesPaceFactor / 100f) * this.dribbleSpeed);
 
 		this.power += (int)System.Math.Floor ((powerSkill/100f + this.shoesPowerFactor/100f) * this.power);
-        this.torquePower += (int)System.Math.Floor((shoesSwingFactor / 100f) * (float)this.torquePower);
+        this.torquePower += (int)System.Math.Floor((shoesSwingFactor / 100f) * this.torquePower);
 
 		this.matchActivityGO = tutorialActivity;
 

@@ -22,8 +22,8 @@ public class TutorialController : MonoBehaviour
 	/// Screen points at 34% and 66% of width and height, turned into this overlay's local space;
 	/// they split the screen into thirds for choosing the bubble side.
 	/// </summary>
-	private Vector2 lowerQurter;
-	private Vector2 higherQurter;
+	private Vector2 lowerThird;
+	private Vector2 upperThird;
 	
 	public GameObject nextButton;
 	public GameObject doneButton;
@@ -50,8 +50,8 @@ public class TutorialController : MonoBehaviour
 	{
 		LoggingUtils.LogTime ("START Tutorial");
 
-		RectTransformUtility.ScreenPointToLocalPointInRectangle (gameObject.GetComponent<RectTransform> (), new Vector2 (Screen.width * 0.34f, Screen.height * 0.34f), null, out lowerQurter);
-		RectTransformUtility.ScreenPointToLocalPointInRectangle (gameObject.GetComponent<RectTransform> (), new Vector2 (Screen.width * 0.66f, Screen.height * 0.66f), null, out higherQurter);
+		RectTransformUtility.ScreenPointToLocalPointInRectangle (gameObject.GetComponent<RectTransform> (), new Vector2 (Screen.width * 0.34f, Screen.height * 0.34f), null, out lowerThird);
+		RectTransformUtility.ScreenPointToLocalPointInRectangle (gameObject.GetComponent<RectTransform> (), new Vector2 (Screen.width * 0.66f, Screen.height * 0.66f), null, out upperThird);
 
 		nextButton.SetActive (true);
 		doneButton.SetActive (false);
@@ -233,13 +233,13 @@ public class TutorialController : MonoBehaviour
 			messageBubbleTop.gameObject.SetActive(false);
 			messageBubbleBottom.gameObject.SetActive(false);
 
-			Int32 zRot = 0;
-			Int32 xRot = 0;
+			Int32 xRotation = 0;
+			Int32 yRotation = 0;
 
 			// A target left of the first third gets its bubble to the right; one right of the
 			// second third gets a mirrored bubble to the left; otherwise the centred bubble is
 			// used.
-			if(position.x < lowerQurter.x)
+			if(position.x < lowerThird.x)
 			{
 				xOffset += message.rect.width / 2f;
 				xOffset -= rect.rect.width / 2f;
@@ -254,7 +254,7 @@ public class TutorialController : MonoBehaviour
 				messageBubbleLeft.GetComponent<Image>().CrossFadeAlpha(1, 0.5f, true);
 				
 			}
-			else if(position.x > higherQurter.x)
+			else if(position.x > upperThird.x)
 			{
 				xOffset -= message.rect.width / 2f;
 				xOffset += (Screen.width/50);
@@ -263,7 +263,7 @@ public class TutorialController : MonoBehaviour
 				messageBubbleLeft.GetComponent<Image>().CrossFadeAlpha(0, 0f, true);
 				messageBubbleLeft.GetComponent<Image>().CrossFadeAlpha(1, 0.5f, true);
 				
-				xRot = 180;
+				yRotation = 180;
 			}
 			else
 			{
@@ -274,12 +274,12 @@ public class TutorialController : MonoBehaviour
 
 			// Targets in the lower third get the bubble above them and the arrow flipped by a
 			// 180-degree rotation; all others get it below.
-			if(position.y < lowerQurter.y)
+			if(position.y < lowerThird.y)
 			{
 				yOffset += message.rect.height / 2f; 
 				yOffset += (rect.rect.height / 2f); 
 				yOffset += (Screen.height/50); 
-				zRot = 180;
+				xRotation = 180;
 				messageBubbleBottom.gameObject.SetActive(true);
 			}
 			else
@@ -290,8 +290,8 @@ public class TutorialController : MonoBehaviour
 				messageBubbleTop.gameObject.SetActive(true);
 			}
 
-			messageBubbleLeft.GetComponent<RectTransform>().transform.rotation = Quaternion.Euler(zRot,xRot, 0f);
-			messageBubbleCentre.GetComponent<RectTransform>().transform.rotation = Quaternion.Euler(zRot,xRot, 0f);
+			messageBubbleLeft.GetComponent<RectTransform>().transform.rotation = Quaternion.Euler(xRotation,yRotation, 0f);
+			messageBubbleCentre.GetComponent<RectTransform>().transform.rotation = Quaternion.Euler(xRotation,yRotation, 0f);
 			message.position = new Vector3 (rect.position.x + xOffset, rect.position.y + yOffset, rect.position.z);
 		}
 	}
