@@ -279,7 +279,7 @@ public class HomeSceneController : MonoBehaviour
             {
                 // Relationship 2 is the team (TEAM_ID). The teammate hint appears only when that
                 // value is below 25.
-                if (rollDice(0, 2) == 0 && GameStateManager.instance.getGameData().Player.PlayerRelationships[2].RelationshipValue < 25)
+                if (rollDice(0, 2) == 0 && GameStateManager.instance.getGameData().Player.PlayerRelationships[TEAM_ID].RelationshipValue < 25)
                 {
                     String info = "Improve your relationship with your teammates to get more chances in a match";
                     info = LanguageManager.instance.formatString(info, new string[] { });
@@ -436,7 +436,7 @@ public class HomeSceneController : MonoBehaviour
     private void checkForGfStatus()
     {
         int lifestyleRating = GameStateManager.instance.getGameData().Player.LifestyleRating;
-        int gfRelationValue = GameStateManager.instance.getGameData().Player.PlayerRelationships[4].RelationshipValue;
+        int gfRelationValue = GameStateManager.instance.getGameData().Player.PlayerRelationships[GIRLFRIEND_ID].RelationshipValue;
         int time = GameStateManager.instance.getGameData().Player.GameTime.getTimeInWeeks();
         int time1 = GameStateManager.instance.getGameData().getPlayerActivityTrackingValue(GameStateManager.instance.getGameData().Player.PlayerId, (int)Constants.PlayerActivityIdentifier.lastAskedForGfInWeeks);
         // A relationship value of -1 means there is no girlfriend. An offer needs a lifestyle
@@ -448,7 +448,7 @@ public class HomeSceneController : MonoBehaviour
         }
         else if (lifestyleRating < 70 && gfRelationValue != -1 && !newsGiven)
         {
-            GameStateManager.instance.getGameData().Player.PlayerRelationships[4].RelationshipValue = -1;
+            GameStateManager.instance.getGameData().Player.PlayerRelationships[GIRLFRIEND_ID].RelationshipValue = -1;
             GameStateManager.instance.getGameData().Player.savePlayerRelationships();
             NewsItemManager.initNewsItemDialog(NewsItem.loadNewsItemOfTitle(NewsItem.News_Title.gf_breakup, GameStateManager.instance.getGameData().Player.PlayerId));
             newsGiven = true;
@@ -934,37 +934,37 @@ public class HomeSceneController : MonoBehaviour
         // both the early and last-stage fan items. A single random item is then shown.
         if (player.matchesPlayed() >= 10)
         {
-            if (player.PlayerRelationships[1].RelationshipValue < 70)
+            if (player.PlayerRelationships[MANAGER_ID].RelationshipValue < 70)
             {
                 addNewsItemToList(newsItems, NewsItem.loadNewsItemOfTitle(NewsItem.News_Title.manager_unhappy_early_stage, GameStateManager.instance.getGameData().Player.PlayerId));
             }
-            if (player.PlayerRelationships[2].RelationshipValue < 60)
+            if (player.PlayerRelationships[TEAM_ID].RelationshipValue < 60)
             {
                 addNewsItemToList(newsItems, NewsItem.loadNewsItemOfTitle(NewsItem.News_Title.team_unhappy_early_stage_later_stage, GameStateManager.instance.getGameData().Player.PlayerId));
             }
         }
         if (player.matchesPlayed() >= 30)
         {
-            if (player.PlayerRelationships[3].RelationshipValue < 60)
+            if (player.PlayerRelationships[FANS_ID].RelationshipValue < 60)
             {
                 addNewsItemToList(newsItems, NewsItem.loadNewsItemOfTitle(NewsItem.News_Title.fans_unhappy_early_later_stage, GameStateManager.instance.getGameData().Player.PlayerId));
             }
-            if (player.PlayerRelationships[3].RelationshipValue < 30)
+            if (player.PlayerRelationships[FANS_ID].RelationshipValue < 30)
             {
                 addNewsItemToList(newsItems, NewsItem.loadNewsItemOfTitle(NewsItem.News_Title.fans_unhappy_last_stage, GameStateManager.instance.getGameData().Player.PlayerId));
             }
         }
         if (player.matchesPlayed() >= 16)
         {
-            if (player.PlayerRelationships[1].RelationshipValue < 50)
+            if (player.PlayerRelationships[MANAGER_ID].RelationshipValue < 50)
             {
                 addNewsItemToList(newsItems, NewsItem.loadNewsItemOfTitle(NewsItem.News_Title.manager_unhappy_later_stages, GameStateManager.instance.getGameData().Player.PlayerId));
             }
-            if (player.PlayerRelationships[1].RelationshipValue < 30)
+            if (player.PlayerRelationships[MANAGER_ID].RelationshipValue < 30)
             {
                 addNewsItemToList(newsItems, NewsItem.loadNewsItemOfTitle(NewsItem.News_Title.manager_unhappy_last_stage, GameStateManager.instance.getGameData().Player.PlayerId));
             }
-            if (player.PlayerRelationships[2].RelationshipValue < 30)
+            if (player.PlayerRelationships[TEAM_ID].RelationshipValue < 30)
             {
                 addNewsItemToList(newsItems, NewsItem.loadNewsItemOfTitle(NewsItem.News_Title.team_unhappy_last_stage, GameStateManager.instance.getGameData().Player.PlayerId));
             }
@@ -974,15 +974,15 @@ public class HomeSceneController : MonoBehaviour
         if ((GameStateManager.instance.getGameData().Player.GameTime.getTimeInWeeks() - GameStateManager.instance.getGameData().getPlayerActivityTrackingValue(GameStateManager.instance.getGameData().Player.PlayerId, (int)Constants.PlayerActivityIdentifier.lastAskedForGfInWeeks) > 30)
             && player.matchesPlayed() >= 40)
         {
-            if (player.PlayerRelationships[4].RelationshipValue < 60 && player.PlayerRelationships[4].RelationshipValue != -1)
+            if (player.PlayerRelationships[GIRLFRIEND_ID].RelationshipValue < 60 && player.PlayerRelationships[GIRLFRIEND_ID].RelationshipValue != -1)
             {
                 addNewsItemToList(newsItems, NewsItem.loadNewsItemOfTitle(NewsItem.News_Title.gf_unhappy_early_later_stage, GameStateManager.instance.getGameData().Player.PlayerId));
             }
-            if (player.PlayerRelationships[4].RelationshipValue < 30 && player.PlayerRelationships[4].RelationshipValue != -1)
+            if (player.PlayerRelationships[GIRLFRIEND_ID].RelationshipValue < 30 && player.PlayerRelationships[GIRLFRIEND_ID].RelationshipValue != -1)
             {
                 addNewsItemToList(newsItems, NewsItem.loadNewsItemOfTitle(NewsItem.News_Title.gf_unhappy_last_stage, GameStateManager.instance.getGameData().Player.PlayerId));
             }
-            if (player.PlayerRelationships[4].RelationshipValue == -1)
+            if (player.PlayerRelationships[GIRLFRIEND_ID].RelationshipValue == -1)
             {
                 addNewsItemToList(newsItems, NewsItem.loadNewsItemOfTitle(NewsItem.News_Title.pre_gf, GameStateManager.instance.getGameData().Player.PlayerId));
             }
