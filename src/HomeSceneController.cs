@@ -291,7 +291,7 @@ public class HomeSceneController : MonoBehaviour
                                 GCSceneManager.switchSceneStatic("Relationships_Lifestyle");
                             });
                 }
-                else if (rollDice(0, 3) == 0 && GameStateManager.instance.getGameData().Player.GameTime.getTimeInWeeks() - GameStateManager.instance.getGameData().getPlayerActivityTrackingValue(GameStateManager.instance.getGameData().Player.PlayerId, (int)Constants.PlayerActivityIdentifier.lastDilemmaActivityShownTime) > 4)
+                else if (rollDice(0, 3) == 0 && GameStateManager.instance.getGameData().Player.GameTime.getTimeInWeeks() - GameStateManager.instance.getGameData().getPlayerActivityTrackingValue(GameStateManager.instance.getGameData().Player.PlayerId, (int)Constants.PlayerActivityIdentifier.lastDilemmaActivityShownTime) > Constants.Relationships.SHOW_DILEMMA_ACTIVITY_AGAIN_AFTER_WEEKS)
                 {
                     bool isActivityAvaliable = loadRelationshipActivity();
                     if (isActivityAvaliable)
@@ -441,7 +441,7 @@ public class HomeSceneController : MonoBehaviour
         int time1 = GameStateManager.instance.getGameData().getPlayerActivityTrackingValue(GameStateManager.instance.getGameData().Player.PlayerId, (int)Constants.PlayerActivityIdentifier.lastAskedForGfInWeeks);
         // A relationship value of -1 means there is no girlfriend. An offer needs a lifestyle
         // rating above 80 and more than 30 weeks since the last offer.
-        if (lifestyleRating > 80 && gfRelationValue == -1 && time - time1 > 30 && !newsGiven)
+        if (lifestyleRating > 80 && gfRelationValue == -1 && time - time1 > Constants.Relationships.ASK_FOR_GF_AGAIN_AFTER_WEEKS && !newsGiven)
         {
             GCSceneManager.initDialogFromResources("gfOfferDialog", true);
             newsGiven = true;
@@ -932,53 +932,53 @@ public class HomeSceneController : MonoBehaviour
         List<NewsItem> newsItems = new List<NewsItem>();
         // Thresholds are checked independently, so one visit can queue several news items, e.g.
         // both the early and last-stage fan items. A single random item is then shown.
-        if (player.matchesPlayed() >= 10)
+        if (player.matchesPlayed() >= Constants.Simulation.MatchStartChecks.RELATIONSHIP_HAPPINESS_MATCH_COUNT_THRESHOLD_EARLY)
         {
-            if (player.PlayerRelationships[MANAGER_ID].RelationshipValue < 70)
+            if (player.PlayerRelationships[MANAGER_ID].RelationshipValue < Constants.Simulation.MatchStartChecks.MANAGER_HAPPINESS_THRESHOLD_EARLY)
             {
                 addNewsItemToList(newsItems, NewsItem.loadNewsItemOfTitle(NewsItem.News_Title.manager_unhappy_early_stage, GameStateManager.instance.getGameData().Player.PlayerId));
             }
-            if (player.PlayerRelationships[TEAM_ID].RelationshipValue < 60)
+            if (player.PlayerRelationships[TEAM_ID].RelationshipValue < Constants.NewsItem.Thresholds.TEAM_HAPPINESS_THRESHOLD_EARLY)
             {
                 addNewsItemToList(newsItems, NewsItem.loadNewsItemOfTitle(NewsItem.News_Title.team_unhappy_early_stage_later_stage, GameStateManager.instance.getGameData().Player.PlayerId));
             }
         }
-        if (player.matchesPlayed() >= 30)
+        if (player.matchesPlayed() >= Constants.Simulation.MatchStartChecks.FANS_RELATIONSHIP_HAPPINESS_MATCH_COUNT_THRESHOLD_LATER)
         {
-            if (player.PlayerRelationships[FANS_ID].RelationshipValue < 60)
+            if (player.PlayerRelationships[FANS_ID].RelationshipValue < Constants.NewsItem.Thresholds.FAN_HAPPINESS_THRESHOLD_EARLY)
             {
                 addNewsItemToList(newsItems, NewsItem.loadNewsItemOfTitle(NewsItem.News_Title.fans_unhappy_early_later_stage, GameStateManager.instance.getGameData().Player.PlayerId));
             }
-            if (player.PlayerRelationships[FANS_ID].RelationshipValue < 30)
+            if (player.PlayerRelationships[FANS_ID].RelationshipValue < Constants.NewsItem.Thresholds.FAN_HAPPINESS_THRESHOLD_LAST)
             {
                 addNewsItemToList(newsItems, NewsItem.loadNewsItemOfTitle(NewsItem.News_Title.fans_unhappy_last_stage, GameStateManager.instance.getGameData().Player.PlayerId));
             }
         }
-        if (player.matchesPlayed() >= 16)
+        if (player.matchesPlayed() >= Constants.Simulation.MatchStartChecks.RELATIONSHIP_HAPPINESS_MATCH_COUNT_THRESHOLD_LATER)
         {
-            if (player.PlayerRelationships[MANAGER_ID].RelationshipValue < 50)
+            if (player.PlayerRelationships[MANAGER_ID].RelationshipValue < Constants.Simulation.MatchStartChecks.MANAGER_HAPPINESS_THRESHOLD_LATER)
             {
                 addNewsItemToList(newsItems, NewsItem.loadNewsItemOfTitle(NewsItem.News_Title.manager_unhappy_later_stages, GameStateManager.instance.getGameData().Player.PlayerId));
             }
-            if (player.PlayerRelationships[MANAGER_ID].RelationshipValue < 30)
+            if (player.PlayerRelationships[MANAGER_ID].RelationshipValue < Constants.Simulation.MatchStartChecks.MANAGER_HAPPINESS_THRESHOLD)
             {
                 addNewsItemToList(newsItems, NewsItem.loadNewsItemOfTitle(NewsItem.News_Title.manager_unhappy_last_stage, GameStateManager.instance.getGameData().Player.PlayerId));
             }
-            if (player.PlayerRelationships[TEAM_ID].RelationshipValue < 30)
+            if (player.PlayerRelationships[TEAM_ID].RelationshipValue < Constants.NewsItem.Thresholds.TEAM_HAPPINESS_THRESHOLD_LAST)
             {
                 addNewsItemToList(newsItems, NewsItem.loadNewsItemOfTitle(NewsItem.News_Title.team_unhappy_last_stage, GameStateManager.instance.getGameData().Player.PlayerId));
             }
         }
         // Girlfriend news needs 40 or more matches and more than 30 weeks since the last
         // girlfriend offer. With no girlfriend (-1), the pre-girlfriend item is queued instead.
-        if ((GameStateManager.instance.getGameData().Player.GameTime.getTimeInWeeks() - GameStateManager.instance.getGameData().getPlayerActivityTrackingValue(GameStateManager.instance.getGameData().Player.PlayerId, (int)Constants.PlayerActivityIdentifier.lastAskedForGfInWeeks) > 30)
-            && player.matchesPlayed() >= 40)
+        if ((GameStateManager.instance.getGameData().Player.GameTime.getTimeInWeeks() - GameStateManager.instance.getGameData().getPlayerActivityTrackingValue(GameStateManager.instance.getGameData().Player.PlayerId, (int)Constants.PlayerActivityIdentifier.lastAskedForGfInWeeks) > Constants.Relationships.ASK_FOR_GF_AGAIN_AFTER_WEEKS)
+            && player.matchesPlayed() >= Constants.Simulation.MatchStartChecks.GF_MATCH_COUNT_THRESHOLD)
         {
-            if (player.PlayerRelationships[GIRLFRIEND_ID].RelationshipValue < 60 && player.PlayerRelationships[GIRLFRIEND_ID].RelationshipValue != -1)
+            if (player.PlayerRelationships[GIRLFRIEND_ID].RelationshipValue < Constants.NewsItem.Thresholds.GF_HAPPINESS_THRESHOLD_EARLY && player.PlayerRelationships[GIRLFRIEND_ID].RelationshipValue != -1)
             {
                 addNewsItemToList(newsItems, NewsItem.loadNewsItemOfTitle(NewsItem.News_Title.gf_unhappy_early_later_stage, GameStateManager.instance.getGameData().Player.PlayerId));
             }
-            if (player.PlayerRelationships[GIRLFRIEND_ID].RelationshipValue < 30 && player.PlayerRelationships[GIRLFRIEND_ID].RelationshipValue != -1)
+            if (player.PlayerRelationships[GIRLFRIEND_ID].RelationshipValue < Constants.NewsItem.Thresholds.GF_HAPPINESS_THRESHOLD_LAST && player.PlayerRelationships[GIRLFRIEND_ID].RelationshipValue != -1)
             {
                 addNewsItemToList(newsItems, NewsItem.loadNewsItemOfTitle(NewsItem.News_Title.gf_unhappy_last_stage, GameStateManager.instance.getGameData().Player.PlayerId));
             }
@@ -987,9 +987,9 @@ public class HomeSceneController : MonoBehaviour
                 addNewsItemToList(newsItems, NewsItem.loadNewsItemOfTitle(NewsItem.News_Title.pre_gf, GameStateManager.instance.getGameData().Player.PlayerId));
             }
         }
-        if (player.matchesPlayed() >= 50)
+        if (player.matchesPlayed() >= Constants.Simulation.MatchStartChecks.HAPPINESS_MATCH_COUNT_THRESHOLD)
         {
-            if (player.Happiness < 30)
+            if (player.Happiness < Constants.NewsItem.Thresholds.PLAYER_HAPPINESS_THRESHOLD_LAST)
             {
                 addNewsItemToList(newsItems, NewsItem.loadNewsItemOfTitle(NewsItem.News_Title.you_are_unhappy_last_stage, GameStateManager.instance.getGameData().Player.PlayerId));
             }
