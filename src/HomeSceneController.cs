@@ -215,12 +215,12 @@ public class HomeSceneController : MonoBehaviour
             // The bar maximum is three stars per skill activity of this type, e.g. 4 activities
             // give 12, so a SkillValue of 6 fills half the bar. Keeping this as a float makes the
             // division below a float division.
-            float numberOfMaxStars = PlayerSkillActivity.numberOfPlayerSkillActivitiesOfSkillType(GameStateManager.instance.getGameData().Player.PlayerId, 1) * 3;
+            float numberOfMaxStars = PlayerSkillActivity.numberOfPlayerSkillActivitiesOfSkillType(GameStateManager.instance.getGameData().Player.PlayerId, Constants.DB.Skills.POWER_SKILL_ID) * 3;
             // The chained assignment gives the plain bar and the boots bar the same base fill
             // before the boots bar gets its boost.
             shoepowerSkillRatingBarImage.GetComponent<Image>().fillAmount =
             powerSkillRatingBarImage.GetComponent<Image>().fillAmount =
-                GameStateManager.instance.getGameData().Player.PlayerSkills[1].SkillValue / numberOfMaxStars;
+                GameStateManager.instance.getGameData().Player.PlayerSkills[Constants.DB.Skills.POWER_SKILL_ID].SkillValue / numberOfMaxStars;
             powerSkillRatingBarImage.GetComponent<StatusBarController>().updateStatusBarColor();
             // The boots bar gets the boost on top of the base fill, e.g. base 0.5 with a 15% boost
             // gives 0.5 + 0.5 * 15 / 100 = 0.575. The colour was set from the base value before
@@ -228,24 +228,24 @@ public class HomeSceneController : MonoBehaviour
             shoepowerSkillRatingBarImage.GetComponent<Image>().fillAmount += (shoepowerascent * powerSkillRatingBarImage.GetComponent<Image>().fillAmount) / 100f;
 
 
-            numberOfMaxStars = PlayerSkillActivity.numberOfPlayerSkillActivitiesOfSkillType(GameStateManager.instance.getGameData().Player.PlayerId, 2) * 3;
+            numberOfMaxStars = PlayerSkillActivity.numberOfPlayerSkillActivitiesOfSkillType(GameStateManager.instance.getGameData().Player.PlayerId, Constants.DB.Skills.PASSING_SKILL_ID) * 3;
             shoepassingSkillRatingBarImage.GetComponent<Image>().fillAmount =
             passingSkillRatingBarImage.GetComponent<Image>().fillAmount =
-                GameStateManager.instance.getGameData().Player.PlayerSkills[2].SkillValue / numberOfMaxStars;
+                GameStateManager.instance.getGameData().Player.PlayerSkills[Constants.DB.Skills.PASSING_SKILL_ID].SkillValue / numberOfMaxStars;
             passingSkillRatingBarImage.GetComponent<StatusBarController>().updateStatusBarColor();
             shoepassingSkillRatingBarImage.GetComponent<Image>().fillAmount += (shoepassingSkillRatingBarImage.GetComponent<Image>().fillAmount * shoepowerascent) / 100f;
 
-            numberOfMaxStars = PlayerSkillActivity.numberOfPlayerSkillActivitiesOfSkillType(GameStateManager.instance.getGameData().Player.PlayerId, 3) * 3;
+            numberOfMaxStars = PlayerSkillActivity.numberOfPlayerSkillActivitiesOfSkillType(GameStateManager.instance.getGameData().Player.PlayerId, Constants.DB.Skills.DRIBBLING_SKILL_ID) * 3;
             shoedribblingSkillRatingBarImage.GetComponent<Image>().fillAmount =
             dribblingSkillRatingBarImage.GetComponent<Image>().fillAmount =
-                GameStateManager.instance.getGameData().Player.PlayerSkills[3].SkillValue / numberOfMaxStars;
+                GameStateManager.instance.getGameData().Player.PlayerSkills[Constants.DB.Skills.DRIBBLING_SKILL_ID].SkillValue / numberOfMaxStars;
             dribblingSkillRatingBarImage.GetComponent<StatusBarController>().updateStatusBarColor();
             shoedribblingSkillRatingBarImage.GetComponent<Image>().fillAmount += (shoedribblingSkillRatingBarImage.GetComponent<Image>().fillAmount * shoepowerascent) / 100f;
 
             // Defending has no boots bar, so the boots boost never applies to it.
-            numberOfMaxStars = PlayerSkillActivity.numberOfPlayerSkillActivitiesOfSkillType(GameStateManager.instance.getGameData().Player.PlayerId, 4) * 3;
+            numberOfMaxStars = PlayerSkillActivity.numberOfPlayerSkillActivitiesOfSkillType(GameStateManager.instance.getGameData().Player.PlayerId, Constants.DB.Skills.DEFENDING_SKILL_ID) * 3;
             defendingSkillRatingBarImage.GetComponent<Image>().fillAmount =
-                GameStateManager.instance.getGameData().Player.PlayerSkills[4].SkillValue / numberOfMaxStars;
+                GameStateManager.instance.getGameData().Player.PlayerSkills[Constants.DB.Skills.DEFENDING_SKILL_ID].SkillValue / numberOfMaxStars;
             defendingSkillRatingBarImage.GetComponent<StatusBarController>().updateStatusBarColor();
 
             setShoppingItemsStatus();
@@ -351,28 +351,28 @@ public class HomeSceneController : MonoBehaviour
         MyMatchData myMatchData = GameStateManager.instance.getGameData().MyMatchData;
         if (myMatchData != null)
         {
-            int matchRating = myMatchData.myMatchActivities[1];
-            int TM = myMatchData.myMatchActivities[7];
-            // && binds tighter than ||, so this reads (rating low AND rating > 0) OR a tutorial is
+            int totalChances = myMatchData.myMatchActivities[Constants.Simulation.MatchActivities.TOTAL];
+            int attackChances = myMatchData.myMatchActivities[Constants.Simulation.MatchActivities.TOTAL_ATT];
+            // && binds tighter than ||, so this reads (rating low AND chances > 0) OR a tutorial is
             // forced.
-            if (GameStateManager.instance.getGameData().isMatchRatingLow && matchRating > 0 || !forceSkillActivityTutorial.Equals(string.Empty))
+            if (GameStateManager.instance.getGameData().isMatchRatingLow && totalChances > 0 || !forceSkillActivityTutorial.Equals(string.Empty))
             {
-                int P = myMatchData.myMatchActivities[2];
-                int PS = myMatchData.myMatchActivities[3];
-                int D = myMatchData.myMatchActivities[4];
+                int goals = myMatchData.myMatchActivities[Constants.Simulation.MatchActivities.GOALS];
+                int passes = myMatchData.myMatchActivities[Constants.Simulation.MatchActivities.PASSES];
+                int assists = myMatchData.myMatchActivities[Constants.Simulation.MatchActivities.ASSISTS];
 
-                // _P is half the TM value rounded down, with a floor of 1, e.g. TM 5 gives 2 and
-                // TM 1 gives 1.
-                int _P = Mathf.FloorToInt(TM / 2f);
-                _P = _P == 0 ? 1 : _P;
-                // Example: rating 11, TM 5, P 1, D 2 gives floor(6 / 3) + (5 - 1 - 2) = 2 + 2 = 4.
+                // expectedGoals is half of attackChances rounded down, with a floor of 1, e.g. 5 gives 2 and
+                // 1 gives 1.
+                int expectedGoals = Mathf.FloorToInt(attackChances / 2f);
+                expectedGoals = expectedGoals == 0 ? 1 : expectedGoals;
+                // Example: 11 chances, 5 attacking, 1 goal, 2 assists give floor(6 / 3) + (5 - 1 - 2) = 2 + 2 = 4.
                 // Only a result of 0 is raised to 1. Negative results stay as they are.
-                int _S = Mathf.FloorToInt((matchRating - TM) / 3f) + (TM - P - D);
-                _S = _S == 0 ? 1 : _S;
+                int expectedPassing = Mathf.FloorToInt((totalChances - attackChances) / 3f) + (attackChances - goals - assists);
+                expectedPassing = expectedPassing == 0 ? 1 : expectedPassing;
                 // A skill value of 45 excludes that skill from the unforced choice. Power is
                 // checked first, then passing, and dribbling is the fallback.
-                if ((forceSkillActivityTutorial.Equals(string.Empty) && P < _P &&
-                     GameStateManager.instance.getGameData().Player.PlayerSkills[1].SkillValue != 45) || forceSkillActivityTutorial.Contains("power"))
+                if ((forceSkillActivityTutorial.Equals(string.Empty) && goals < expectedGoals &&
+                     GameStateManager.instance.getGameData().Player.PlayerSkills[Constants.DB.Skills.POWER_SKILL_ID].SkillValue != 45) || forceSkillActivityTutorial.Contains("power"))
                 {
                     // The tutorial is matched by its name, so the names in the array must be
                     // exactly "POWER", "PASSING" and "DRIBBLING". Without a match, nothing starts.
@@ -390,8 +390,8 @@ public class HomeSceneController : MonoBehaviour
                         }
                     }
                 }
-                else if ((forceSkillActivityTutorial.Equals(string.Empty) && D + Mathf.FloorToInt(PS / (1.5f)) < _S &&
-                         GameStateManager.instance.getGameData().Player.PlayerSkills[2].SkillValue != 45) || forceSkillActivityTutorial.Contains("passing"))
+                else if ((forceSkillActivityTutorial.Equals(string.Empty) && assists + Mathf.FloorToInt(passes / (1.5f)) < expectedPassing &&
+                         GameStateManager.instance.getGameData().Player.PlayerSkills[Constants.DB.Skills.PASSING_SKILL_ID].SkillValue != 45) || forceSkillActivityTutorial.Contains("passing"))
                 {
                     for (int i = 0; i < SkillActivityTutorial.Length; i++)
                     {
@@ -405,7 +405,7 @@ public class HomeSceneController : MonoBehaviour
                         }
                     }
                 }
-                else if ((forceSkillActivityTutorial.Equals(string.Empty) && GameStateManager.instance.getGameData().Player.PlayerSkills[3].SkillValue != 45)
+                else if ((forceSkillActivityTutorial.Equals(string.Empty) && GameStateManager.instance.getGameData().Player.PlayerSkills[Constants.DB.Skills.DRIBBLING_SKILL_ID].SkillValue != 45)
                          || forceSkillActivityTutorial.Contains("dribbling"))
                 {
                     for (int i = 0; i < SkillActivityTutorial.Length; i++)
