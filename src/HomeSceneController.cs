@@ -202,15 +202,15 @@ public class HomeSceneController : MonoBehaviour
             starRatingLevelText.GetComponent<Text>().text = starLevel.ToString();
             starRatingBarImage.GetComponent<StatusBarController>().updateStatusBarColor();
 
-            int shoepowerascent = 0;
+            int shoeBoostPercent = 0;
             PlayerStoreItem playerShoes = PlayerStoreItem.playerBoughtItemByCategory(GameStateManager.instance.getGameData().Player.PlayerId, ItemCategories.shoes);
             if (playerShoes != null)
             {
-                shoepowerascent = playerShoes.ItemProperties["speed"];
+                shoeBoostPercent = playerShoes.ItemProperties["speed"];
             }
             // Maps the boots' "speed" property to a percentage boost: 2 gives 10, 5 gives 15, 15
             // gives 20, and any other value (including no boots) gives 0.
-            shoepowerascent = shoepowerascent == 2 ? 10 : shoepowerascent == 5 ? 15 : shoepowerascent == 15 ? 20 : 0;
+            shoeBoostPercent = shoeBoostPercent == 2 ? 10 : shoeBoostPercent == 5 ? 15 : shoeBoostPercent == 15 ? 20 : 0;
 
             // The bar maximum is three stars per skill activity of this type, e.g. 4 activities
             // give 12, so a SkillValue of 6 fills half the bar. Keeping this as a float makes the
@@ -225,7 +225,7 @@ public class HomeSceneController : MonoBehaviour
             // The boots bar gets the boost on top of the base fill, e.g. base 0.5 with a 15% boost
             // gives 0.5 + 0.5 * 15 / 100 = 0.575. The colour was set from the base value before
             // this line, so it does not reflect the boost.
-            shoepowerSkillRatingBarImage.GetComponent<Image>().fillAmount += (shoepowerascent * powerSkillRatingBarImage.GetComponent<Image>().fillAmount) / 100f;
+            shoepowerSkillRatingBarImage.GetComponent<Image>().fillAmount += (shoeBoostPercent * powerSkillRatingBarImage.GetComponent<Image>().fillAmount) / 100f;
 
 
             numberOfMaxStars = PlayerSkillActivity.numberOfPlayerSkillActivitiesOfSkillType(GameStateManager.instance.getGameData().Player.PlayerId, Constants.DB.Skills.PASSING_SKILL_ID) * 3;
@@ -233,14 +233,14 @@ public class HomeSceneController : MonoBehaviour
             passingSkillRatingBarImage.GetComponent<Image>().fillAmount =
                 GameStateManager.instance.getGameData().Player.PlayerSkills[Constants.DB.Skills.PASSING_SKILL_ID].SkillValue / numberOfMaxStars;
             passingSkillRatingBarImage.GetComponent<StatusBarController>().updateStatusBarColor();
-            shoepassingSkillRatingBarImage.GetComponent<Image>().fillAmount += (shoepassingSkillRatingBarImage.GetComponent<Image>().fillAmount * shoepowerascent) / 100f;
+            shoepassingSkillRatingBarImage.GetComponent<Image>().fillAmount += (shoepassingSkillRatingBarImage.GetComponent<Image>().fillAmount * shoeBoostPercent) / 100f;
 
             numberOfMaxStars = PlayerSkillActivity.numberOfPlayerSkillActivitiesOfSkillType(GameStateManager.instance.getGameData().Player.PlayerId, Constants.DB.Skills.DRIBBLING_SKILL_ID) * 3;
             shoedribblingSkillRatingBarImage.GetComponent<Image>().fillAmount =
             dribblingSkillRatingBarImage.GetComponent<Image>().fillAmount =
                 GameStateManager.instance.getGameData().Player.PlayerSkills[Constants.DB.Skills.DRIBBLING_SKILL_ID].SkillValue / numberOfMaxStars;
             dribblingSkillRatingBarImage.GetComponent<StatusBarController>().updateStatusBarColor();
-            shoedribblingSkillRatingBarImage.GetComponent<Image>().fillAmount += (shoedribblingSkillRatingBarImage.GetComponent<Image>().fillAmount * shoepowerascent) / 100f;
+            shoedribblingSkillRatingBarImage.GetComponent<Image>().fillAmount += (shoedribblingSkillRatingBarImage.GetComponent<Image>().fillAmount * shoeBoostPercent) / 100f;
 
             // Defending has no boots bar, so the boots boost never applies to it.
             numberOfMaxStars = PlayerSkillActivity.numberOfPlayerSkillActivitiesOfSkillType(GameStateManager.instance.getGameData().Player.PlayerId, Constants.DB.Skills.DEFENDING_SKILL_ID) * 3;
@@ -293,8 +293,8 @@ public class HomeSceneController : MonoBehaviour
                 }
                 else if (rollDice(0, 3) == 0 && GameStateManager.instance.getGameData().Player.GameTime.getTimeInWeeks() - GameStateManager.instance.getGameData().getPlayerActivityTrackingValue(GameStateManager.instance.getGameData().Player.PlayerId, (int)Constants.PlayerActivityIdentifier.lastDilemmaActivityShownTime) > Constants.Relationships.SHOW_DILEMMA_ACTIVITY_AGAIN_AFTER_WEEKS)
                 {
-                    bool isActivityAvaliable = loadRelationshipActivity();
-                    if (isActivityAvaliable)
+                    bool isActivityAvailable = loadRelationshipActivity();
+                    if (isActivityAvailable)
                     {
                         // The tracking time is updated only when an activity was actually shown,
                         // so a failed attempt can retry on the next visit.
@@ -438,10 +438,10 @@ public class HomeSceneController : MonoBehaviour
         int lifestyleRating = GameStateManager.instance.getGameData().Player.LifestyleRating;
         int gfRelationValue = GameStateManager.instance.getGameData().Player.PlayerRelationships[GIRLFRIEND_ID].RelationshipValue;
         int time = GameStateManager.instance.getGameData().Player.GameTime.getTimeInWeeks();
-        int time1 = GameStateManager.instance.getGameData().getPlayerActivityTrackingValue(GameStateManager.instance.getGameData().Player.PlayerId, (int)Constants.PlayerActivityIdentifier.lastAskedForGfInWeeks);
+        int lastAskedForGfTime = GameStateManager.instance.getGameData().getPlayerActivityTrackingValue(GameStateManager.instance.getGameData().Player.PlayerId, (int)Constants.PlayerActivityIdentifier.lastAskedForGfInWeeks);
         // A relationship value of -1 means there is no girlfriend. An offer needs a lifestyle
         // rating above 80 and more than 30 weeks since the last offer.
-        if (lifestyleRating > 80 && gfRelationValue == -1 && time - time1 > Constants.Relationships.ASK_FOR_GF_AGAIN_AFTER_WEEKS && !newsGiven)
+        if (lifestyleRating > 80 && gfRelationValue == -1 && time - lastAskedForGfTime > Constants.Relationships.ASK_FOR_GF_AGAIN_AFTER_WEEKS && !newsGiven)
         {
             GCSceneManager.initDialogFromResources("gfOfferDialog", true);
             newsGiven = true;
@@ -634,7 +634,7 @@ public class HomeSceneController : MonoBehaviour
         {
             // When any relationship is low, the list of lower-valued relationships is used and its
             // first entry is always picked (r = 0).
-            if (playerRelationship.RelationshipValue <= 0.3f && playerRelationship.RelationshipValue > 0)
+            if (playerRelationship.RelationshipValue <= Constants.Relationships.RED_THRESHOLD && playerRelationship.RelationshipValue > 0)
             {
                 oneRelationLow = true;
                 break;
@@ -674,9 +674,9 @@ public class HomeSceneController : MonoBehaviour
         activityPanel2Texts[1].text = LanguageManager.instance.formatString(relationshipActivity2.Relationship.RelationshipName.ToUpper(), new string[] { });
         relationshipActivityPanel1.transform.FindChild("BGImage").GetComponent<Image>().sprite = Resources.Load<Sprite>("Sprites/RelationshipActivities/" + relationshipActivity1.BGImage);
         relationshipActivityPanel2.transform.FindChild("BGImage").GetComponent<Image>().sprite = Resources.Load<Sprite>("Sprites/RelationshipActivities/" + relationshipActivity2.BGImage);
-        activityStatusBar1.GetComponent<Image>().fillAmount = ((float)GameStateManager.instance.getGameData().Player.PlayerRelationships[relationshipActivity1.Relationship.RelationshipId].RelationshipValue) / 100.0f;
+        activityStatusBar1.GetComponent<Image>().fillAmount = GameStateManager.instance.getGameData().Player.PlayerRelationships[relationshipActivity1.Relationship.RelationshipId].RelationshipValue / 100.0f;
         activityStatusBar1.GetComponent<StatusBarController>().updateStatusBarColor();
-        activityStatusBar2.GetComponent<Image>().fillAmount = ((float)GameStateManager.instance.getGameData().Player.PlayerRelationships[relationshipActivity2.Relationship.RelationshipId].RelationshipValue) / 100.0f;
+        activityStatusBar2.GetComponent<Image>().fillAmount = GameStateManager.instance.getGameData().Player.PlayerRelationships[relationshipActivity2.Relationship.RelationshipId].RelationshipValue / 100.0f;
         activityStatusBar2.GetComponent<StatusBarController>().updateStatusBarColor();
         activityStatusBar1.transform.parent.FindChild("Image").GetComponent<Image>().sprite = Resources.Load<Sprite>("Sprites/Relationship/" + relationshipActivity1.Relationship.RelationshipId);
         activityStatusBar2.transform.parent.FindChild("Image").GetComponent<Image>().sprite = Resources.Load<Sprite>("Sprites/Relationship/" + relationshipActivity2.Relationship.RelationshipId);
@@ -695,7 +695,7 @@ public class HomeSceneController : MonoBehaviour
         bool oneRelationLow = false;
         foreach (PlayerRelationship playerRelationship in GameStateManager.instance.getGameData().Player.PlayerRelationships.Values)
         {
-            if (playerRelationship.RelationshipValue <= 0.3f && playerRelationship.RelationshipValue > 0)
+            if (playerRelationship.RelationshipValue <= Constants.Relationships.RED_THRESHOLD && playerRelationship.RelationshipValue > 0)
             {
                 oneRelationLow = true;
                 break;
@@ -727,15 +727,15 @@ public class HomeSceneController : MonoBehaviour
         activityTexts[1].text = LanguageManager.instance.formatString(relationshipActivity.Description, new string[] { });
         // The energy cost shown is CoinExpense * 2 percent, e.g. 15 shows 30%.
         // onRelationshipActivitySelect deducts the same amount, so the two must stay in step.
-        int energy = relationshipActivity.CoinExpense * 2;
+        int energyCost = relationshipActivity.CoinExpense * 2;
         activityTexts[1].text +=
             LanguageManager.instance.formatString("\nIt will cost you ", new string[] { });
-        activityTexts[1].text += energy.ToString();
+        activityTexts[1].text += energyCost.ToString();
         activityTexts[1].text +=
             LanguageManager.instance.formatString("% of your energy", new string[] { });
         activityTexts[2].text = LanguageManager.instance.formatString(relationshipActivity.Relationship.RelationshipName.ToUpper(), new string[] { });
         relationshipActivityActivityPanel.transform.FindChild("BGImage").GetComponent<Image>().sprite = Resources.Load<Sprite>("Sprites/RelationshipActivities/" + relationshipActivity.BGImage);
-        relationshipActivityStatusBar.GetComponent<Image>().fillAmount = (float)GameStateManager.instance.getGameData().Player.PlayerRelationships[relationshipActivity.Relationship.RelationshipId].RelationshipValue / 100.0f;
+        relationshipActivityStatusBar.GetComponent<Image>().fillAmount = GameStateManager.instance.getGameData().Player.PlayerRelationships[relationshipActivity.Relationship.RelationshipId].RelationshipValue / 100.0f;
         relationshipActivityStatusBar.transform.parent.FindChild("Image").GetComponent<Image>().sprite = Resources.Load<Sprite>("Sprites/Relationship/" + relationshipActivity.Relationship.RelationshipId);
         relationshipActivityEnergyStatusBar.GetComponent<Image>().fillAmount = GameStateManager.instance.getGameData().Player.Energy / 100.0f;
         relationshipActivityPanel.transform.SetAsLastSibling();
@@ -824,9 +824,7 @@ public class HomeSceneController : MonoBehaviour
 
     private bool loadRelationshipActivity()
     {
-        bool isActivityAvaliable = false;
-        isActivityAvaliable = showDilemmaActivities() || showRelationshipActivity();
-        return isActivityAvaliable;
+        return showDilemmaActivities() || showRelationshipActivity();
     }
 
     private void updatePlayerMatchAvailability()
@@ -1004,11 +1002,11 @@ public class HomeSceneController : MonoBehaviour
         {
             newsGiven = true;
             LoggingUtils.Log(GameStateManager.instance.getGameData().Player.GameTime.getTimeInWeeks().ToString());
-            NewsItem ni = getRandomNewsFromList(newsItems);
-            NewsItemManager.initNewsItemDialog(ni);
+            NewsItem newsItem = getRandomNewsFromList(newsItems);
+            NewsItemManager.initNewsItemDialog(newsItem);
             // The achievement flag is cleared only when the achievement item is the one drawn, so
             // it can be drawn again on a later visit.
-            if (ni.NewsItemTitle.Equals(NewsItem.News_Title.achievement_complete.ToString()))
+            if (newsItem.NewsItemTitle.Equals(NewsItem.News_Title.achievement_complete.ToString()))
             {
                 AchievementsManager.instance.IsAchievementUnlocked = false;
             }
@@ -1199,7 +1197,7 @@ public class HomeSceneController : MonoBehaviour
     {
         // Scheduling waits for OneSignal to return the device ids. Without a push token, nothing
         // is scheduled.
-        OneSignal.IdsAvailableCallback idss = (userId, pushToken) =>
+        OneSignal.IdsAvailableCallback idsAvailableCallback = (userId, pushToken) =>
         {
             if (pushToken != null)
             {
@@ -1234,7 +1232,7 @@ public class HomeSceneController : MonoBehaviour
                 Debug.Log("ERROR: Device is not registered.");
             }
         };
-        OneSignal.IdsAvailable(idss);
+        OneSignal.IdsAvailable(idsAvailableCallback);
     }
 
     public void onMagicButtonClicked()
