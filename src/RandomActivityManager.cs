@@ -39,9 +39,9 @@ public class RandomActivityManager : MonoBehaviour {
 	/// </summary>
 	public static void managerBribeCheck(){
 		if(GameStateManager.instance.getGameData().isBribeAccepted){
-			GameStateManager.instance.getGameData().Player.PlayerRelationships[1].RelationshipValue -= 40;
-			GameStateManager.instance.getGameData().Player.PlayerRelationships[2].RelationshipValue -= 40;
-			GameStateManager.instance.getGameData().Player.PlayerRelationships[3].RelationshipValue -= 40;
+			GameStateManager.instance.getGameData().Player.PlayerRelationships[Constants.DB.Relationships.MANAGER_RELATIONSHIP_ID].RelationshipValue -= 40;
+			GameStateManager.instance.getGameData().Player.PlayerRelationships[Constants.DB.Relationships.TEAM_RELATIONSHIP_ID].RelationshipValue -= 40;
+			GameStateManager.instance.getGameData().Player.PlayerRelationships[Constants.DB.Relationships.FANS_RELATIONSHIP_ID].RelationshipValue -= 40;
 			GameStateManager.instance.getGameData().Player.savePlayerRelationships();
 			
 			GameStateManager.instance.getGameData().isBribeAccepted = false;

@@ -66,7 +66,6 @@ public class RelationshipSceneController : MonoBehaviour
         // controller only handle clicks.
         if (gameObject.name.Equals("RelationshipsLifestyleContainerPanel"))
         {
-            int GfCurrentRating = GameStateManager.instance.getGameData().Player.PlayerRelationships[Constants.DB.Relationships.GIRLFRIEND_RELATIONSHIP_ID].RelationshipValue;
             // A value of -1 means there is no girlfriend, so the bar is masked and the dump button
             // hidden.
             if (GameStateManager.instance.getGameData().Player.PlayerRelationships[Constants.DB.Relationships.GIRLFRIEND_RELATIONSHIP_ID].RelationshipValue != -1)
@@ -117,7 +116,7 @@ public class RelationshipSceneController : MonoBehaviour
 
             // Lifestyle is scaled against 296 rather than 100, e.g. a rating of 148 fills half the
             // bar.
-            lifestyleBarImage.GetComponent<UnityEngine.UI.Image>().fillAmount = (float) GameStateManager.instance.getGameData().Player.LifestyleRating / 296;
+            lifestyleBarImage.GetComponent<UnityEngine.UI.Image>().fillAmount = (float) GameStateManager.instance.getGameData().Player.LifestyleRating / Constants.MaxThreshold.Player.LIFESTYLE_RATING;
             lifestyleBarImage.GetComponent<StatusBarController>().updateStatusBarColor();
 
             LoggingUtils.Log("Lifestyle Rating prev: " + GameStateManager.instance.getGameData().getStatusBarsPreviousValue(Constants.StatusKeys.lifestyleRating) + ", Now: " + GameStateManager.instance.getGameData().Player.LifestyleRating);

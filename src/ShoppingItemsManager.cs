@@ -31,7 +31,7 @@ public class ShoppingItemsManager : MonoBehaviour
     {
         shoppingItemObjs = new List<GameObject>();
         // 296 is the lifestyle maximum and must match getBarValues.
-        lifestyleStatusBarImage.GetComponent<Image>().fillAmount = (float)GameStateManager.instance.getGameData().Player.LifestyleRating / 296f;
+        lifestyleStatusBarImage.GetComponent<Image>().fillAmount = (float)GameStateManager.instance.getGameData().Player.LifestyleRating / Constants.MaxThreshold.Player.LIFESTYLE_RATING;
         lifestyleStatusBarImage.GetComponent<StatusBarController>().updateStatusBarColor();
 
         // The old tiles are removed at the end of the frame, after the new ones are added in this
@@ -155,7 +155,7 @@ public class ShoppingItemsManager : MonoBehaviour
     void Update()
     {
         // This runs every frame, so the bar follows purchases made on this screen.
-        lifestyleStatusBarImage.GetComponent<Image>().fillAmount = (float)GameStateManager.instance.getGameData().Player.LifestyleRating / 296f;
+        lifestyleStatusBarImage.GetComponent<Image>().fillAmount = (float)GameStateManager.instance.getGameData().Player.LifestyleRating / Constants.MaxThreshold.Player.LIFESTYLE_RATING;
         lifestyleStatusBarImage.GetComponent<StatusBarController>().updateStatusBarColor();
     }
 

@@ -16,7 +16,7 @@ public class ShoppingStoreManager : MonoBehaviour
         if (lifestyleStatusBarImage != null)
         {
             // Lifestyle is scaled against 296, the same as on the relationships panel.
-            lifestyleStatusBarImage.GetComponent<UnityEngine.UI.Image>().fillAmount = (float)(GameStateManager.instance.getGameData().Player.LifestyleRating) / 296;
+            lifestyleStatusBarImage.GetComponent<UnityEngine.UI.Image>().fillAmount = (float)(GameStateManager.instance.getGameData().Player.LifestyleRating) / Constants.MaxThreshold.Player.LIFESTYLE_RATING;
             lifestyleStatusBarImage.GetComponent<StatusBarController>().updateStatusBarColor();
         }
 

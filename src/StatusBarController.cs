@@ -48,11 +48,11 @@ public class StatusBarController : MonoBehaviour
 
         // Thresholds: below 0.3 is red, below 0.65 is yellow, otherwise green. For example 0.3 is
         // yellow and 0.65 is green. A null sprite field is assigned as it is.
-        if (fillValue < 0.3f)
+        if (fillValue < Constants.Relationships.RED_THRESHOLD)
         {
             gameObject.GetComponent<Image>().sprite = redStatusBarImage;
         }
-        else if (fillValue < 0.65f)
+        else if (fillValue < Constants.Relationships.YELLOW_THRESHOLD)
         {
             gameObject.GetComponent<Image>().sprite = yellowStatusBarImage;
         }
