@@ -46,7 +46,7 @@ public class AchivementSceneController: MonoBehaviour
     private void initTableRow(PlayerAchievement playerAchievement)
     {
 
-        GameObject newRow = Instantiate(achievementRowPrefab) as GameObject;
+        GameObject newRow = Instantiate(achievementRowPrefab);
         newRow.transform.SetParent(achievementsTablePanel.transform);
         // Row is named after the achievement so it can be found by name.
         newRow.name = playerAchievement.Achievement.AchievementName;

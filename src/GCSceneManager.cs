@@ -308,7 +308,7 @@ public class GCSceneManager : MonoBehaviour {
 		if(dialog == null)
 		{
 			//instantiate the dialog from fame work
-			dialog = (GameObject) Instantiate(dialogPrefab, new Vector3(Screen.width / 2, Screen.height / 2, 0), Quaternion.identity);
+			dialog = Instantiate(dialogPrefab, new Vector3(Screen.width / 2, Screen.height / 2, 0), Quaternion.identity);
 			dialog.name = dialogPrefab.name;
 			dialog.transform.SetParent(canvas.transform);
 
@@ -340,7 +340,7 @@ public class GCSceneManager : MonoBehaviour {
 		if(dialog == null)
 		{
 			//instantiate the dialog from fame work
-			dialog = (GameObject) Instantiate(dialogPrefab, new Vector3(Screen.width / 2, Screen.height / 2, 0), Quaternion.identity);
+			dialog = Instantiate(dialogPrefab, new Vector3(Screen.width / 2, Screen.height / 2, 0), Quaternion.identity);
 			dialog.name = dialogPrefab.name;
 			dialog.transform.SetParent(canvas.transform);
 			

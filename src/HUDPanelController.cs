@@ -62,7 +62,7 @@ public class HUDPanelController : MonoBehaviour
     public static void showGoldCoinsAddedAnimation()
     {
         // Static so callers need no reference; no-op when no controller is in the scene.
-        HUDPanelController hudController = FindObjectOfType<HUDPanelController>() as HUDPanelController;
+        HUDPanelController hudController = FindObjectOfType<HUDPanelController>();
         if (hudController != null)
         {
             hudController.setGoldCoinsAddedTrigger();
@@ -75,7 +75,7 @@ public class HUDPanelController : MonoBehaviour
     /// </summary>
     public static void showCashAddedAnimation()
     {
-        HUDPanelController hudController = FindObjectOfType<HUDPanelController>() as HUDPanelController;
+        HUDPanelController hudController = FindObjectOfType<HUDPanelController>();
         if (hudController != null)
         {
             hudController.setCashAddedTrigger();
@@ -88,7 +88,7 @@ public class HUDPanelController : MonoBehaviour
     /// </summary>
     public static void showEnergyAddedAnimation()
     {
-        HUDPanelController hudController = FindObjectOfType<HUDPanelController>() as HUDPanelController;
+        HUDPanelController hudController = FindObjectOfType<HUDPanelController>();
         if (hudController != null)
         {
             hudController.setEnergyAddedTrigger();
@@ -111,7 +111,7 @@ public class HUDPanelController : MonoBehaviour
         {
             // Energy is read as a percentage of 100, e.g. 45 gives a fill of 0.45; Image clamps
             // the fill to 0..1, but the text below is not clamped.
-            energyBarImage.GetComponent<Image>().fillAmount = (float)energyLevel / (float)100;
+            energyBarImage.GetComponent<Image>().fillAmount = (float)energyLevel / Constants.MaxThreshold.Player.ENERGY;
             goldCurrencyText.GetComponent<Text>().text = LanguageManager.instance.formatString(goldCoins.ToString());
             silverCurrencyText.GetComponent<Text>().text = LanguageManager.instance.formatString(silverCoins.ToString());
             hudEnergyText.GetComponent<Text>().text = energyLevel.ToString() + "%";

@@ -126,7 +126,7 @@ public class ShoppingItemsManager : MonoBehaviour
     private int populateMetroPrefab(int metroPrefabNum, int itemNum, List<ShoppingItem> shoppingItems)
     {
 
-        GameObject metroGameObj = (GameObject)Instantiate(metroPrefabs[metroPrefabNum]);
+        GameObject metroGameObj = Instantiate(metroPrefabs[metroPrefabNum]);
         foreach (Transform child in metroGameObj.transform)
         {
             // Tiles beyond the end of the list are left unfilled.

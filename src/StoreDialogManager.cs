@@ -45,7 +45,7 @@ public class StoreDialogManager : MonoBehaviour {
 			// not a running total.
 			itemPropertiesCount = 0;
 			// Step 1 -Instantiate item and set name
-			GameObject itemPanel = UnityEngine.Object.Instantiate(itemPanelPrefab) as GameObject;
+			GameObject itemPanel = UnityEngine.Object.Instantiate(itemPanelPrefab);
 			// Set its transform parent 
 			itemPanel.transform.SetParent(itemsContainerPanel.transform);
 			itemPanel.name = playerStoreItem.ItemName;
@@ -92,7 +92,7 @@ public class StoreDialogManager : MonoBehaviour {
 			{
 				// One property panel per key; the key is both the panel name and the lookup text
 				// for the label.
-				GameObject propertyPanel = UnityEngine.Object.Instantiate(propertyPrefab) as GameObject;
+				GameObject propertyPanel = UnityEngine.Object.Instantiate(propertyPrefab);
 				// Set its transform parent 
 				propertyPanel.transform.SetParent(properitiesPanel);
 				propertyPanel.name = key;
