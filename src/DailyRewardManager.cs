@@ -259,8 +259,8 @@ public class DailyRewardManager : MonoBehaviour {
 
 		// The home panel exists only in the home scene. Elsewhere the shop status refresh is
 		// skipped.
-		GameObject homeDesktopPanel = GameObject.Find ("HomeContainerPanel");
-		if (homeDesktopPanel != null)
-			homeDesktopPanel.GetComponent<HomeSceneController> ().setShoppingItemsStatus ();
+		GameObject homeContainerPanel = GameObject.Find ("HomeContainerPanel");
+		if (homeContainerPanel != null)
+			homeContainerPanel.GetComponent<HomeSceneController> ().setShoppingItemsStatus ();
     }
 }

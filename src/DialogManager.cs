@@ -58,11 +58,11 @@ public class DialogManager : MonoBehaviour {
 		// The loading panel is left untranslated.
 		if (!transform.name.Equals ("LoadingPanel")) 
 		{
-			StartCoroutine(setTextInNEOLanguage());
+			StartCoroutine(setTextInCurrentLanguage());
 		}
 	}
 
-	private IEnumerator setTextInNEOLanguage()
+	private IEnumerator setTextInCurrentLanguage()
 	{
 		// Waits one frame so child texts are set up before translation runs.
 		yield return 0;

@@ -61,14 +61,14 @@ public class RelationshipActivities
 	/// extra Relationship query.
 	/// </summary>
 	public static List<RelationshipActivities> loadRelationshipActivitiesOfRelationship(int relationship_id) {
-		List<RelationshipActivities> RelationshipActivities = new List<RelationshipActivities>();
+		List<RelationshipActivities> relationshipActivities = new List<RelationshipActivities>();
 		string sql_query = String.Format("SELECT * FROM Relationship_Activities where relationship_id = {0}", relationship_id);
 		DataTable dt = Model.sqlDB.ExecuteQuery(sql_query);
 		foreach (DataRow dr in dt.Rows)
 		{
-			RelationshipActivities.Add(new RelationshipActivities(dr));
+			relationshipActivities.Add(new RelationshipActivities(dr));
 		}
-		return RelationshipActivities;
+		return relationshipActivities;
 	}
 
 	#region Getters & Setters
