@@ -63,8 +63,8 @@ public class Achievement {
 	}
 
 	public static Achievement loadAchievement(int achievementId) {
-		string achieventQuery = string.Format ("SELECT * FROM Achievement where achievement_id = {0}", achievementId);
-		DataTable achievementData = Model.sqlDB.ExecuteQuery (achieventQuery);
+		string achievementQuery = string.Format ("SELECT * FROM Achievement where achievement_id = {0}", achievementId);
+		DataTable achievementData = Model.sqlDB.ExecuteQuery (achievementQuery);
 		// Throws if the id has no row.
 		return new Achievement (achievementData.Rows [0]);
 	}

@@ -12,13 +12,13 @@ public class LanguageSettings : MonoBehaviour {
 	private string currentSelectedLanguage;
 
 	private void highlightSelection(){
-		foreach (Transform sports in this.transform)
+		foreach (Transform languageOption in this.transform)
 		{
 			// Only the first child of each option row is compared, because the button's name is
 			// the language code.
-			if(String.Equals(currentSelectedLanguage, sports.GetChild(0).name))
+			if(String.Equals(currentSelectedLanguage, languageOption.GetChild(0).name))
 			{
-				sports.GetChild(0).GetComponent<UnityEngine.UI.Button>().Select();
+				languageOption.GetChild(0).GetComponent<UnityEngine.UI.Button>().Select();
 			}
 		}
 	}

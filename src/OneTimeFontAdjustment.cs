@@ -9,7 +9,7 @@ public class OneTimeFontAdjustment: MonoBehaviour
 {
 
     Text selfText;
-    bool referenceAdusted = false;
+    bool referenceAdjusted = false;
     public Text referenceText;
     OneTimeFontAdjustment referenceScript;
 
@@ -31,7 +31,7 @@ public class OneTimeFontAdjustment: MonoBehaviour
             selfText.fontSize = referenceText.cachedTextGenerator.fontSizeUsedForBestFit;
             base.gameObject.GetComponent<OneTimeFontAdjustment>().enabled = false;
         }
-        else if (!referenceAdusted)
+        else if (!referenceAdjusted)
         {
             var availableSize = selfText.cachedTextGenerator.fontSizeUsedForBestFit;
             // Best fit has not been computed yet on the first frames; retry next frame.
@@ -40,11 +40,11 @@ public class OneTimeFontAdjustment: MonoBehaviour
             selfText.fontSize = availableSize;
             // Turning best fit off keeps the chosen size fixed even if the text changes later.
             selfText.resizeTextForBestFit = false;
-            referenceAdusted = true;
+            referenceAdjusted = true;
         }
     }
     public bool isReferenceAdjusted()
     {
-        return referenceAdusted;
+        return referenceAdjusted;
     }
 }

@@ -87,8 +87,8 @@ public class PlayerAchievement {
 		DataTable dataTable = Model.sqlDB.ExecuteQuery(query);
 
 		foreach(DataRow dataRow in dataTable.Rows){
-			PlayerAchievement skill = new PlayerAchievement(dataRow);
-			playerAchievements.Add(skill.Achievement.AchievementName, skill);
+			PlayerAchievement playerAchievement = new PlayerAchievement(dataRow);
+			playerAchievements.Add(playerAchievement.Achievement.AchievementName, playerAchievement);
 		}
 		return playerAchievements;
 	}
@@ -109,8 +109,8 @@ public class PlayerAchievement {
         DataTable dataTable = Model.sqlDB.ExecuteQuery(query);
         
         foreach(DataRow dataRow in dataTable.Rows){
-            PlayerAchievement skill = new PlayerAchievement(dataRow);
-            playerAchievements.Add(skill);
+            PlayerAchievement playerAchievement = new PlayerAchievement(dataRow);
+            playerAchievements.Add(playerAchievement);
         }
         return playerAchievements;
     }
