@@ -24,10 +24,10 @@ public class EnergyReplenishManager : MonoBehaviour {
 
     public void setEnergyReplenishPrice()
     {
-        int totalEnergy = 100; int pricePer10Energy = 2;
+        int totalEnergy = Constants.MaxThreshold.Player.ENERGY; int fullRefillPrice = 2;
         // The cost scales with missing energy out of 100 and rounds up; e.g. energy 35 gives 0.65
         // × 2 = 1.3, which becomes 2 coins. Any missing energy costs at least 1.
-        price = (int)Math.Ceiling(((totalEnergy - GameStateManager.instance.getGameData().Player.Energy) / (float)(totalEnergy)) * pricePer10Energy);
+        price = (int)Math.Ceiling(((totalEnergy - GameStateManager.instance.getGameData().Player.Energy) / (float)(totalEnergy)) * fullRefillPrice);
         priceText.text = LanguageManager.instance.formatString(price.ToString());
         if(confirmButton!=null && contentText!=null)
         {

@@ -48,10 +48,10 @@ public class HUDPanelController : MonoBehaviour
     public static void setDataStatic()
     {
         // Matches by exact name; does nothing when no such object exists.
-        GameObject hudPanelPrefab = GameObject.Find("HUDPanel");
-        if (hudPanelPrefab != null && hudPanelPrefab.GetComponent<HUDPanelController>() != null)
+        GameObject hudPanel = GameObject.Find("HUDPanel");
+        if (hudPanel != null && hudPanel.GetComponent<HUDPanelController>() != null)
         {
-            hudPanelPrefab.GetComponent<HUDPanelController>().setData();
+            hudPanel.GetComponent<HUDPanelController>().setData();
         }
     }
 

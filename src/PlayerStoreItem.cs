@@ -169,7 +169,6 @@ public class PlayerStoreItem
 	/// catalog.
 	/// </summary>
 	public static PlayerStoreItem loadPlayerStoreItem(int playerId, int itemId) {
-		List<PlayerStoreItem> items = new List<PlayerStoreItem>();
 		string sql_query = string.Format("SELECT SI.*, PSI.is_item_locked, PSI.is_item_bought, PSI.matches_remaining, PSI.player_id " +
 			"FROM Store_Item SI JOIN Player_Store_Item PSI ON SI.item_id = PSI.item_id " +
 			"WHERE player_id = {0} AND SI.item_id = {1} LIMIT 1;", playerId, itemId);
@@ -182,7 +181,6 @@ public class PlayerStoreItem
 	}
 
 	public static PlayerStoreItem loadPlayerStoreItem(int playerId, string itemName) {
-		List<PlayerStoreItem> items = new List<PlayerStoreItem>();
 		string sql_query = string.Format("SELECT SI.*, PSI.is_item_locked, PSI.is_item_bought, PSI.matches_remaining, PSI.player_id " +
 			"FROM Store_Item SI JOIN Player_Store_Item PSI ON SI.item_id = PSI.item_id " +
 			"WHERE player_id = {0} AND SI.item_name = '{1}' LIMIT 1;", playerId, escapeSql(itemName));
@@ -303,7 +301,6 @@ public class PlayerStoreItem
 	/// </summary>
 	public static void newPlayerStoreItems(int playerId)
 	{
-		List<PlayerStoreItem> items = new List<PlayerStoreItem>();
 		string sql_query = string.Format("SELECT * FROM Store_Item;");
 		DataTable dt = Model.sqlDB.ExecuteQuery(sql_query);
 		foreach (DataRow dr in dt.Rows)
