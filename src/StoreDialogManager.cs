@@ -85,7 +85,7 @@ public class StoreDialogManager : MonoBehaviour {
 									                       + playerStoreItem.ItemCategory + "/" + playerStoreItem.ItemName);
 
 			// Step 4 - Properties panel
-			Transform properitiesPanel = itemPanel.transform.FindChild ("PropertiesPanel");
+			Transform propertiesPanel = itemPanel.transform.FindChild ("PropertiesPanel");
 
 			// Step 4b - Display all item properties in propeties panel
 			foreach(String key in playerStoreItem.ItemProperties.Keys)
@@ -94,7 +94,7 @@ public class StoreDialogManager : MonoBehaviour {
 				// for the label.
 				GameObject propertyPanel = UnityEngine.Object.Instantiate(propertyPrefab);
 				// Set its transform parent 
-				propertyPanel.transform.SetParent(properitiesPanel);
+				propertyPanel.transform.SetParent(propertiesPanel);
 				propertyPanel.name = key;
 				// Every value except "duration" is shown as a percentage, e.g. 10 becomes "10 %",
 				// while duration stays "10".
@@ -148,29 +148,29 @@ public class StoreDialogManager : MonoBehaviour {
 			}
 
 			// Step 7 - Calculate padding and spacing
-			if(properitiesPanel.GetComponent<HorizontalLayoutGroup> ()!=null)
+			if(propertiesPanel.GetComponent<HorizontalLayoutGroup> ()!=null)
 			{
 				// The gaps together take 5% of the panel width, e.g. a 400-wide panel with 3
 				// properties gives 400*0.05/2 = 10 per gap; with one property or none there is no gap,
 				// and the divisor stays at least 1.
-				float propertySpacing = properitiesPanel.GetComponent<RectTransform> ().rect.width * 0.05f / Math.Max(itemPropertiesCount - 1, 1);
+				float propertySpacing = propertiesPanel.GetComponent<RectTransform> ().rect.width * 0.05f / Math.Max(itemPropertiesCount - 1, 1);
 				// A width of 0 happens before layout has run, so the fallback uses 65% of the
 				// container width as the estimated panel width.
 				if(propertySpacing == 0.0f)
 				{
 					propertySpacing = itemsContainerPanel.GetComponent<RectTransform> ().rect.width * 0.65f * 0.05f / Math.Max(itemPropertiesCount - 1, 1);
 				}
-				properitiesPanel.GetComponent<HorizontalLayoutGroup> ().spacing = propertySpacing;
+				propertiesPanel.GetComponent<HorizontalLayoutGroup> ().spacing = propertySpacing;
 			}
-			else if(properitiesPanel.GetComponent<VerticalLayoutGroup> ()!=null)
+			else if(propertiesPanel.GetComponent<VerticalLayoutGroup> ()!=null)
 			{
-				float propertySpacing = properitiesPanel.gameObject.GetComponent<RectTransform> ().rect.height * 0.05f / Math.Max(itemPropertiesCount - 1, 1);
+				float propertySpacing = propertiesPanel.gameObject.GetComponent<RectTransform> ().rect.height * 0.05f / Math.Max(itemPropertiesCount - 1, 1);
 				if(propertySpacing == 0.0f)
 				{
 					// The vertical fallback estimates the panel as 80% of the container height.
 					propertySpacing = itemsContainerPanel.GetComponent<RectTransform> ().rect.height * 0.8f * 0.05f / Math.Max(itemPropertiesCount - 1, 1);
 				}
-				properitiesPanel.GetComponent<VerticalLayoutGroup> ().spacing = propertySpacing;
+				propertiesPanel.GetComponent<VerticalLayoutGroup> ().spacing = propertySpacing;
 			}
 			
 			itemCount++;
