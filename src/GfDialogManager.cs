@@ -15,7 +15,7 @@ public class GfDialogManager : MonoBehaviour {
     }
 
     public void onYesClick() {
-        GameStateManager.instance.getGameData().Player.PlayerRelationships[Constants.DB.Relationships.GIRLFRIEND_RELATIONSHIP_ID].RelationshipValue = 80;
+        GameStateManager.instance.getGameData().Player.PlayerRelationships[Constants.DB.Relationships.GIRLFRIEND_RELATIONSHIP_ID].RelationshipValue = Constants.Relationships.NEW_GF_RELATIONSHIP_VALUE;
         GameStateManager.instance.getGameData().Player.savePlayer();
         GameStateManager.instance.getGameData().Player.savePlayerRelationships();
         // launch a new girlfriend message

@@ -441,12 +441,12 @@ public class HomeSceneController : MonoBehaviour
         int lastAskedForGfTime = GameStateManager.instance.getGameData().getPlayerActivityTrackingValue(GameStateManager.instance.getGameData().Player.PlayerId, (int)Constants.PlayerActivityIdentifier.lastAskedForGfInWeeks);
         // A relationship value of -1 means there is no girlfriend. An offer needs a lifestyle
         // rating above 80 and more than 30 weeks since the last offer.
-        if (lifestyleRating > 80 && gfRelationValue == -1 && time - lastAskedForGfTime > Constants.Relationships.ASK_FOR_GF_AGAIN_AFTER_WEEKS && !newsGiven)
+        if (lifestyleRating > Constants.Relationships.LIFESTYLE_REQUIRED_FOR_GF && gfRelationValue == -1 && time - lastAskedForGfTime > Constants.Relationships.ASK_FOR_GF_AGAIN_AFTER_WEEKS && !newsGiven)
         {
             GCSceneManager.initDialogFromResources("gfOfferDialog", true);
             newsGiven = true;
         }
-        else if (lifestyleRating < 70 && gfRelationValue != -1 && !newsGiven)
+        else if (lifestyleRating < Constants.Relationships.LOSE_GF_BELOW_LIFESTYLE && gfRelationValue != -1 && !newsGiven)
         {
             GameStateManager.instance.getGameData().Player.PlayerRelationships[GIRLFRIEND_ID].RelationshipValue = -1;
             GameStateManager.instance.getGameData().Player.savePlayerRelationships();
@@ -624,7 +624,7 @@ public class HomeSceneController : MonoBehaviour
     public bool showDilemmaActivities()
     {
         // Dilemmas need at least 10 matches played. Single relationship activities need 4.
-        if (GameStateManager.instance.getGameData().Player.matchesPlayed() < 10)
+        if (GameStateManager.instance.getGameData().Player.matchesPlayed() < Constants.Relationships.DILEMMA_RELATIONSHIP_MATCH_COUNT_THRESHOLD)
         {
             return false;
         }
@@ -649,7 +649,7 @@ public class HomeSceneController : MonoBehaviour
         else
         {
             relationships =
-                    Relationship.loadRelationshipsWithActivitiesAvailableAndThreshold(25, GameStateManager.instance.getGameData().Player.PlayerId);
+                    Relationship.loadRelationshipsWithActivitiesAvailableAndThreshold(Constants.Relationships.DILEMMA_RELATIONSHIP_VALUE_THRESHOLD, GameStateManager.instance.getGameData().Player.PlayerId);
         }
         // A dilemma needs two different relationships. The first one picked is removed before the
         // second is drawn, so the two never match.
@@ -687,7 +687,7 @@ public class HomeSceneController : MonoBehaviour
 
     public bool showRelationshipActivity()
     {
-        if (GameStateManager.instance.getGameData().Player.matchesPlayed() < 4)
+        if (GameStateManager.instance.getGameData().Player.matchesPlayed() < Constants.Relationships.ACTIVITY_RELATIONSHIP_MATCH_COUNT_THRESHOLD)
         {
             return false;
         }
@@ -709,7 +709,7 @@ public class HomeSceneController : MonoBehaviour
         else
         {
             relationships =
-                    Relationship.loadRelationshipsWithActivitiesAvailableAndThreshold(25, GameStateManager.instance.getGameData().Player.PlayerId);
+                    Relationship.loadRelationshipsWithActivitiesAvailableAndThreshold(Constants.Relationships.ACTIVITY_RELATIONSHIP_VALUE_THRESHOLD, GameStateManager.instance.getGameData().Player.PlayerId);
         }
         if (relationships.Count == 0)
         {
