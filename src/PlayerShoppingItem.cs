@@ -57,8 +57,8 @@ public class PlayerShoppingItem {
 			if (this.itemHealth < 0){
 				this.itemHealth = 0;
 			}
-			else if (this.itemHealth > 4){
-				this.itemHealth = 4;
+			else if (this.itemHealth > Constants.MaxThreshold.ShoppingItem.ITEM_HEALTH){
+				this.itemHealth = Constants.MaxThreshold.ShoppingItem.ITEM_HEALTH;
 			}
 		}
 	}

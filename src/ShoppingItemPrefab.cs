@@ -45,7 +45,7 @@ public class ShoppingItemPrefab : MonoBehaviour
             int itemHealth = GameStateManager.instance.getGameData().Player.PlayerShoppingItems[shoppingItem.ItemId].ItemHealth;
             // Health runs from 0 to 4 and each missing point costs a quarter of the price, e.g.
             // price 100 at health 1 costs 25 * 3 = 75. Integer division rounds each quarter down.
-            int itemRepairCoins = (shoppingItem.Price/4) * (4 - itemHealth);
+            int itemRepairCoins = (shoppingItem.Price/Constants.MaxThreshold.ShoppingItem.ITEM_HEALTH) * (Constants.MaxThreshold.ShoppingItem.ITEM_HEALTH - itemHealth);
             if (GameStateManager.instance.getGameData().Player.SilverCoins < itemRepairCoins)
             {
                 // Called only when coins are short, so the spend fails and spendSilverCoins
@@ -56,10 +56,10 @@ public class ShoppingItemPrefab : MonoBehaviour
             {
                 GameAnalyticsSDK.GameAnalytics.NewDesignEvent("Shopping:" + shoppingItem.Name + ":Repaired");
                 GameStateManager.instance.getGameData().Player.spendSilverCoins(itemRepairCoins, "SHOPPINGREPAIRS", CommonUtils.truncate(shoppingItem.Name, 15));
-                GameStateManager.instance.getGameData().Player.PlayerShoppingItems[shoppingItem.ItemId].ItemHealth = 4;
+                GameStateManager.instance.getGameData().Player.PlayerShoppingItems[shoppingItem.ItemId].ItemHealth = Constants.MaxThreshold.ShoppingItem.ITEM_HEALTH;
                 // Lifestyle gains one LifestylePoints for each health point restored, matching
                 // what wear took away.
-                GameStateManager.instance.getGameData().Player.LifestyleRating += shoppingItem.LifestylePoints * (4 - itemHealth);
+                GameStateManager.instance.getGameData().Player.LifestyleRating += shoppingItem.LifestylePoints * (Constants.MaxThreshold.ShoppingItem.ITEM_HEALTH - itemHealth);
                 GameStateManager.instance.getGameData().Player.savePlayer();
                 GameStateManager.instance.getGameData().Player.PlayerShoppingItems[shoppingItem.ItemId].updatePlayerShoppingItems(GameStateManager.instance.getGameData().Player.PlayerId);
                 if (HUDPanel != null)
@@ -117,14 +117,14 @@ public class ShoppingItemPrefab : MonoBehaviour
     private void checkForMaintenance()
     {
         int currentItemHealth = GameStateManager.instance.getGameData().Player.PlayerShoppingItems[shoppingItem.ItemId].ItemHealth;
-        if (currentItemHealth < 4)
+        if (currentItemHealth < Constants.MaxThreshold.ShoppingItem.ITEM_HEALTH)
         {
             isRepairable = true;
             GameObject button = this.transform.FindChild("Button").gameObject;
             
             button.transform.FindChild("Text").GetComponent<UnityEngine.UI.Text>().text = "Repair";
             button.SetActive(true);
-            this.transform.FindChild("PriceText").GetComponent<UnityEngine.UI.Text>().text = ((shoppingItem.Price/4) * (4 - currentItemHealth)).ToString();
+            this.transform.FindChild("PriceText").GetComponent<UnityEngine.UI.Text>().text = ((shoppingItem.Price/Constants.MaxThreshold.ShoppingItem.ITEM_HEALTH) * (Constants.MaxThreshold.ShoppingItem.ITEM_HEALTH - currentItemHealth)).ToString();
             this.transform.FindChild("PriceText").gameObject.SetActive(true);
             this.transform.FindChild("CoinIcon").gameObject.SetActive(true);
         }

@@ -22,7 +22,7 @@ public class SponsorsSceneController : MonoBehaviour {
 		for (int i=0;i<sponsorSize;++i) {
 			GameObject textObj = GameObject.Find ("Value" + (i+1).ToString());
 			if (textObj != null && textObj.GetComponent<Text> () != null) {
-				textObj.GetComponent<Text> ().text = (2).ToString ();
+				textObj.GetComponent<Text> ().text = Constants.Relationships.Sponsor.COINS_EARNED_PER_SPONSOR.ToString ();
 			}
 		}
 
@@ -30,7 +30,7 @@ public class SponsorsSceneController : MonoBehaviour {
 		if (totalObj != null && totalObj.GetComponent<Text> () != null) {
 			// The total is the per-sponsor value times the sponsor count, e.g. 2 times 4 sponsors
 			// gives 8.
-			totalObj.GetComponent<Text> ().text = ((2) * sponsorSize).ToString();
+			totalObj.GetComponent<Text> ().text = (Constants.Relationships.Sponsor.COINS_EARNED_PER_SPONSOR * sponsorSize).ToString();
 		}
 	}
 }
