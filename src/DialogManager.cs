@@ -24,29 +24,29 @@ public class DialogManager : MonoBehaviour {
 
 	public bool displayHUD = false;
 
-	private Transform hUDParent = null;
-	private Transform hUDPanel = null;
-	private int hUDSiblingIndex;
+	private Transform hudParent = null;
+	private Transform hudPanel = null;
+	private int hudSiblingIndex;
 
 	public void init()
 	{
 		if (displayHUD) 
 		{
-			HUDPanelController hUD = HUDPanelController.FindObjectOfType<HUDPanelController>();
+			HUDPanelController hud = HUDPanelController.FindObjectOfType<HUDPanelController>();
 
-			if(hUD)
+			if(hud)
 			{
 				// The HUD's original parent and index are saved only once, so later calls do not
 				// overwrite them with this dialog's own transform.
-				if(hUDPanel == null || hUDParent == null)
+				if(hudPanel == null || hudParent == null)
 				{
-					hUDPanel = hUD.transform;
-					hUDParent = hUDPanel.parent;
-					hUDSiblingIndex = hUDPanel.GetSiblingIndex();
+					hudPanel = hud.transform;
+					hudParent = hudPanel.parent;
+					hudSiblingIndex = hudPanel.GetSiblingIndex();
 				}
 
-				hUDPanel.SetParent(transform);
-				hUDPanel.SetAsLastSibling();
+				hudPanel.SetParent(transform);
+				hudPanel.SetAsLastSibling();
 			}
 		}
 	}
@@ -107,10 +107,10 @@ public class DialogManager : MonoBehaviour {
 	/// </summary>
 	private void resetHudParent()
 	{
-		if (displayHUD && hUDPanel != null && hUDParent != null) 
+		if (displayHUD && hudPanel != null && hudParent != null) 
 		{
-			hUDPanel.SetParent(hUDParent);
-			hUDPanel.SetSiblingIndex(hUDSiblingIndex);
+			hudPanel.SetParent(hudParent);
+			hudPanel.SetSiblingIndex(hudSiblingIndex);
 		}
 	}
 
