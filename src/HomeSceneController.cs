@@ -202,50 +202,50 @@ public class HomeSceneController : MonoBehaviour
             starRatingLevelText.GetComponent<Text>().text = starLevel.ToString();
             starRatingBarImage.GetComponent<StatusBarController>().updateStatusBarColor();
 
-            int shoepowerascent = 0;
+            int shoeBoostPercent = 0;
             PlayerStoreItem playerShoes = PlayerStoreItem.playerBoughtItemByCategory(GameStateManager.instance.getGameData().Player.PlayerId, ItemCategories.shoes);
             if (playerShoes != null)
             {
-                shoepowerascent = playerShoes.ItemProperties["speed"];
+                shoeBoostPercent = playerShoes.ItemProperties["speed"];
             }
             // Maps the boots' "speed" property to a percentage boost: 2 gives 10, 5 gives 15, 15
             // gives 20, and any other value (including no boots) gives 0.
-            shoepowerascent = shoepowerascent == 2 ? 10 : shoepowerascent == 5 ? 15 : shoepowerascent == 15 ? 20 : 0;
+            shoeBoostPercent = shoeBoostPercent == 2 ? 10 : shoeBoostPercent == 5 ? 15 : shoeBoostPercent == 15 ? 20 : 0;
 
             // The bar maximum is three stars per skill activity of this type, e.g. 4 activities
             // give 12, so a SkillValue of 6 fills half the bar. Keeping this as a float makes the
             // division below a float division.
-            float numberOfMaxStars = PlayerSkillActivity.numberOfPlayerSkillActivitiesOfSkillType(GameStateManager.instance.getGameData().Player.PlayerId, 1) * 3;
+            float numberOfMaxStars = PlayerSkillActivity.numberOfPlayerSkillActivitiesOfSkillType(GameStateManager.instance.getGameData().Player.PlayerId, Constants.DB.Skills.POWER_SKILL_ID) * 3;
             // The chained assignment gives the plain bar and the boots bar the same base fill
             // before the boots bar gets its boost.
             shoepowerSkillRatingBarImage.GetComponent<Image>().fillAmount =
             powerSkillRatingBarImage.GetComponent<Image>().fillAmount =
-                GameStateManager.instance.getGameData().Player.PlayerSkills[1].SkillValue / numberOfMaxStars;
+                GameStateManager.instance.getGameData().Player.PlayerSkills[Constants.DB.Skills.POWER_SKILL_ID].SkillValue / numberOfMaxStars;
             powerSkillRatingBarImage.GetComponent<StatusBarController>().updateStatusBarColor();
             // The boots bar gets the boost on top of the base fill, e.g. base 0.5 with a 15% boost
             // gives 0.5 + 0.5 * 15 / 100 = 0.575. The colour was set from the base value before
             // this line, so it does not reflect the boost.
-            shoepowerSkillRatingBarImage.GetComponent<Image>().fillAmount += (shoepowerascent * powerSkillRatingBarImage.GetComponent<Image>().fillAmount) / 100f;
+            shoepowerSkillRatingBarImage.GetComponent<Image>().fillAmount += (shoeBoostPercent * powerSkillRatingBarImage.GetComponent<Image>().fillAmount) / 100f;
 
 
-            numberOfMaxStars = PlayerSkillActivity.numberOfPlayerSkillActivitiesOfSkillType(GameStateManager.instance.getGameData().Player.PlayerId, 2) * 3;
+            numberOfMaxStars = PlayerSkillActivity.numberOfPlayerSkillActivitiesOfSkillType(GameStateManager.instance.getGameData().Player.PlayerId, Constants.DB.Skills.PASSING_SKILL_ID) * 3;
             shoepassingSkillRatingBarImage.GetComponent<Image>().fillAmount =
             passingSkillRatingBarImage.GetComponent<Image>().fillAmount =
-                GameStateManager.instance.getGameData().Player.PlayerSkills[2].SkillValue / numberOfMaxStars;
+                GameStateManager.instance.getGameData().Player.PlayerSkills[Constants.DB.Skills.PASSING_SKILL_ID].SkillValue / numberOfMaxStars;
             passingSkillRatingBarImage.GetComponent<StatusBarController>().updateStatusBarColor();
-            shoepassingSkillRatingBarImage.GetComponent<Image>().fillAmount += (shoepassingSkillRatingBarImage.GetComponent<Image>().fillAmount * shoepowerascent) / 100f;
+            shoepassingSkillRatingBarImage.GetComponent<Image>().fillAmount += (shoepassingSkillRatingBarImage.GetComponent<Image>().fillAmount * shoeBoostPercent) / 100f;
 
-            numberOfMaxStars = PlayerSkillActivity.numberOfPlayerSkillActivitiesOfSkillType(GameStateManager.instance.getGameData().Player.PlayerId, 3) * 3;
+            numberOfMaxStars = PlayerSkillActivity.numberOfPlayerSkillActivitiesOfSkillType(GameStateManager.instance.getGameData().Player.PlayerId, Constants.DB.Skills.DRIBBLING_SKILL_ID) * 3;
             shoedribblingSkillRatingBarImage.GetComponent<Image>().fillAmount =
             dribblingSkillRatingBarImage.GetComponent<Image>().fillAmount =
-                GameStateManager.instance.getGameData().Player.PlayerSkills[3].SkillValue / numberOfMaxStars;
+                GameStateManager.instance.getGameData().Player.PlayerSkills[Constants.DB.Skills.DRIBBLING_SKILL_ID].SkillValue / numberOfMaxStars;
             dribblingSkillRatingBarImage.GetComponent<StatusBarController>().updateStatusBarColor();
-            shoedribblingSkillRatingBarImage.GetComponent<Image>().fillAmount += (shoedribblingSkillRatingBarImage.GetComponent<Image>().fillAmount * shoepowerascent) / 100f;
+            shoedribblingSkillRatingBarImage.GetComponent<Image>().fillAmount += (shoedribblingSkillRatingBarImage.GetComponent<Image>().fillAmount * shoeBoostPercent) / 100f;
 
             // Defending has no boots bar, so the boots boost never applies to it.
-            numberOfMaxStars = PlayerSkillActivity.numberOfPlayerSkillActivitiesOfSkillType(GameStateManager.instance.getGameData().Player.PlayerId, 4) * 3;
+            numberOfMaxStars = PlayerSkillActivity.numberOfPlayerSkillActivitiesOfSkillType(GameStateManager.instance.getGameData().Player.PlayerId, Constants.DB.Skills.DEFENDING_SKILL_ID) * 3;
             defendingSkillRatingBarImage.GetComponent<Image>().fillAmount =
-                GameStateManager.instance.getGameData().Player.PlayerSkills[4].SkillValue / numberOfMaxStars;
+                GameStateManager.instance.getGameData().Player.PlayerSkills[Constants.DB.Skills.DEFENDING_SKILL_ID].SkillValue / numberOfMaxStars;
             defendingSkillRatingBarImage.GetComponent<StatusBarController>().updateStatusBarColor();
 
             setShoppingItemsStatus();
@@ -279,7 +279,7 @@ public class HomeSceneController : MonoBehaviour
             {
                 // Relationship 2 is the team (TEAM_ID). The teammate hint appears only when that
                 // value is below 25.
-                if (rollDice(0, 2) == 0 && GameStateManager.instance.getGameData().Player.PlayerRelationships[2].RelationshipValue < 25)
+                if (rollDice(0, 2) == 0 && GameStateManager.instance.getGameData().Player.PlayerRelationships[TEAM_ID].RelationshipValue < 25)
                 {
                     String info = "Improve your relationship with your teammates to get more chances in a match";
                     info = LanguageManager.instance.formatString(info, new string[] { });
@@ -291,10 +291,10 @@ public class HomeSceneController : MonoBehaviour
                                 GCSceneManager.switchSceneStatic("Relationships_Lifestyle");
                             });
                 }
-                else if (rollDice(0, 3) == 0 && GameStateManager.instance.getGameData().Player.GameTime.getTimeInWeeks() - GameStateManager.instance.getGameData().getPlayerActivityTrackingValue(GameStateManager.instance.getGameData().Player.PlayerId, (int)Constants.PlayerActivityIdentifier.lastDilemmaActivityShownTime) > 4)
+                else if (rollDice(0, 3) == 0 && GameStateManager.instance.getGameData().Player.GameTime.getTimeInWeeks() - GameStateManager.instance.getGameData().getPlayerActivityTrackingValue(GameStateManager.instance.getGameData().Player.PlayerId, (int)Constants.PlayerActivityIdentifier.lastDilemmaActivityShownTime) > Constants.Relationships.SHOW_DILEMMA_ACTIVITY_AGAIN_AFTER_WEEKS)
                 {
-                    bool isActivityAvaliable = loadRelationshipActivity();
-                    if (isActivityAvaliable)
+                    bool isActivityAvailable = loadRelationshipActivity();
+                    if (isActivityAvailable)
                     {
                         // The tracking time is updated only when an activity was actually shown,
                         // so a failed attempt can retry on the next visit.
@@ -351,28 +351,28 @@ public class HomeSceneController : MonoBehaviour
         MyMatchData myMatchData = GameStateManager.instance.getGameData().MyMatchData;
         if (myMatchData != null)
         {
-            int matchRating = myMatchData.myMatchActivities[1];
-            int TM = myMatchData.myMatchActivities[7];
-            // && binds tighter than ||, so this reads (rating low AND rating > 0) OR a tutorial is
+            int totalChances = myMatchData.myMatchActivities[Constants.Simulation.MatchActivities.TOTAL];
+            int attackChances = myMatchData.myMatchActivities[Constants.Simulation.MatchActivities.TOTAL_ATT];
+            // && binds tighter than ||, so this reads (rating low AND chances > 0) OR a tutorial is
             // forced.
-            if (GameStateManager.instance.getGameData().isMatchRatingLow && matchRating > 0 || !forceSkillActivityTutorial.Equals(string.Empty))
+            if (GameStateManager.instance.getGameData().isMatchRatingLow && totalChances > 0 || !forceSkillActivityTutorial.Equals(string.Empty))
             {
-                int P = myMatchData.myMatchActivities[2];
-                int PS = myMatchData.myMatchActivities[3];
-                int D = myMatchData.myMatchActivities[4];
+                int goals = myMatchData.myMatchActivities[Constants.Simulation.MatchActivities.GOALS];
+                int passes = myMatchData.myMatchActivities[Constants.Simulation.MatchActivities.PASSES];
+                int assists = myMatchData.myMatchActivities[Constants.Simulation.MatchActivities.ASSISTS];
 
-                // _P is half the TM value rounded down, with a floor of 1, e.g. TM 5 gives 2 and
-                // TM 1 gives 1.
-                int _P = Mathf.FloorToInt(TM / 2f);
-                _P = _P == 0 ? 1 : _P;
-                // Example: rating 11, TM 5, P 1, D 2 gives floor(6 / 3) + (5 - 1 - 2) = 2 + 2 = 4.
+                // expectedGoals is half of attackChances rounded down, with a floor of 1, e.g. 5 gives 2 and
+                // 1 gives 1.
+                int expectedGoals = Mathf.FloorToInt(attackChances / 2f);
+                expectedGoals = expectedGoals == 0 ? 1 : expectedGoals;
+                // Example: 11 chances, 5 attacking, 1 goal, 2 assists give floor(6 / 3) + (5 - 1 - 2) = 2 + 2 = 4.
                 // Only a result of 0 is raised to 1. Negative results stay as they are.
-                int _S = Mathf.FloorToInt((matchRating - TM) / 3f) + (TM - P - D);
-                _S = _S == 0 ? 1 : _S;
+                int expectedPassing = Mathf.FloorToInt((totalChances - attackChances) / 3f) + (attackChances - goals - assists);
+                expectedPassing = expectedPassing == 0 ? 1 : expectedPassing;
                 // A skill value of 45 excludes that skill from the unforced choice. Power is
                 // checked first, then passing, and dribbling is the fallback.
-                if ((forceSkillActivityTutorial.Equals(string.Empty) && P < _P &&
-                     GameStateManager.instance.getGameData().Player.PlayerSkills[1].SkillValue != 45) || forceSkillActivityTutorial.Contains("power"))
+                if ((forceSkillActivityTutorial.Equals(string.Empty) && goals < expectedGoals &&
+                     GameStateManager.instance.getGameData().Player.PlayerSkills[Constants.DB.Skills.POWER_SKILL_ID].SkillValue != 45) || forceSkillActivityTutorial.Contains("power"))
                 {
                     // The tutorial is matched by its name, so the names in the array must be
                     // exactly "POWER", "PASSING" and "DRIBBLING". Without a match, nothing starts.
@@ -390,8 +390,8 @@ public class HomeSceneController : MonoBehaviour
                         }
                     }
                 }
-                else if ((forceSkillActivityTutorial.Equals(string.Empty) && D + Mathf.FloorToInt(PS / (1.5f)) < _S &&
-                         GameStateManager.instance.getGameData().Player.PlayerSkills[2].SkillValue != 45) || forceSkillActivityTutorial.Contains("passing"))
+                else if ((forceSkillActivityTutorial.Equals(string.Empty) && assists + Mathf.FloorToInt(passes / (1.5f)) < expectedPassing &&
+                         GameStateManager.instance.getGameData().Player.PlayerSkills[Constants.DB.Skills.PASSING_SKILL_ID].SkillValue != 45) || forceSkillActivityTutorial.Contains("passing"))
                 {
                     for (int i = 0; i < SkillActivityTutorial.Length; i++)
                     {
@@ -405,7 +405,7 @@ public class HomeSceneController : MonoBehaviour
                         }
                     }
                 }
-                else if ((forceSkillActivityTutorial.Equals(string.Empty) && GameStateManager.instance.getGameData().Player.PlayerSkills[3].SkillValue != 45)
+                else if ((forceSkillActivityTutorial.Equals(string.Empty) && GameStateManager.instance.getGameData().Player.PlayerSkills[Constants.DB.Skills.DRIBBLING_SKILL_ID].SkillValue != 45)
                          || forceSkillActivityTutorial.Contains("dribbling"))
                 {
                     for (int i = 0; i < SkillActivityTutorial.Length; i++)
@@ -436,19 +436,19 @@ public class HomeSceneController : MonoBehaviour
     private void checkForGfStatus()
     {
         int lifestyleRating = GameStateManager.instance.getGameData().Player.LifestyleRating;
-        int gfRelationValue = GameStateManager.instance.getGameData().Player.PlayerRelationships[4].RelationshipValue;
+        int gfRelationValue = GameStateManager.instance.getGameData().Player.PlayerRelationships[GIRLFRIEND_ID].RelationshipValue;
         int time = GameStateManager.instance.getGameData().Player.GameTime.getTimeInWeeks();
-        int time1 = GameStateManager.instance.getGameData().getPlayerActivityTrackingValue(GameStateManager.instance.getGameData().Player.PlayerId, (int)Constants.PlayerActivityIdentifier.lastAskedForGfInWeeks);
+        int lastAskedForGfTime = GameStateManager.instance.getGameData().getPlayerActivityTrackingValue(GameStateManager.instance.getGameData().Player.PlayerId, (int)Constants.PlayerActivityIdentifier.lastAskedForGfInWeeks);
         // A relationship value of -1 means there is no girlfriend. An offer needs a lifestyle
         // rating above 80 and more than 30 weeks since the last offer.
-        if (lifestyleRating > 80 && gfRelationValue == -1 && time - time1 > 30 && !newsGiven)
+        if (lifestyleRating > Constants.Relationships.LIFESTYLE_REQUIRED_FOR_GF && gfRelationValue == -1 && time - lastAskedForGfTime > Constants.Relationships.ASK_FOR_GF_AGAIN_AFTER_WEEKS && !newsGiven)
         {
             GCSceneManager.initDialogFromResources("gfOfferDialog", true);
             newsGiven = true;
         }
-        else if (lifestyleRating < 70 && gfRelationValue != -1 && !newsGiven)
+        else if (lifestyleRating < Constants.Relationships.LOSE_GF_BELOW_LIFESTYLE && gfRelationValue != -1 && !newsGiven)
         {
-            GameStateManager.instance.getGameData().Player.PlayerRelationships[4].RelationshipValue = -1;
+            GameStateManager.instance.getGameData().Player.PlayerRelationships[GIRLFRIEND_ID].RelationshipValue = -1;
             GameStateManager.instance.getGameData().Player.savePlayerRelationships();
             NewsItemManager.initNewsItemDialog(NewsItem.loadNewsItemOfTitle(NewsItem.News_Title.gf_breakup, GameStateManager.instance.getGameData().Player.PlayerId));
             newsGiven = true;
@@ -624,7 +624,7 @@ public class HomeSceneController : MonoBehaviour
     public bool showDilemmaActivities()
     {
         // Dilemmas need at least 10 matches played. Single relationship activities need 4.
-        if (GameStateManager.instance.getGameData().Player.matchesPlayed() < 10)
+        if (GameStateManager.instance.getGameData().Player.matchesPlayed() < Constants.Relationships.DILEMMA_RELATIONSHIP_MATCH_COUNT_THRESHOLD)
         {
             return false;
         }
@@ -634,7 +634,7 @@ public class HomeSceneController : MonoBehaviour
         {
             // When any relationship is low, the list of lower-valued relationships is used and its
             // first entry is always picked (r = 0).
-            if (playerRelationship.RelationshipValue <= 0.3f && playerRelationship.RelationshipValue > 0)
+            if (playerRelationship.RelationshipValue <= Constants.Relationships.RED_THRESHOLD && playerRelationship.RelationshipValue > 0)
             {
                 oneRelationLow = true;
                 break;
@@ -649,7 +649,7 @@ public class HomeSceneController : MonoBehaviour
         else
         {
             relationships =
-                    Relationship.loadRelationshipsWithActivitiesAvailableAndThreshold(25, GameStateManager.instance.getGameData().Player.PlayerId);
+                    Relationship.loadRelationshipsWithActivitiesAvailableAndThreshold(Constants.Relationships.DILEMMA_RELATIONSHIP_VALUE_THRESHOLD, GameStateManager.instance.getGameData().Player.PlayerId);
         }
         // A dilemma needs two different relationships. The first one picked is removed before the
         // second is drawn, so the two never match.
@@ -674,9 +674,9 @@ public class HomeSceneController : MonoBehaviour
         activityPanel2Texts[1].text = LanguageManager.instance.formatString(relationshipActivity2.Relationship.RelationshipName.ToUpper(), new string[] { });
         relationshipActivityPanel1.transform.FindChild("BGImage").GetComponent<Image>().sprite = Resources.Load<Sprite>("Sprites/RelationshipActivities/" + relationshipActivity1.BGImage);
         relationshipActivityPanel2.transform.FindChild("BGImage").GetComponent<Image>().sprite = Resources.Load<Sprite>("Sprites/RelationshipActivities/" + relationshipActivity2.BGImage);
-        activityStatusBar1.GetComponent<Image>().fillAmount = ((float)GameStateManager.instance.getGameData().Player.PlayerRelationships[relationshipActivity1.Relationship.RelationshipId].RelationshipValue) / 100.0f;
+        activityStatusBar1.GetComponent<Image>().fillAmount = GameStateManager.instance.getGameData().Player.PlayerRelationships[relationshipActivity1.Relationship.RelationshipId].RelationshipValue / 100.0f;
         activityStatusBar1.GetComponent<StatusBarController>().updateStatusBarColor();
-        activityStatusBar2.GetComponent<Image>().fillAmount = ((float)GameStateManager.instance.getGameData().Player.PlayerRelationships[relationshipActivity2.Relationship.RelationshipId].RelationshipValue) / 100.0f;
+        activityStatusBar2.GetComponent<Image>().fillAmount = GameStateManager.instance.getGameData().Player.PlayerRelationships[relationshipActivity2.Relationship.RelationshipId].RelationshipValue / 100.0f;
         activityStatusBar2.GetComponent<StatusBarController>().updateStatusBarColor();
         activityStatusBar1.transform.parent.FindChild("Image").GetComponent<Image>().sprite = Resources.Load<Sprite>("Sprites/Relationship/" + relationshipActivity1.Relationship.RelationshipId);
         activityStatusBar2.transform.parent.FindChild("Image").GetComponent<Image>().sprite = Resources.Load<Sprite>("Sprites/Relationship/" + relationshipActivity2.Relationship.RelationshipId);
@@ -687,7 +687,7 @@ public class HomeSceneController : MonoBehaviour
 
     public bool showRelationshipActivity()
     {
-        if (GameStateManager.instance.getGameData().Player.matchesPlayed() < 4)
+        if (GameStateManager.instance.getGameData().Player.matchesPlayed() < Constants.Relationships.ACTIVITY_RELATIONSHIP_MATCH_COUNT_THRESHOLD)
         {
             return false;
         }
@@ -695,7 +695,7 @@ public class HomeSceneController : MonoBehaviour
         bool oneRelationLow = false;
         foreach (PlayerRelationship playerRelationship in GameStateManager.instance.getGameData().Player.PlayerRelationships.Values)
         {
-            if (playerRelationship.RelationshipValue <= 0.3f && playerRelationship.RelationshipValue > 0)
+            if (playerRelationship.RelationshipValue <= Constants.Relationships.RED_THRESHOLD && playerRelationship.RelationshipValue > 0)
             {
                 oneRelationLow = true;
                 break;
@@ -709,7 +709,7 @@ public class HomeSceneController : MonoBehaviour
         else
         {
             relationships =
-                    Relationship.loadRelationshipsWithActivitiesAvailableAndThreshold(25, GameStateManager.instance.getGameData().Player.PlayerId);
+                    Relationship.loadRelationshipsWithActivitiesAvailableAndThreshold(Constants.Relationships.ACTIVITY_RELATIONSHIP_VALUE_THRESHOLD, GameStateManager.instance.getGameData().Player.PlayerId);
         }
         if (relationships.Count == 0)
         {
@@ -727,15 +727,15 @@ public class HomeSceneController : MonoBehaviour
         activityTexts[1].text = LanguageManager.instance.formatString(relationshipActivity.Description, new string[] { });
         // The energy cost shown is CoinExpense * 2 percent, e.g. 15 shows 30%.
         // onRelationshipActivitySelect deducts the same amount, so the two must stay in step.
-        int energy = relationshipActivity.CoinExpense * 2;
+        int energyCost = relationshipActivity.CoinExpense * 2;
         activityTexts[1].text +=
             LanguageManager.instance.formatString("\nIt will cost you ", new string[] { });
-        activityTexts[1].text += energy.ToString();
+        activityTexts[1].text += energyCost.ToString();
         activityTexts[1].text +=
             LanguageManager.instance.formatString("% of your energy", new string[] { });
         activityTexts[2].text = LanguageManager.instance.formatString(relationshipActivity.Relationship.RelationshipName.ToUpper(), new string[] { });
         relationshipActivityActivityPanel.transform.FindChild("BGImage").GetComponent<Image>().sprite = Resources.Load<Sprite>("Sprites/RelationshipActivities/" + relationshipActivity.BGImage);
-        relationshipActivityStatusBar.GetComponent<Image>().fillAmount = (float)GameStateManager.instance.getGameData().Player.PlayerRelationships[relationshipActivity.Relationship.RelationshipId].RelationshipValue / 100.0f;
+        relationshipActivityStatusBar.GetComponent<Image>().fillAmount = GameStateManager.instance.getGameData().Player.PlayerRelationships[relationshipActivity.Relationship.RelationshipId].RelationshipValue / 100.0f;
         relationshipActivityStatusBar.transform.parent.FindChild("Image").GetComponent<Image>().sprite = Resources.Load<Sprite>("Sprites/Relationship/" + relationshipActivity.Relationship.RelationshipId);
         relationshipActivityEnergyStatusBar.GetComponent<Image>().fillAmount = GameStateManager.instance.getGameData().Player.Energy / 100.0f;
         relationshipActivityPanel.transform.SetAsLastSibling();
@@ -824,9 +824,7 @@ public class HomeSceneController : MonoBehaviour
 
     private bool loadRelationshipActivity()
     {
-        bool isActivityAvaliable = false;
-        isActivityAvaliable = showDilemmaActivities() || showRelationshipActivity();
-        return isActivityAvaliable;
+        return showDilemmaActivities() || showRelationshipActivity();
     }
 
     private void updatePlayerMatchAvailability()
@@ -932,64 +930,64 @@ public class HomeSceneController : MonoBehaviour
         List<NewsItem> newsItems = new List<NewsItem>();
         // Thresholds are checked independently, so one visit can queue several news items, e.g.
         // both the early and last-stage fan items. A single random item is then shown.
-        if (player.matchesPlayed() >= 10)
+        if (player.matchesPlayed() >= Constants.Simulation.MatchStartChecks.RELATIONSHIP_HAPPINESS_MATCH_COUNT_THRESHOLD_EARLY)
         {
-            if (player.PlayerRelationships[1].RelationshipValue < 70)
+            if (player.PlayerRelationships[MANAGER_ID].RelationshipValue < Constants.Simulation.MatchStartChecks.MANAGER_HAPPINESS_THRESHOLD_EARLY)
             {
                 addNewsItemToList(newsItems, NewsItem.loadNewsItemOfTitle(NewsItem.News_Title.manager_unhappy_early_stage, GameStateManager.instance.getGameData().Player.PlayerId));
             }
-            if (player.PlayerRelationships[2].RelationshipValue < 60)
+            if (player.PlayerRelationships[TEAM_ID].RelationshipValue < Constants.NewsItem.Thresholds.TEAM_HAPPINESS_THRESHOLD_EARLY)
             {
                 addNewsItemToList(newsItems, NewsItem.loadNewsItemOfTitle(NewsItem.News_Title.team_unhappy_early_stage_later_stage, GameStateManager.instance.getGameData().Player.PlayerId));
             }
         }
-        if (player.matchesPlayed() >= 30)
+        if (player.matchesPlayed() >= Constants.Simulation.MatchStartChecks.FANS_RELATIONSHIP_HAPPINESS_MATCH_COUNT_THRESHOLD_LATER)
         {
-            if (player.PlayerRelationships[3].RelationshipValue < 60)
+            if (player.PlayerRelationships[FANS_ID].RelationshipValue < Constants.NewsItem.Thresholds.FAN_HAPPINESS_THRESHOLD_EARLY)
             {
                 addNewsItemToList(newsItems, NewsItem.loadNewsItemOfTitle(NewsItem.News_Title.fans_unhappy_early_later_stage, GameStateManager.instance.getGameData().Player.PlayerId));
             }
-            if (player.PlayerRelationships[3].RelationshipValue < 30)
+            if (player.PlayerRelationships[FANS_ID].RelationshipValue < Constants.NewsItem.Thresholds.FAN_HAPPINESS_THRESHOLD_LAST)
             {
                 addNewsItemToList(newsItems, NewsItem.loadNewsItemOfTitle(NewsItem.News_Title.fans_unhappy_last_stage, GameStateManager.instance.getGameData().Player.PlayerId));
             }
         }
-        if (player.matchesPlayed() >= 16)
+        if (player.matchesPlayed() >= Constants.Simulation.MatchStartChecks.RELATIONSHIP_HAPPINESS_MATCH_COUNT_THRESHOLD_LATER)
         {
-            if (player.PlayerRelationships[1].RelationshipValue < 50)
+            if (player.PlayerRelationships[MANAGER_ID].RelationshipValue < Constants.Simulation.MatchStartChecks.MANAGER_HAPPINESS_THRESHOLD_LATER)
             {
                 addNewsItemToList(newsItems, NewsItem.loadNewsItemOfTitle(NewsItem.News_Title.manager_unhappy_later_stages, GameStateManager.instance.getGameData().Player.PlayerId));
             }
-            if (player.PlayerRelationships[1].RelationshipValue < 30)
+            if (player.PlayerRelationships[MANAGER_ID].RelationshipValue < Constants.Simulation.MatchStartChecks.MANAGER_HAPPINESS_THRESHOLD)
             {
                 addNewsItemToList(newsItems, NewsItem.loadNewsItemOfTitle(NewsItem.News_Title.manager_unhappy_last_stage, GameStateManager.instance.getGameData().Player.PlayerId));
             }
-            if (player.PlayerRelationships[2].RelationshipValue < 30)
+            if (player.PlayerRelationships[TEAM_ID].RelationshipValue < Constants.NewsItem.Thresholds.TEAM_HAPPINESS_THRESHOLD_LAST)
             {
                 addNewsItemToList(newsItems, NewsItem.loadNewsItemOfTitle(NewsItem.News_Title.team_unhappy_last_stage, GameStateManager.instance.getGameData().Player.PlayerId));
             }
         }
         // Girlfriend news needs 40 or more matches and more than 30 weeks since the last
         // girlfriend offer. With no girlfriend (-1), the pre-girlfriend item is queued instead.
-        if ((GameStateManager.instance.getGameData().Player.GameTime.getTimeInWeeks() - GameStateManager.instance.getGameData().getPlayerActivityTrackingValue(GameStateManager.instance.getGameData().Player.PlayerId, (int)Constants.PlayerActivityIdentifier.lastAskedForGfInWeeks) > 30)
-            && player.matchesPlayed() >= 40)
+        if ((GameStateManager.instance.getGameData().Player.GameTime.getTimeInWeeks() - GameStateManager.instance.getGameData().getPlayerActivityTrackingValue(GameStateManager.instance.getGameData().Player.PlayerId, (int)Constants.PlayerActivityIdentifier.lastAskedForGfInWeeks) > Constants.Relationships.ASK_FOR_GF_AGAIN_AFTER_WEEKS)
+            && player.matchesPlayed() >= Constants.Simulation.MatchStartChecks.GF_MATCH_COUNT_THRESHOLD)
         {
-            if (player.PlayerRelationships[4].RelationshipValue < 60 && player.PlayerRelationships[4].RelationshipValue != -1)
+            if (player.PlayerRelationships[GIRLFRIEND_ID].RelationshipValue < Constants.NewsItem.Thresholds.GF_HAPPINESS_THRESHOLD_EARLY && player.PlayerRelationships[GIRLFRIEND_ID].RelationshipValue != -1)
             {
                 addNewsItemToList(newsItems, NewsItem.loadNewsItemOfTitle(NewsItem.News_Title.gf_unhappy_early_later_stage, GameStateManager.instance.getGameData().Player.PlayerId));
             }
-            if (player.PlayerRelationships[4].RelationshipValue < 30 && player.PlayerRelationships[4].RelationshipValue != -1)
+            if (player.PlayerRelationships[GIRLFRIEND_ID].RelationshipValue < Constants.NewsItem.Thresholds.GF_HAPPINESS_THRESHOLD_LAST && player.PlayerRelationships[GIRLFRIEND_ID].RelationshipValue != -1)
             {
                 addNewsItemToList(newsItems, NewsItem.loadNewsItemOfTitle(NewsItem.News_Title.gf_unhappy_last_stage, GameStateManager.instance.getGameData().Player.PlayerId));
             }
-            if (player.PlayerRelationships[4].RelationshipValue == -1)
+            if (player.PlayerRelationships[GIRLFRIEND_ID].RelationshipValue == -1)
             {
                 addNewsItemToList(newsItems, NewsItem.loadNewsItemOfTitle(NewsItem.News_Title.pre_gf, GameStateManager.instance.getGameData().Player.PlayerId));
             }
         }
-        if (player.matchesPlayed() >= 50)
+        if (player.matchesPlayed() >= Constants.Simulation.MatchStartChecks.HAPPINESS_MATCH_COUNT_THRESHOLD)
         {
-            if (player.Happiness < 30)
+            if (player.Happiness < Constants.NewsItem.Thresholds.PLAYER_HAPPINESS_THRESHOLD_LAST)
             {
                 addNewsItemToList(newsItems, NewsItem.loadNewsItemOfTitle(NewsItem.News_Title.you_are_unhappy_last_stage, GameStateManager.instance.getGameData().Player.PlayerId));
             }
@@ -1004,11 +1002,11 @@ public class HomeSceneController : MonoBehaviour
         {
             newsGiven = true;
             LoggingUtils.Log(GameStateManager.instance.getGameData().Player.GameTime.getTimeInWeeks().ToString());
-            NewsItem ni = getRandomNewsFromList(newsItems);
-            NewsItemManager.initNewsItemDialog(ni);
+            NewsItem newsItem = getRandomNewsFromList(newsItems);
+            NewsItemManager.initNewsItemDialog(newsItem);
             // The achievement flag is cleared only when the achievement item is the one drawn, so
             // it can be drawn again on a later visit.
-            if (ni.NewsItemTitle.Equals(NewsItem.News_Title.achievement_complete.ToString()))
+            if (newsItem.NewsItemTitle.Equals(NewsItem.News_Title.achievement_complete.ToString()))
             {
                 AchievementsManager.instance.IsAchievementUnlocked = false;
             }
@@ -1199,7 +1197,7 @@ public class HomeSceneController : MonoBehaviour
     {
         // Scheduling waits for OneSignal to return the device ids. Without a push token, nothing
         // is scheduled.
-        OneSignal.IdsAvailableCallback idss = (userId, pushToken) =>
+        OneSignal.IdsAvailableCallback idsAvailableCallback = (userId, pushToken) =>
         {
             if (pushToken != null)
             {
@@ -1234,7 +1232,7 @@ public class HomeSceneController : MonoBehaviour
                 Debug.Log("ERROR: Device is not registered.");
             }
         };
-        OneSignal.IdsAvailable(idss);
+        OneSignal.IdsAvailable(idsAvailableCallback);
     }
 
     public void onMagicButtonClicked()

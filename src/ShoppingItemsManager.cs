@@ -31,7 +31,7 @@ public class ShoppingItemsManager : MonoBehaviour
     {
         shoppingItemObjs = new List<GameObject>();
         // 296 is the lifestyle maximum and must match getBarValues.
-        lifestyleStatusBarImage.GetComponent<Image>().fillAmount = (float)GameStateManager.instance.getGameData().Player.LifestyleRating / 296f;
+        lifestyleStatusBarImage.GetComponent<Image>().fillAmount = (float)GameStateManager.instance.getGameData().Player.LifestyleRating / Constants.MaxThreshold.Player.LIFESTYLE_RATING;
         lifestyleStatusBarImage.GetComponent<StatusBarController>().updateStatusBarColor();
 
         // The old tiles are removed at the end of the frame, after the new ones are added in this
@@ -126,7 +126,7 @@ public class ShoppingItemsManager : MonoBehaviour
     private int populateMetroPrefab(int metroPrefabNum, int itemNum, List<ShoppingItem> shoppingItems)
     {
 
-        GameObject metroGameObj = (GameObject)Instantiate(metroPrefabs[metroPrefabNum]);
+        GameObject metroGameObj = Instantiate(metroPrefabs[metroPrefabNum]);
         foreach (Transform child in metroGameObj.transform)
         {
             // Tiles beyond the end of the list are left unfilled.
@@ -155,7 +155,7 @@ public class ShoppingItemsManager : MonoBehaviour
     void Update()
     {
         // This runs every frame, so the bar follows purchases made on this screen.
-        lifestyleStatusBarImage.GetComponent<Image>().fillAmount = (float)GameStateManager.instance.getGameData().Player.LifestyleRating / 296f;
+        lifestyleStatusBarImage.GetComponent<Image>().fillAmount = (float)GameStateManager.instance.getGameData().Player.LifestyleRating / Constants.MaxThreshold.Player.LIFESTYLE_RATING;
         lifestyleStatusBarImage.GetComponent<StatusBarController>().updateStatusBarColor();
     }
 
