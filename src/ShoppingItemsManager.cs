@@ -70,9 +70,9 @@ public class ShoppingItemsManager : MonoBehaviour
         while(shoppingItemObjs.Count > 0)
         {
             // Every tile animates once, in random order, 0.1 seconds apart.
-            int objToAnimate = CommonUtils.getNextRandomInt(0, shoppingItemObjs.Count);
-            shoppingItemObjs[objToAnimate].GetComponent<Animator>().SetTrigger("start");
-            shoppingItemObjs.RemoveAt(objToAnimate);
+            int indexToAnimate = CommonUtils.getNextRandomInt(0, shoppingItemObjs.Count);
+            shoppingItemObjs[indexToAnimate].GetComponent<Animator>().SetTrigger("start");
+            shoppingItemObjs.RemoveAt(indexToAnimate);
             yield return new WaitForSeconds(0.1f);         
         }
        

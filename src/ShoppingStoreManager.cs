@@ -36,9 +36,9 @@ public class ShoppingStoreManager : MonoBehaviour
         {
             // Picking and then removing a tile means each one is triggered exactly once; note this
             // empties the inspector-assigned list.
-            int objToAnimate = CommonUtils.getNextRandomInt(0, shoppingItemObjs.Count);
-            shoppingItemObjs[objToAnimate].GetComponent<Animator>().SetTrigger("start");
-            shoppingItemObjs.RemoveAt(objToAnimate);
+            int indexToAnimate = CommonUtils.getNextRandomInt(0, shoppingItemObjs.Count);
+            shoppingItemObjs[indexToAnimate].GetComponent<Animator>().SetTrigger("start");
+            shoppingItemObjs.RemoveAt(indexToAnimate);
             yield return new WaitForSeconds(0.1f);
         }
     }
