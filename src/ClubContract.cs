@@ -290,17 +290,17 @@ public class ClubContract {
 	/// avgMatchRating is not used.
 	/// </summary>
 	public static ClubContract newClubContractOffer(ClubContract prevClubContract, int avgMatchRating, Team team) {
-		float monnWindowPer = UnityEngine.Random.Range (0.005f, 0.02f);
+		float raiseRate = UnityEngine.Random.Range (0.005f, 0.02f);
         switch (prevClubContract.Team.Division) {
-		case 1: monnWindowPer += 0.025f; break;
-		case 2: monnWindowPer += 0.05f; break;
-		case 3: monnWindowPer += 0.075f; break;
+		case 1: raiseRate += 0.025f; break;
+		case 2: raiseRate += 0.05f; break;
+		case 3: raiseRate += 0.075f; break;
 		default:
 			break;
 		}
 		ClubContract clubContractOffer = new ClubContract(prevClubContract);
 		clubContractOffer.team = team;
-		clubContractOffer.matchFee = (int) Math.Ceiling(prevClubContract.matchFee*(1+monnWindowPer));
+		clubContractOffer.matchFee = (int) Math.Ceiling(prevClubContract.matchFee*(1+raiseRate));
 		clubContractOffer.goalBonus = (int) Math.Ceiling(clubContractOffer.matchFee*0.05f);
 		clubContractOffer.assistBonus = (int) Math.Ceiling(clubContractOffer.matchFee*0.02f);
 		clubContractOffer.winBonus = (int) Math.Ceiling(clubContractOffer.matchFee*0.05f);
@@ -347,19 +347,19 @@ public class ClubContract {
 	/// </summary>
 	public void negotiationSuccessful() {
 		Cup currentCup = Cup.loadCurrentCup(GameStateManager.instance.getGameData().Player.PlayerId);
-		int myTeamUnplayedCupMatchesCount = currentCup==null?0:currentCup.numberOfCompletedMatchesMyTeam();
+		int myTeamCompletedCupMatchesCount = currentCup==null?0:currentCup.numberOfCompletedMatchesMyTeam();
 		int avgRating = (int) Math.Ceiling(GameStateManager.instance.getGameData().Player.
 			getAvgPlayerMatchStats(League.loadCurrentLeague(GameStateManager.instance.getGameData().Player.PlayerId).
-				numberOfCompletedMatchesMyTeam()+myTeamUnplayedCupMatchesCount)["MATCH"]);
+				numberOfCompletedMatchesMyTeam()+myTeamCompletedCupMatchesCount)["MATCH"]);
 		if(avgRating<1) {
 			avgRating = 1;
 		}
 		// This must happen before the new offer is inserted so that the rejected row and the new
 		// one are never both open.
 		this.updateContractStatus(Constants.Contract.ContractStatus.DECLINED);
-		ClubContract negotitatedClubContract = newClubContractOffer(this, avgRating, this.team);
-		negotitatedClubContract.updateContractStatus(Constants.Contract.ContractStatus.NEGOTIATED);
-		GameStateManager.instance.getGameData().negotiatedContract = negotitatedClubContract;
+		ClubContract negotiatedClubContract = newClubContractOffer(this, avgRating, this.team);
+		negotiatedClubContract.updateContractStatus(Constants.Contract.ContractStatus.NEGOTIATED);
+		GameStateManager.instance.getGameData().negotiatedContract = negotiatedClubContract;
 	}
 
 	/// <summary>
