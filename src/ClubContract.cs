@@ -5,7 +5,7 @@ using UnityEngine;
 
 /// <summary>
 /// A player's contract with a club, kept as one row of Club_Contract. Status moves between the
-/// ClubContractStatus values; a player has at most one ACCEPTED row at a time once
+/// ContractStatus values; a player has at most one CURRENT row at a time once
 /// acceptClubContract has run.
 /// </summary>
 public class ClubContract {
@@ -62,7 +62,7 @@ public class ClubContract {
 	public ClubContract(DataRow dataRow) {
 		this.contractId = (int) dataRow["contract_id"];
 		this.player = Player.loadPlayer((int) dataRow["player_id"]);
-		this.team = global::Team.loadTeam((int) dataRow["team_id"]);
+		this.team = Team.loadTeam((int) dataRow["team_id"]);
 		this.matchFee = (int) dataRow["match_fee"];
 		this.goalBonus = (int) dataRow["goal_bonus"];
 		this.assistBonus = (int) dataRow["assist_bonus"];
@@ -181,7 +181,6 @@ public class ClubContract {
 	}
 
 	public static int getAllOfferedContractsCount(int playerId) {
-		List<ClubContract> clubContractList = new List<ClubContract> ();
 		string query = string.Format ("SELECT COUNT(*) contract_count FROM Club_Contract where player_id = {0} AND " +
 		"(contract_status = {1} OR contract_status = {2});",
 			playerId, 
@@ -342,7 +341,7 @@ public class ClubContract {
 
 	/// <summary>
 	/// The previous offer is marked rejected and a fresh, higher offer for the same team replaces
-	/// it, stored as NEGOTIATION_SUCCESSFUL. The average covers league plus cup matches already
+	/// it, stored as NEGOTIATED. The average covers league plus cup matches already
 	/// played by the player's team.
 	/// </summary>
 	public void negotiationSuccessful() {
@@ -364,7 +363,7 @@ public class ClubContract {
 
 	/// <summary>
 	/// A failed negotiation keeps the offer open at the same terms by marking it
-	/// NEGOTIATION_SUCCESSFUL, which getAllOfferedContracts still returns.
+	/// NEGOTIATED, which getAllOfferedContracts still returns.
 	/// </summary>
 	public void negotiationFailed() {
 		this.updateContractStatus(Constants.Contract.ContractStatus.NEGOTIATED);
@@ -393,9 +392,9 @@ public class ClubContract {
             GameStateManager.instance.getGameData().Player.savePlayer();
         }
 
-        global::Team curTeam = global::Team.getCurrentPlayerTeam(player.PlayerId);
+        Team curTeam = Team.getCurrentPlayerTeam(player.PlayerId);
 		curTeam.updateTeamStatus(player.PlayerId, false);
-		if(global::Team.getPlayerTeam(player.PlayerId, team.TeamId)!=null) {
+		if(Team.getPlayerTeam(player.PlayerId, team.TeamId)!=null) {
 			team.updateTeamStatus(player.PlayerId, true);
 		} else {
 			team.insertNewPlayerTeam(player.PlayerId);
