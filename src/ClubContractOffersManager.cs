@@ -159,7 +159,7 @@ public class ClubContractOffersManager : MonoBehaviour {
 	/// <returns>The contract.</returns>
 	/// <param name="clubContract">Offered club contract.</param>
 	GameObject instantiateContract(ClubContract clubContract) {
-		GameObject newContractOffer = Instantiate (contractPanelPrefab) as GameObject;
+		GameObject newContractOffer = Instantiate (contractPanelPrefab);
 		//inherited problem with the prefab.
 		newContractOffer.GetComponent<RectTransform> ().localScale = new Vector2(1,1);
 		ClubContract currentContract = ClubContract.getCurrentContract (GameStateManager.instance.getGameData ().Player.PlayerId);
@@ -175,8 +175,8 @@ public class ClubContractOffersManager : MonoBehaviour {
 		if (league != null) {
 			newContractOffer.transform.Find("LeagueNamePanel/LeagueName/LeagueNameText").GetComponent<Text>().text = LanguageManager.instance.formatString(league.LeagueName);
 		} else {
-			string teamScoreString = clubContract.Team.TeamCountry + " DIV "+ clubContract.Team.Division;
-			newContractOffer.transform.Find("LeagueNamePanel/LeagueName/LeagueNameText").GetComponent<Text>().text = LanguageManager.instance.formatString(teamScoreString);
+			string leagueNameString = clubContract.Team.TeamCountry + " DIV "+ clubContract.Team.Division;
+			newContractOffer.transform.Find("LeagueNamePanel/LeagueName/LeagueNameText").GetComponent<Text>().text = LanguageManager.instance.formatString(leagueNameString);
 		}
 		newContractOffer.transform.Find("ContractLengthPanel/ContractLength/ValPanel/ContractLengthValue").GetComponent<Text>().text = LanguageManager.instance.formatString("{0} Yrs", new string[]{clubContract.Duration.ToString()});
 		newContractOffer.transform.Find("WagePanel/Wage/ValPanel/WageValue").GetComponent<Text>().text = LanguageManager.instance.formatString(" {0}", new string[]{clubContract.MatchFee.ToString()});
@@ -203,7 +203,7 @@ public class ClubContractOffersManager : MonoBehaviour {
 		Cup currentCup = Cup.loadCurrentCup (GameStateManager.instance.getGameData ().Player.PlayerId);
 		int completedCupMatches = currentCup == null ? 0 : currentCup.numberOfCompletedMatchesMyTeam ();
 		//average match rating over all completed league and cup matches, rounded up
-		int avgMatchRating = (int)System.Math.Ceiling ((double)GameStateManager.instance.getGameData ().Player.getAvgPlayerMatchStats (League.loadCurrentLeague (GameStateManager.instance.getGameData ().Player.PlayerId).numberOfCompletedMatchesMyTeam () + completedCupMatches) ["MATCH"]);
+		int avgMatchRating = (int)System.Math.Ceiling (GameStateManager.instance.getGameData ().Player.getAvgPlayerMatchStats (League.loadCurrentLeague (GameStateManager.instance.getGameData ().Player.PlayerId).numberOfCompletedMatchesMyTeam () + completedCupMatches) ["MATCH"]);
 		if (avgMatchRating < 1) {
 			avgMatchRating = 1;
 		}
