@@ -175,7 +175,7 @@ public class MatchEndManager : MonoBehaviour {
             leagueWinPanel.GetComponent<Animator>().SetTrigger("start");
         } else {
             List<NewsItem> newsItems = new List<NewsItem>();
-            PlayerStoreItem boughAgentItem = PlayerStoreItem.playerBoughtItemByCategory (GameStateManager.instance.getGameData().Player.PlayerId, ItemCategories.trainer);
+            PlayerStoreItem boughtTrainerItem = PlayerStoreItem.playerBoughtItemByCategory (GameStateManager.instance.getGameData().Player.PlayerId, ItemCategories.trainer);
 
             // Poor-form stories need at least 10 matches played and a rating of 4.0 or lower.
             if (GameStateManager.instance.getGameData().Player.matchesPlayed() >= 10) {
@@ -188,7 +188,7 @@ public class MatchEndManager : MonoBehaviour {
                     addNewsItemToList(newsItems, NewsItem.loadNewsItemOfTitle(NewsItem.News_Title.poor_performance_due_to_lack_of_training_or_energy, GameStateManager.instance.getGameData().Player.PlayerId));
                 }
 
-                if (finalMatchRating <= 4.0 && boughAgentItem == null) {
+                if (finalMatchRating <= 4.0 && boughtTrainerItem == null) {
                     addNewsItemToList(newsItems, NewsItem.loadNewsItemOfTitle(NewsItem.News_Title.poor_performance_due_to_no_trainer, GameStateManager.instance.getGameData().Player.PlayerId));
                 }
 
