@@ -97,10 +97,10 @@ public class MatchStatusReportingManager : MonoBehaviour
 
     public void onEnergyClicked()
     {
-        EnergyReplenishManager energyRelishReference = FindObjectOfType<EnergyReplenishManager>();
-        if (energyRelishReference != null && energyRelishReference.GetComponent<EnergyReplenishManager>() != null)
+        EnergyReplenishManager energyReplenishManager = FindObjectOfType<EnergyReplenishManager>();
+        if (energyReplenishManager != null && energyReplenishManager.GetComponent<EnergyReplenishManager>() != null)
         {
-            energyRelishReference.GetComponent<EnergyReplenishManager>().onConfirmClick();
+            energyReplenishManager.GetComponent<EnergyReplenishManager>().onConfirmClick();
         }
         updatePlayerFitnessStatus();
     }
@@ -161,15 +161,15 @@ public class MatchStatusReportingManager : MonoBehaviour
     public void onFreeRestorClick()
     {
         // The refill runs from the ad callback, as a free refill of +50 or up to full.
-        AdvertisementManager.instance.showRewardedInterstitial(Callback);
+        AdvertisementManager.instance.showRewardedInterstitial(onFreeEnergyAdRewarded);
     }
 
-    void Callback()
+    void onFreeEnergyAdRewarded()
     {
-        EnergyReplenishManager energyRelishReference = FindObjectOfType<EnergyReplenishManager>();
-        if (energyRelishReference != null && energyRelishReference.GetComponent<EnergyReplenishManager>() != null)
+        EnergyReplenishManager energyReplenishManager = FindObjectOfType<EnergyReplenishManager>();
+        if (energyReplenishManager != null && energyReplenishManager.GetComponent<EnergyReplenishManager>() != null)
         {
-            energyRelishReference.GetComponent<EnergyReplenishManager>().onConfirmClick(true);
+            energyReplenishManager.GetComponent<EnergyReplenishManager>().onConfirmClick(true);
         }
         updatePlayerFitnessStatus();
     }
