@@ -193,8 +193,8 @@ public class StartMatchManager : MonoBehaviour {
         playerStatusText.color = new Color(1, 1, 1);
         if (!matchFit) {
             MatchStatusReportingManager.statusActual = playerStatusText.text;
-            GameObject obj = GCSceneManager.initDialogFromResources("PlayerMatchFitnessPanelHomeNew",true);
-            obj.SetActive(true);
+            GameObject fitnessReport = GCSceneManager.initDialogFromResources("PlayerMatchFitnessPanelHomeNew",true);
+            fitnessReport.SetActive(true);
             playerStatusText.color = new Color(1, 0, 0);
             simulationButtonsContainer.SetActive(false);
         }
@@ -375,19 +375,19 @@ public class StartMatchManager : MonoBehaviour {
             GameStateManager.instance.getGameData().MyMatchData.simulateMatch = true;
 
             //determine the goal difference, if opposition score is higher than team score
-            int possibleGDW = Mathf.Abs(GameStateManager.instance.getGameData().MyMatchData.myTeam.TeamScore - GameStateManager.instance.getGameData().MyMatchData.otherTeam.TeamScore);
+            int teamScoreGap = Mathf.Abs(GameStateManager.instance.getGameData().MyMatchData.myTeam.TeamScore - GameStateManager.instance.getGameData().MyMatchData.otherTeam.TeamScore);
 
             //set score based on work rate selected for simulation
             if (workRateSelectedForSimulation == MyMatchData.WorkRate.EASY) {
                 // Builds on the base score from calculateSimulationInfo. EASY with base 80 and gap
                 // 20: floor(4 + 4) = 8, giving 88.
-                teamScore += Mathf.FloorToInt((possibleGDW * 0.2f) + (teamScore * 0.05f));
+                teamScore += Mathf.FloorToInt((teamScoreGap * 0.2f) + (teamScore * 0.05f));
             } else if (workRateSelectedForSimulation == MyMatchData.WorkRate.MEDIUM) {
-                teamScore += Mathf.FloorToInt((possibleGDW * 0.35f) + (teamScore * 0.075f));
+                teamScore += Mathf.FloorToInt((teamScoreGap * 0.35f) + (teamScore * 0.075f));
             } else if (workRateSelectedForSimulation == MyMatchData.WorkRate.HARD) {
                 // HARD with rating 80 has base ceil(120). With gap 20: floor(11 + 12) = 23, giving
                 // 143.
-                teamScore += Mathf.FloorToInt((possibleGDW * 0.55f) + (teamScore * 0.1f));
+                teamScore += Mathf.FloorToInt((teamScoreGap * 0.55f) + (teamScore * 0.1f));
             }
             LoggingUtils.LogTime("onSimulateButtonClick: SET BASE TEAM SCORE");
 
