@@ -205,11 +205,11 @@ public class StatsScreenManager : MonoBehaviour {
 		// only at the end; an exception in between skips the close.
 		Model.sqlDB.LongConnectionStart ();
 
-		List<PlayerStats> temp = GameStateManager.instance.getGameData ().Player.getPlayerTeamWiseStats ();
+		List<PlayerStats> teamWiseStats = GameStateManager.instance.getGameData ().Player.getPlayerTeamWiseStats ();
 
 		// The animation trigger is fired on the header row that onEndStatsButtonClicked below shows.
 		EndSeasonHeaderRow.transform.FindChild ("AnimationPanel/StatsTableRow").gameObject.GetComponent<Animator>().SetTrigger ("start");
-		foreach (PlayerStats stat in temp)
+		foreach (PlayerStats stat in teamWiseStats)
 		{
 			// Each call overwrites the season-end values, so with several teams the last one in
 			// the list is shown.
