@@ -22,12 +22,12 @@ public class LeagueFixturesSceneController : MonoBehaviour
 	public Sprite matchLostBG;
 	public Sprite matchWonBG;
 
-	int indexCount;
+	int rowCount;
 	/// <summary>
 	/// Stays -1 until the first unplayed fixture is found, so it holds the row index of that
 	/// fixture and is never overwritten by later ones.
 	/// </summary>
-	int lastMatchPlayedIndex = -1;
+	int firstUnplayedMatchIndex = -1;
 
 	/// <summary>
 	/// Exactly one of leagueMatch and cupMatch is expected to be non-null; the other decides which
@@ -210,18 +210,18 @@ public class LeagueFixturesSceneController : MonoBehaviour
 			if(cupRound == 0 && matchLeg == 0) {
 				LeagueMatch leagueMatch = new LeagueMatch(matchId, league, matchDay);
 				instantiateRow(leagueMatch, null);
-				if(!leagueMatch.Match.IsCompleted && lastMatchPlayedIndex == -1) {
-					lastMatchPlayedIndex = indexCount;
+				if(!leagueMatch.Match.IsCompleted && firstUnplayedMatchIndex == -1) {
+					firstUnplayedMatchIndex = rowCount;
 				}
 			} else {
 				CupMatch cupMatch = new CupMatch(matchId, cup, cupRound, matchLeg, matchDay);
 				instantiateRow(null, cupMatch);
-				if(!cupMatch.Match.IsCompleted && lastMatchPlayedIndex == -1) {
-					lastMatchPlayedIndex = indexCount;
+				if(!cupMatch.Match.IsCompleted && firstUnplayedMatchIndex == -1) {
+					firstUnplayedMatchIndex = rowCount;
 				}
 			}
 			// Counts every row, so after the loop it equals the total number of fixtures.
-			indexCount++;
+			rowCount++;
 		}
 		
 		UtilsGeneral.setScrollContainerHeightLeagueTable(leagueFixturesContainerPanel, 1.4f);
@@ -240,7 +240,7 @@ public class LeagueFixturesSceneController : MonoBehaviour
 		// Converts a row index into a ScrollRect position, where 1 is the top. With 20 rows and
 		// first unplayed index 5: (20-1-5)/19 ≈ 0.74. If every match is played, the index stays -1
 		// and the target goes above 1, so no scrolling happens.
-		float lerpTarget = (float)(indexCount - 1 - lastMatchPlayedIndex)/(float)(indexCount - 1);
+		float lerpTarget = (float)(rowCount - 1 - firstUnplayedMatchIndex)/(float)(rowCount - 1);
 
 		// Starts at the top, and waits so the row animation can begin before scrolling.
 		tableScrollMaskPanel.GetComponent<ScrollRect>().verticalNormalizedPosition = 1.0f;
