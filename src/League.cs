@@ -397,9 +397,7 @@ public class League
 										  AND L.player_id = {1};", teamId, playerId);
 
 		DataTable result = Model.sqlDB.ExecuteQuery(query);
-		int currentPosition = (int)result.Rows[0]["position"] + 1;
-
-		return currentPosition;
+		return (int)result.Rows[0]["position"] + 1;
 	}
 
 	/// <summary>

@@ -111,7 +111,7 @@ public class LeagueMatch
 				              		match_day, match_id, league_id);
 
 		// Runs an UPDATE through ExecuteQuery; the returned table is not used.
-		DataTable result = Model.sqlDB.ExecuteQuery(query);
+		Model.sqlDB.ExecuteQuery(query);
 		return query;
 	}
 

@@ -112,8 +112,7 @@ public class NewsItem {
         // Returns null when no item has this title, and only the first row is used when several
         // match.
         if (newsItemData.Rows.Count > 0) {
-            NewsItem newsItem = new NewsItem(newsItemData.Rows[0]);
-            return newsItem;
+            return new NewsItem(newsItemData.Rows[0]);
         } else {
             return null;
         }

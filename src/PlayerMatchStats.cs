@@ -85,8 +85,7 @@ public class PlayerMatchStats
 	public static PlayerMatchStats loadPlayerMatchStats(int playerId, int matchId){
 		string query = string.Format (@"SELECT * FROM Player_Match_Stats where player_id = {0} AND match_id = {1}", playerId, matchId);
 		DataTable dataTable = Model.sqlDB.ExecuteQuery(query);
-		PlayerMatchStats playerMatchStats = new PlayerMatchStats (dataTable.Rows [0]);
-		return playerMatchStats;
+		return new PlayerMatchStats (dataTable.Rows [0]);
 	}
 
 	/// <summary>
@@ -96,8 +95,7 @@ public class PlayerMatchStats
 	public static PlayerMatchStats getAvgPlayerMatchStats(int playerId, int nPreviousMatches){
 		string query = @"SELECT @p0 player_id, max(match_id) match_id, CAST(round(avg(total_chances)) AS INTEGER) total_chances, CAST(round(avg(goals)) AS INTEGER) goals, CAST(round(avg(assists)) AS INTEGER) assists, CAST(round(avg(passes)) AS INTEGER) passes, CAST(round(avg(match_rating)) AS INTEGER) match_rating, CAST(round(avg(manager_rating)) AS INTEGER) manager_rating, CAST(round(avg(team_rating)) AS INTEGER) team_rating, CAST(round(avg(fans_rating)) AS INTEGER) fans_rating, CAST(round(avg(player_fitness)) AS INTEGER) player_fitness FROM (SELECT * FROM Player_Match_Stats where player_id = @p0 ORDER BY player_match_stat_id DESC LIMIT @p1)";
 		DataTable dataTable = Model.sqlDB.ExecuteQuery(query, playerId, nPreviousMatches);
-		PlayerMatchStats playerMatchStats = new PlayerMatchStats (dataTable.Rows [0]);
-		return playerMatchStats;
+		return new PlayerMatchStats (dataTable.Rows [0]);
 	}
 
 	public static void deletePlayerMatchStats(int playerId){

@@ -385,8 +385,7 @@ public class Team {
 		// null is returned.
 		DataTable databaseLeagueTable = Model.sqlDB.ExecuteQuery (query);
 		if (databaseLeagueTable.Rows.Count > 0) {
-			League databaseLeague = new League (databaseLeagueTable.Rows [0]);
-			return databaseLeague;
+			return new League (databaseLeagueTable.Rows [0]);
 		}
 		return null;
 	}
