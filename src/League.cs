@@ -263,37 +263,37 @@ public class League
 		List<LeagueTeam> leagueTeamsHalfTwo = new List<LeagueTeam>(leagueTeams.GetRange(leagueTeams.Count / 2, leagueTeams.Count / 2));
 		leagueTeamsHalfTwo.Reverse();
 		
-		List<LeagueTeam> listTwo = new List<LeagueTeam>(leagueTeamsHalfOne);
+		List<LeagueTeam> leagueTeamsHalfOneAtStart = new List<LeagueTeam>(leagueTeamsHalfOne);
 		
-		List<LeagueTeam> listThree = new List<LeagueTeam>(leagueTeamsHalfTwo);
+		List<LeagueTeam> leagueTeamsHalfTwoAtStart = new List<LeagueTeam>(leagueTeamsHalfTwo);
 		
 		bool isNewRound = false;
 		bool firstRoundOfDraws = true;
 		
 		// 76 slots are consumed two at a time, giving 38 rotations; each rotation writes two
 		// consecutive match-day numbers.
-		List<int> random = new List<int>(76);
+		List<int> matchDaySlots = new List<int>(76);
 		for (int i = 0; i < 76; i++) {
-			random.Add(i);
+			matchDaySlots.Add(i);
 		}
 		
 		int matchCount = Model.nextSequenceNumber("Match");
-		while (random.Count != 0) {
-			int index = CommonUtils.getNextRandomInt(random.Count);
+		while (matchDaySlots.Count != 0) {
+			int index = CommonUtils.getNextRandomInt(matchDaySlots.Count);
 			// Forces an even slot so index and index + 1 form one pair of match days.
 			if (index % 2 != 0)
 				index--;
 			// After 19 rotations the original rows are restored and home and away are swapped, so
 			// the second half repeats each pairing reversed.
-			if (random.Count == 38) {
-				leagueTeamsHalfOne = listTwo;
-				leagueTeamsHalfTwo = listThree;
+			if (matchDaySlots.Count == 38) {
+				leagueTeamsHalfOne = leagueTeamsHalfOneAtStart;
+				leagueTeamsHalfTwo = leagueTeamsHalfTwoAtStart;
 				firstRoundOfDraws = false;
 			}
 			
 			// Because slots are removed in pairs from an ascending list, an even index always
 			// holds an even match-day number, e.g. slot 6 gives days 6 and 7.
-			int matchDayNum = random.ElementAt(index);
+			int matchDayNum = matchDaySlots.ElementAt(index);
 			
 			isNewRound = true;
 			matchCount = matchDayMatches(matchCount, isNewRound, matchDayNum, leagueTeamsHalfOne, leagueTeamsHalfTwo, this, firstRoundOfDraws);
@@ -308,8 +308,8 @@ public class League
 			
 			leagueTeamsHalfOne.RemoveAt(leagueTeamsHalfOne.Count - 1);
 			leagueTeamsHalfTwo.RemoveAt(0);
-			random.RemoveAt(index + 1);
-			random.RemoveAt(index);
+			matchDaySlots.RemoveAt(index + 1);
+			matchDaySlots.RemoveAt(index);
 		}
 		
 		Model.sqlDB.TransactionCommit();
@@ -355,8 +355,8 @@ public class League
 		
 						// Candidates for swapping are taken only from the first half of the
 						// player's schedule, searched from its end.
-						int noOfPastMatches = (schedule.Count / 2);
-						int index = noOfPastMatches - 1;
+						int halfOfSchedule = (schedule.Count / 2);
+						int index = halfOfSchedule - 1;
 						for (int i = 0; i < 3; i++) {
 								Team opposite = schedule [i].Match.HomeTeam.TeamId == myTeamId ? schedule [i].Match.AwayTeam : schedule [i].Match.HomeTeam;
 								Team home = myTeamId == schedule [i].Match.HomeTeam.TeamId ? schedule [i].Match.HomeTeam : schedule [i].Match.AwayTeam;
