@@ -199,17 +199,17 @@ public class MyMatchSimulator : MonoBehaviour {
 	/// Simulated outcome of the player's chance, better for the stronger team.
 	/// </summary>
 	private MyMatchData.ActivityResult resolveChance (MyMatchData.ActivityType chanceType) {
-		float q = myTeamShare();
+		float myShare = myTeamShare();
 		double roll = CommonUtils.getNextRandomDouble();
 		if (chanceType == MyMatchData.ActivityType.PEN) {
-			return roll < 0.6f + 0.3f * q ? MyMatchData.ActivityResult.GOAL : MyMatchData.ActivityResult.FAILURE;
+			return roll < 0.6f + 0.3f * myShare ? MyMatchData.ActivityResult.GOAL : MyMatchData.ActivityResult.FAILURE;
 		}
 		if (chanceType == MyMatchData.ActivityType.ATT) {
-			return roll < 0.15f + 0.2f * q ? MyMatchData.ActivityResult.GOAL
-				: (roll < 0.3f + 0.2f * q ? MyMatchData.ActivityResult.ASSIST
-				: (roll < 0.5f + 0.2f * q ? MyMatchData.ActivityResult.PASS : MyMatchData.ActivityResult.FAILURE));
+			return roll < 0.15f + 0.2f * myShare ? MyMatchData.ActivityResult.GOAL
+				: (roll < 0.3f + 0.2f * myShare ? MyMatchData.ActivityResult.ASSIST
+				: (roll < 0.5f + 0.2f * myShare ? MyMatchData.ActivityResult.PASS : MyMatchData.ActivityResult.FAILURE));
 		}
-		return roll < 0.45f + 0.3f * q ? MyMatchData.ActivityResult.PASS : MyMatchData.ActivityResult.FAILURE;
+		return roll < 0.45f + 0.3f * myShare ? MyMatchData.ActivityResult.PASS : MyMatchData.ActivityResult.FAILURE;
 	}
 
 	/// <summary>
