@@ -264,8 +264,8 @@ public class Team {
 		List<Team> teams = new List<Team> ();
 		// The country is escaped because it is placed inside a quoted literal.
 		string query = string.Format ("SELECT * FROM Team where team_country = '{0}';", escapeSql (country));
-		DataTable databaseTeamsByDivision = Model.sqlDB.ExecuteQuery (query);
-		foreach (DataRow dataRow in databaseTeamsByDivision.Rows) {
+		DataTable databaseTeamsByCountry = Model.sqlDB.ExecuteQuery (query);
+		foreach (DataRow dataRow in databaseTeamsByCountry.Rows) {
 			Team team = new Team (dataRow);
 			teams.Add (team);
 		}
@@ -322,7 +322,7 @@ public class Team {
 	/// <returns>The new team.</returns>
 	public String insertNewTeam() {
 		// Stadium is not written, and teamId is not inserted so the database assigns it.
-		string query = string.Format ("INSERT INTO Team (team_name, team_name_abbreviated, team_score, division, team_country) values('{0}', '{1}', {2}, {3}, '{4}');", new object[] { escapeSql (teamName), escapeSql (teamNameAbbreviated), teamScore, division, escapeSql (teamCountry) });
+		string query = string.Format ("INSERT INTO Team (team_name, team_name_abbreviated, team_score, division, team_country) values('{0}', '{1}', {2}, {3}, '{4}');", escapeSql (teamName), escapeSql (teamNameAbbreviated), teamScore, division, escapeSql (teamCountry));
 		Model.sqlDB.ExecuteNonQuery (query);
 		// Takes the highest team_id as the new row's id, which assumes no other insert ran in
 		// between.
