@@ -59,8 +59,8 @@ public class PlayerMatchStats
 		string query = string.Format (@"INSERT INTO Player_Match_Stats(player_id,match_id,total_chances,goals,assists,passes,match_rating,
 									  manager_rating,team_rating,fans_rating, player_fitness)
 									  Values({0},{1},{2},{3},{4},{5},{6},{7},{8},{9},{10})",
-									  new object[]{player.PlayerId,match.MatchId,totalChances,goals,assists,passes,matchRating,
-										           managerRating,teamRating,fansRating, playerFitness});
+									  player.PlayerId,match.MatchId,totalChances,goals,assists,passes,matchRating,
+										           managerRating,teamRating,fansRating, playerFitness);
 		Model.sqlDB.ExecuteNonQuery (query);
 	}
 
@@ -74,8 +74,8 @@ public class PlayerMatchStats
 									  manager_rating={7},team_rating={8},fans_rating={9}, player_fitness={10}
 									  WHERE player_id={0} 
 									  AND   match_id ={1}",
-									  new object[]{player.PlayerId,match.MatchId,totalChances,goals,assists,passes,matchRating,
-										managerRating,teamRating,fansRating, playerFitness});
+									  player.PlayerId,match.MatchId,totalChances,goals,assists,passes,matchRating,
+										managerRating,teamRating,fansRating, playerFitness);
 		Model.sqlDB.ExecuteNonQuery (query);
 	}
 
