@@ -34,7 +34,7 @@ public class MatchStatusReportingManager : MonoBehaviour
 
         // Fitness codes 2 and 3 offer an ad refill when an ad is ready and a coin refill
         // otherwise; 4 offers the manager meeting; 5 offers form; any other value shows no option.
-        if (GameStateManager.instance.getGameData().Player.PlayerFitness == 3 || GameStateManager.instance.getGameData().Player.PlayerFitness == 2)
+        if (GameStateManager.instance.getGameData().Player.PlayerFitness == Constants.PlayerFitness.ENERGY_ZERO || GameStateManager.instance.getGameData().Player.PlayerFitness == Constants.PlayerFitness.ENERGY_LOW)
         {
             if (AdvertisementManager.instance.isAdAvailable())
             {
@@ -47,12 +47,12 @@ public class MatchStatusReportingManager : MonoBehaviour
                 energyButton.SetActive(true);
             }
         }
-        else if (GameStateManager.instance.getGameData().Player.PlayerFitness == 4)
+        else if (GameStateManager.instance.getGameData().Player.PlayerFitness == Constants.PlayerFitness.MANAGER_UNHAPPY)
         {
             coinEnergyPanel.SetActive(true);
             managerButton.SetActive(true);
         }
-        else if (GameStateManager.instance.getGameData().Player.PlayerFitness == 5)
+        else if (GameStateManager.instance.getGameData().Player.PlayerFitness == Constants.PlayerFitness.POOR_FORM)
         {
             formButton.SetActive(true);
         }

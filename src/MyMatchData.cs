@@ -158,7 +158,7 @@ public class MyMatchData{
 		// Fitness is recalculated before it is read; the player only starts on the pitch when
 		// fitness is exactly 1.
 		GameStateManager.instance.getGameData().Player.calculatePlayerMatchFitness();
-		if(GameStateManager.instance.getGameData().Player.PlayerFitness == 1){
+		if(GameStateManager.instance.getGameData().Player.PlayerFitness == Constants.PlayerFitness.PLAYING){
 			isPlaying = true;
 		}else{
 			isPlaying = false;
