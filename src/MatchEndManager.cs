@@ -178,27 +178,27 @@ public class MatchEndManager : MonoBehaviour {
             PlayerStoreItem boughtTrainerItem = PlayerStoreItem.playerBoughtItemByCategory (GameStateManager.instance.getGameData().Player.PlayerId, ItemCategories.trainer);
 
             // Poor-form stories need at least 10 matches played and a rating of 4.0 or lower.
-            if (GameStateManager.instance.getGameData().Player.matchesPlayed() >= 10) {
-                if (finalMatchRating <= 4.0) {
+            if (GameStateManager.instance.getGameData().Player.matchesPlayed() >= Constants.NewsItem.MatchEndThresholds.POOR_PERFORMANCE_MATCH_COUNT) {
+                if (finalMatchRating <= Constants.NewsItem.MatchEndThresholds.POOR_PERFORMANCE_MATCH_RATING) {
                     addNewsItemToList(newsItems, NewsItem.loadNewsItemOfTitle(NewsItem.News_Title.poor_performance_in_match, GameStateManager.instance.getGameData().Player.PlayerId));
                     addNewsItemToList(newsItems, NewsItem.loadNewsItemOfTitle(NewsItem.News_Title.poor_performance_in_match_early, GameStateManager.instance.getGameData().Player.PlayerId));
                 }
 
-                if (finalMatchRating <= 4.0 && GameStateManager.instance.getGameData().skillDeprecatedBeforeMatch) {
+                if (finalMatchRating <= Constants.NewsItem.MatchEndThresholds.POOR_PERFORMANCE_MATCH_RATING && GameStateManager.instance.getGameData().skillDeprecatedBeforeMatch) {
                     addNewsItemToList(newsItems, NewsItem.loadNewsItemOfTitle(NewsItem.News_Title.poor_performance_due_to_lack_of_training_or_energy, GameStateManager.instance.getGameData().Player.PlayerId));
                 }
 
-                if (finalMatchRating <= 4.0 && boughtTrainerItem == null) {
+                if (finalMatchRating <= Constants.NewsItem.MatchEndThresholds.POOR_PERFORMANCE_MATCH_RATING && boughtTrainerItem == null) {
                     addNewsItemToList(newsItems, NewsItem.loadNewsItemOfTitle(NewsItem.News_Title.poor_performance_due_to_no_trainer, GameStateManager.instance.getGameData().Player.PlayerId));
                 }
 
-                if (finalMatchRating <= 4.0 && GameStateManager.instance.getGameData().Player.Happiness < 30) {
+                if (finalMatchRating <= Constants.NewsItem.MatchEndThresholds.POOR_PERFORMANCE_MATCH_RATING && GameStateManager.instance.getGameData().Player.Happiness < Constants.NewsItem.Thresholds.PLAYER_HAPPINESS_THRESHOLD_LAST) {
                     addNewsItemToList(newsItems, NewsItem.loadNewsItemOfTitle(NewsItem.News_Title.poor_performance_due_to_happiness, GameStateManager.instance.getGameData().Player.PlayerId));
                 }
             }
             
-            if (GameStateManager.instance.getGameData().Player.matchesPlayed() >= 5 && 
-                        finalMatchRating >= 9.0f && GameStateManager.instance.getGameData().MyMatchData.myTeamGoals > GameStateManager.instance.getGameData().MyMatchData.otherTeamGoals) {
+            if (GameStateManager.instance.getGameData().Player.matchesPlayed() >= Constants.NewsItem.MatchEndThresholds.GREAT_PERFORMANCE_MATCH_COUNT && 
+                        finalMatchRating >= Constants.NewsItem.MatchEndThresholds.GREAT_PERFORMANCE_MATCH_RATING && GameStateManager.instance.getGameData().MyMatchData.myTeamGoals > GameStateManager.instance.getGameData().MyMatchData.otherTeamGoals) {
                 addNewsItemToList(newsItems, NewsItem.loadNewsItemOfTitle(NewsItem.News_Title.great_performance_in_match, GameStateManager.instance.getGameData().Player.PlayerId));
                 addNewsItemToList(newsItems, NewsItem.loadNewsItemOfTitle(NewsItem.News_Title.great_performance_in_match_early, GameStateManager.instance.getGameData().Player.PlayerId));
             }

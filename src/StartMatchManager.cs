@@ -313,7 +313,7 @@ public class StartMatchManager : MonoBehaviour {
             addNewsItemToList(newsItems, NewsItem.loadNewsItemOfTitle(NewsItem.News_Title.need_better_shoes, GameStateManager.instance.getGameData().Player.PlayerId));
         }
 
-        if (playerTrainer != null && player.Energy <= 50 && player.PlayerFitness == Constants.PlayerFitness.PLAYING) {
+        if (playerTrainer != null && player.Energy <= Constants.NewsItem.Thresholds.ENERGY_LOW_FOR_HIGH_WORK_RATE_MATCH && player.PlayerFitness == Constants.PlayerFitness.PLAYING) {
             addNewsItemToList(newsItems, NewsItem.loadNewsItemOfTitle(NewsItem.News_Title.energy_low_to_play_at_full_work_rate, GameStateManager.instance.getGameData().Player.PlayerId));
         }
 
