@@ -164,7 +164,7 @@ public class MyMatchData{
 			isPlaying = false;
 		}
 		
-		simulationActivityDelay = simulationActivityDelayDefault = 0.4f;
+		simulationActivityDelay = simulationActivityDelayDefault = Constants.Defaults.Match.SIMULATION_COMMENTARY_DELAY;
 		
 		timeOfChance = 0;
 		
@@ -181,8 +181,8 @@ public class MyMatchData{
 		// 2.25 gives 3.
 		minutesPerChance = (int)Math.Ceiling((float)90/numberOfDiceRollsMyMatches);
 		currentDiceRoll = 0;
-		myChanceDiceRange = 10;
-		myChanceProbability = 4;
+		myChanceDiceRange = Constants.Defaults.Match.MY_CHANCE_DICE_RANGE;
+		myChanceProbability = Constants.Defaults.Match.MY_CHANCE_PROBABILITY;
 		
 		myTeamGoals = 0;
 		otherTeamGoals = 0;

@@ -246,7 +246,7 @@ public class StartMatchManager : MonoBehaviour {
 
         //skill deprecation done... now check if warning needs to be given, or
         //current skill is greater than or equal to ten weeks old.. if yes, then that particular skill needs to be deprecated.
-        if (skillToBeDeprecated != null && timeInWeeksSinceSkillUpdate >= 10) {
+        if (skillToBeDeprecated != null && timeInWeeksSinceSkillUpdate >= Constants.Defaults.Skill.SKILL_DEPRECATION_WEEKS) {
             List<PlayerSkillActivity> activityList = PlayerSkillActivity.loadPlayerSkillActivityOfSkillType(GameStateManager.instance.getGameData().Player.PlayerId, skillToBeDeprecated.Skill.SkillId);
             // The skill must have at least one activity; the first entry is the starting pick.
             PlayerSkillActivity deprecateSkillActivity = activityList[0];
@@ -450,13 +450,13 @@ public class StartMatchManager : MonoBehaviour {
         // 88 or 105.
         if (workRateSelectedForSimulation == MyMatchData.WorkRate.EASY) {
             teamScore = GameStateManager.instance.getGameData().MyMatchData.myTeam.TeamScore;
-            energySpentOnMatchSimulation = 35;
+            energySpentOnMatchSimulation = Constants.Simulation.ENERGY_LOST_WITH_LOW_WORK_RATE_SIMULATION;
         } else if (workRateSelectedForSimulation == MyMatchData.WorkRate.MEDIUM) {
             teamScore = Mathf.CeilToInt(GameStateManager.instance.getGameData().MyMatchData.myTeam.TeamScore * 1.25f);
-            energySpentOnMatchSimulation = 55;
+            energySpentOnMatchSimulation = Constants.Simulation.ENERGY_LOST_WITH_MEDIUM_WORK_RATE_SIMULATION;
         } else if (workRateSelectedForSimulation == MyMatchData.WorkRate.HARD) {
             teamScore = Mathf.CeilToInt(GameStateManager.instance.getGameData().MyMatchData.myTeam.TeamScore * 1.5f);
-            energySpentOnMatchSimulation = 75;
+            energySpentOnMatchSimulation = Constants.Simulation.ENERGY_LOST_WITH_HIGH_WORK_RATE_SIMULATION;
         }
         
     }
