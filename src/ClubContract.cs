@@ -409,7 +409,7 @@ public class ClubContract {
 			if(numberOfCompletedMatches>0) {
 				// Five matches a match day, rounded up so that a part-played day counts: 12 matches
 				// gives 3.
-				numOfRoundsCompleted = (int) Math.Ceiling((float) numberOfCompletedMatches/5);
+				numOfRoundsCompleted = (int) Math.Ceiling((float) numberOfCompletedMatches/Constants.Simulation.MATCHES_PER_DAY);
 			}
 			curTeam.getLeague(playerId).updateLeagueStatus(false);
 			League playerLeague = League.newPlayerLeague(player, team, null);

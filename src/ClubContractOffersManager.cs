@@ -210,9 +210,9 @@ public class ClubContractOffersManager : MonoBehaviour {
 		// Integer division makes the upward range grow in steps, e.g. rating 3 gives
 		// 750/(10/3)=750/3=250 and rating 6 gives 750/1=750; a rating above 10 makes 10/rating
 		// zero and throws.
-		int positiveRange = 750 / (10 / avgMatchRating);
+		int positiveRange = Constants.Simulation.MatchStartChecks.TEAM_SCORE_RANGE_UP / (10 / avgMatchRating);
 		// Rating 1 gives a downward range of 100 and rating 4 gives 25.
-		int negativeRange = 100 / avgMatchRating;
+		int negativeRange = Constants.Simulation.MatchStartChecks.TEAM_SCORE_RANGE_DOWN / avgMatchRating;
 		List<Team> matchingTeams = findCandidateTeams (currentTeam, negativeRange, positiveRange);
 		ClubContract currentContract = ClubContract.getCurrentContract (GameStateManager.instance.getGameData ().Player.PlayerId);
 		//for some people who have played the game the matching team could be 0 after the big change.

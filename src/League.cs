@@ -272,8 +272,8 @@ public class League
 		
 		// 76 slots are consumed two at a time, giving 38 rotations; each rotation writes two
 		// consecutive match-day numbers.
-		List<int> matchDaySlots = new List<int>(76);
-		for (int i = 0; i < 76; i++) {
+		List<int> matchDaySlots = new List<int>(Constants.Simulation.MATCH_DAYS_PER_LEAGUE);
+		for (int i = 0; i < Constants.Simulation.MATCH_DAYS_PER_LEAGUE; i++) {
 			matchDaySlots.Add(i);
 		}
 		
@@ -319,9 +319,9 @@ public class League
 	{
 		// Each call writes five games; the first of a pair uses indexes 0 to 4, the second 5 to 9,
 		// so one rotation covers all ten pairs over two days.
-		for (int i = 0; i < 5; i++) {
+		for (int i = 0; i < Constants.Simulation.MATCHES_PER_DAY; i++) {
 			// E.g. the second call with i = 2 uses index 7.
-			int index = (isNewRound ? 0 : 1) * 5 + i;
+			int index = (isNewRound ? 0 : 1) * Constants.Simulation.MATCHES_PER_DAY + i;
 			
 			Match m = null;
 			if (isFirstRoundOfDraws) {

@@ -40,7 +40,7 @@ public class LeagueTable : MonoBehaviour
 			startNewLeagueButtonPanel.SetActive(true);
 
 			// Replenish Player Energy
-			GameStateManager.instance.getGameData().Player.Energy = 100;
+			GameStateManager.instance.getGameData().Player.Energy = Constants.MaxThreshold.Player.ENERGY;
 			GameStateManager.instance.getGameData().Player.savePlayer();
 
 			NewsItemManager.initNewsItemDialog(NewsItem.loadNewsItemOfTitle(NewsItem.News_Title.league_complete, GameStateManager.instance.getGameData().Player.PlayerId));
