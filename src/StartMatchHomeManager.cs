@@ -105,14 +105,14 @@ public class StartMatchHomeManager : MonoBehaviour {
     /// buttons.
     /// </summary>
     public void isShoppingValid() {
-        bool isEnergyPopupShown = false;
+        bool isShoppingPopupShown = false;
         if(GameStateManager.instance.getLastLoadedLevel().Equals("Careers") || GameStateManager.instance.getLastLoadedLevel().Equals("WelcomeScreen")){
 
             if (!EnergyPopUpShown && !(GameStateManager.instance.getGameData().isFirstWeek()))
-                isEnergyPopupShown = shoppingCheck();
+                isShoppingPopupShown = shoppingCheck();
         }
     	MyMatchData matchData = GameStateManager.instance.getGameData().MyMatchData;
-    	if (!(isEnergyPopupShown)) {
+    	if (!(isShoppingPopupShown)) {
 
             if (!matchData.isLeagueMatch){//exhibition match
                 GCSceneManager.isPlayButton = true;
@@ -135,9 +135,9 @@ public class StartMatchHomeManager : MonoBehaviour {
     public bool shoppingCheck() {
         int minimumPropertyPrice = ShoppingItem.canCurrentMoneyBuyAnyProperty();
         if ((minimumPropertyPrice > 0)) {
-            GameObject alertPopobj = (GameObject) Instantiate(Resources.Load("Prefabs/ShoppingAndStoreItems"));
-            alertPopobj.transform.SetParent(this.transform);
-            alertPopobj.GetComponent<ShoppingPopUpManager>().initialize("Property", minimumPropertyPrice);
+            GameObject shoppingPopUp = (GameObject) Instantiate(Resources.Load("Prefabs/ShoppingAndStoreItems"));
+            shoppingPopUp.transform.SetParent(this.transform);
+            shoppingPopUp.GetComponent<ShoppingPopUpManager>().initialize("Property", minimumPropertyPrice);
             return true;
         } 
         return false;
