@@ -5,7 +5,7 @@ using UnityEngine;
 
 /// <summary>
 /// A player's contract with a club, kept as one row of Club_Contract. Status moves between the
-/// ClubContractStatus values; a player has at most one ACCEPTED row at a time once
+/// ContractStatus values; a player has at most one CURRENT row at a time once
 /// acceptClubContract has run.
 /// </summary>
 public class ClubContract {
@@ -62,7 +62,7 @@ public class ClubContract {
 	public ClubContract(DataRow dataRow) {
 		this.contractId = (int) dataRow["contract_id"];
 		this.player = Player.loadPlayer((int) dataRow["player_id"]);
-		this.team = global::Team.loadTeam((int) dataRow["team_id"]);
+		this.team = Team.loadTeam((int) dataRow["team_id"]);
 		this.matchFee = (int) dataRow["match_fee"];
 		this.goalBonus = (int) dataRow["goal_bonus"];
 		this.assistBonus = (int) dataRow["assist_bonus"];
@@ -181,7 +181,6 @@ public class ClubContract {
 	}
 
 	public static int getAllOfferedContractsCount(int playerId) {
-		List<ClubContract> clubContractList = new List<ClubContract> ();
 		string query = string.Format ("SELECT COUNT(*) contract_count FROM Club_Contract where player_id = {0} AND " +
 		"(contract_status = {1} OR contract_status = {2});",
 			playerId, 
@@ -290,17 +289,17 @@ public class ClubContract {
 	/// avgMatchRating is not used.
 	/// </summary>
 	public static ClubContract newClubContractOffer(ClubContract prevClubContract, int avgMatchRating, Team team) {
-		float monnWindowPer = UnityEngine.Random.Range (0.005f, 0.02f);
+		float raiseRate = UnityEngine.Random.Range (0.005f, 0.02f);
         switch (prevClubContract.Team.Division) {
-		case 1: monnWindowPer += 0.025f; break;
-		case 2: monnWindowPer += 0.05f; break;
-		case 3: monnWindowPer += 0.075f; break;
+		case 1: raiseRate += 0.025f; break;
+		case 2: raiseRate += 0.05f; break;
+		case 3: raiseRate += 0.075f; break;
 		default:
 			break;
 		}
 		ClubContract clubContractOffer = new ClubContract(prevClubContract);
 		clubContractOffer.team = team;
-		clubContractOffer.matchFee = (int) Math.Ceiling(prevClubContract.matchFee*(1+monnWindowPer));
+		clubContractOffer.matchFee = (int) Math.Ceiling(prevClubContract.matchFee*(1+raiseRate));
 		clubContractOffer.goalBonus = (int) Math.Ceiling(clubContractOffer.matchFee*0.05f);
 		clubContractOffer.assistBonus = (int) Math.Ceiling(clubContractOffer.matchFee*0.02f);
 		clubContractOffer.winBonus = (int) Math.Ceiling(clubContractOffer.matchFee*0.05f);
@@ -342,29 +341,29 @@ public class ClubContract {
 
 	/// <summary>
 	/// The previous offer is marked rejected and a fresh, higher offer for the same team replaces
-	/// it, stored as NEGOTIATION_SUCCESSFUL. The average covers league plus cup matches already
+	/// it, stored as NEGOTIATED. The average covers league plus cup matches already
 	/// played by the player's team.
 	/// </summary>
 	public void negotiationSuccessful() {
 		Cup currentCup = Cup.loadCurrentCup(GameStateManager.instance.getGameData().Player.PlayerId);
-		int myTeamUnplayedCupMatchesCount = currentCup==null?0:currentCup.numberOfCompletedMatchesMyTeam();
+		int myTeamCompletedCupMatchesCount = currentCup==null?0:currentCup.numberOfCompletedMatchesMyTeam();
 		int avgRating = (int) Math.Ceiling(GameStateManager.instance.getGameData().Player.
 			getAvgPlayerMatchStats(League.loadCurrentLeague(GameStateManager.instance.getGameData().Player.PlayerId).
-				numberOfCompletedMatchesMyTeam()+myTeamUnplayedCupMatchesCount)["MATCH"]);
+				numberOfCompletedMatchesMyTeam()+myTeamCompletedCupMatchesCount)["MATCH"]);
 		if(avgRating<1) {
 			avgRating = 1;
 		}
 		// This must happen before the new offer is inserted so that the rejected row and the new
 		// one are never both open.
 		this.updateContractStatus(Constants.Contract.ContractStatus.DECLINED);
-		ClubContract negotitatedClubContract = newClubContractOffer(this, avgRating, this.team);
-		negotitatedClubContract.updateContractStatus(Constants.Contract.ContractStatus.NEGOTIATED);
-		GameStateManager.instance.getGameData().negotiatedContract = negotitatedClubContract;
+		ClubContract negotiatedClubContract = newClubContractOffer(this, avgRating, this.team);
+		negotiatedClubContract.updateContractStatus(Constants.Contract.ContractStatus.NEGOTIATED);
+		GameStateManager.instance.getGameData().negotiatedContract = negotiatedClubContract;
 	}
 
 	/// <summary>
 	/// A failed negotiation keeps the offer open at the same terms by marking it
-	/// NEGOTIATION_SUCCESSFUL, which getAllOfferedContracts still returns.
+	/// NEGOTIATED, which getAllOfferedContracts still returns.
 	/// </summary>
 	public void negotiationFailed() {
 		this.updateContractStatus(Constants.Contract.ContractStatus.NEGOTIATED);
@@ -393,9 +392,9 @@ public class ClubContract {
             GameStateManager.instance.getGameData().Player.savePlayer();
         }
 
-        global::Team curTeam = global::Team.getCurrentPlayerTeam(player.PlayerId);
+        Team curTeam = Team.getCurrentPlayerTeam(player.PlayerId);
 		curTeam.updateTeamStatus(player.PlayerId, false);
-		if(global::Team.getPlayerTeam(player.PlayerId, team.TeamId)!=null) {
+		if(Team.getPlayerTeam(player.PlayerId, team.TeamId)!=null) {
 			team.updateTeamStatus(player.PlayerId, true);
 		} else {
 			team.insertNewPlayerTeam(player.PlayerId);
@@ -410,7 +409,7 @@ public class ClubContract {
 			if(numberOfCompletedMatches>0) {
 				// Five matches a match day, rounded up so that a part-played day counts: 12 matches
 				// gives 3.
-				numOfRoundsCompleted = (int) Math.Ceiling((float) numberOfCompletedMatches/5);
+				numOfRoundsCompleted = (int) Math.Ceiling((float) numberOfCompletedMatches/Constants.Simulation.MATCHES_PER_DAY);
 			}
 			curTeam.getLeague(playerId).updateLeagueStatus(false);
 			League playerLeague = League.newPlayerLeague(player, team, null);

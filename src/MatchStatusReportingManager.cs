@@ -34,7 +34,7 @@ public class MatchStatusReportingManager : MonoBehaviour
 
         // Fitness codes 2 and 3 offer an ad refill when an ad is ready and a coin refill
         // otherwise; 4 offers the manager meeting; 5 offers form; any other value shows no option.
-        if (GameStateManager.instance.getGameData().Player.PlayerFitness == 3 || GameStateManager.instance.getGameData().Player.PlayerFitness == 2)
+        if (GameStateManager.instance.getGameData().Player.PlayerFitness == Constants.PlayerFitness.ENERGY_ZERO || GameStateManager.instance.getGameData().Player.PlayerFitness == Constants.PlayerFitness.ENERGY_LOW)
         {
             if (AdvertisementManager.instance.isAdAvailable())
             {
@@ -47,12 +47,12 @@ public class MatchStatusReportingManager : MonoBehaviour
                 energyButton.SetActive(true);
             }
         }
-        else if (GameStateManager.instance.getGameData().Player.PlayerFitness == 4)
+        else if (GameStateManager.instance.getGameData().Player.PlayerFitness == Constants.PlayerFitness.MANAGER_UNHAPPY)
         {
             coinEnergyPanel.SetActive(true);
             managerButton.SetActive(true);
         }
-        else if (GameStateManager.instance.getGameData().Player.PlayerFitness == 5)
+        else if (GameStateManager.instance.getGameData().Player.PlayerFitness == Constants.PlayerFitness.POOR_FORM)
         {
             formButton.SetActive(true);
         }
@@ -97,10 +97,10 @@ public class MatchStatusReportingManager : MonoBehaviour
 
     public void onEnergyClicked()
     {
-        EnergyReplenishManager energyRelishReference = FindObjectOfType<EnergyReplenishManager>();
-        if (energyRelishReference != null && energyRelishReference.GetComponent<EnergyReplenishManager>() != null)
+        EnergyReplenishManager energyReplenishManager = FindObjectOfType<EnergyReplenishManager>();
+        if (energyReplenishManager != null && energyReplenishManager.GetComponent<EnergyReplenishManager>() != null)
         {
-            energyRelishReference.GetComponent<EnergyReplenishManager>().onConfirmClick();
+            energyReplenishManager.GetComponent<EnergyReplenishManager>().onConfirmClick();
         }
         updatePlayerFitnessStatus();
     }
@@ -161,15 +161,15 @@ public class MatchStatusReportingManager : MonoBehaviour
     public void onFreeRestorClick()
     {
         // The refill runs from the ad callback, as a free refill of +50 or up to full.
-        AdvertisementManager.instance.showRewardedInterstitial(Callback);
+        AdvertisementManager.instance.showRewardedInterstitial(onFreeEnergyAdRewarded);
     }
 
-    void Callback()
+    void onFreeEnergyAdRewarded()
     {
-        EnergyReplenishManager energyRelishReference = FindObjectOfType<EnergyReplenishManager>();
-        if (energyRelishReference != null && energyRelishReference.GetComponent<EnergyReplenishManager>() != null)
+        EnergyReplenishManager energyReplenishManager = FindObjectOfType<EnergyReplenishManager>();
+        if (energyReplenishManager != null && energyReplenishManager.GetComponent<EnergyReplenishManager>() != null)
         {
-            energyRelishReference.GetComponent<EnergyReplenishManager>().onConfirmClick(true);
+            energyReplenishManager.GetComponent<EnergyReplenishManager>().onConfirmClick(true);
         }
         updatePlayerFitnessStatus();
     }

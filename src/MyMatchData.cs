@@ -158,13 +158,13 @@ public class MyMatchData{
 		// Fitness is recalculated before it is read; the player only starts on the pitch when
 		// fitness is exactly 1.
 		GameStateManager.instance.getGameData().Player.calculatePlayerMatchFitness();
-		if(GameStateManager.instance.getGameData().Player.PlayerFitness == 1){
+		if(GameStateManager.instance.getGameData().Player.PlayerFitness == Constants.PlayerFitness.PLAYING){
 			isPlaying = true;
 		}else{
 			isPlaying = false;
 		}
 		
-		simulationActivityDelay = simulationActivityDelayDefault = 0.4f;
+		simulationActivityDelay = simulationActivityDelayDefault = Constants.Defaults.Match.SIMULATION_COMMENTARY_DELAY;
 		
 		timeOfChance = 0;
 		
@@ -181,8 +181,8 @@ public class MyMatchData{
 		// 2.25 gives 3.
 		minutesPerChance = (int)Math.Ceiling((float)90/numberOfDiceRollsMyMatches);
 		currentDiceRoll = 0;
-		myChanceDiceRange = 10;
-		myChanceProbability = 4;
+		myChanceDiceRange = Constants.Defaults.Match.MY_CHANCE_DICE_RANGE;
+		myChanceProbability = Constants.Defaults.Match.MY_CHANCE_PROBABILITY;
 		
 		myTeamGoals = 0;
 		otherTeamGoals = 0;

@@ -193,8 +193,8 @@ public class StartMatchManager : MonoBehaviour {
         playerStatusText.color = new Color(1, 1, 1);
         if (!matchFit) {
             MatchStatusReportingManager.statusActual = playerStatusText.text;
-            GameObject obj = GCSceneManager.initDialogFromResources("PlayerMatchFitnessPanelHomeNew",true);
-            obj.SetActive(true);
+            GameObject fitnessReport = GCSceneManager.initDialogFromResources("PlayerMatchFitnessPanelHomeNew",true);
+            fitnessReport.SetActive(true);
             playerStatusText.color = new Color(1, 0, 0);
             simulationButtonsContainer.SetActive(false);
         }
@@ -246,7 +246,7 @@ public class StartMatchManager : MonoBehaviour {
 
         //skill deprecation done... now check if warning needs to be given, or
         //current skill is greater than or equal to ten weeks old.. if yes, then that particular skill needs to be deprecated.
-        if (skillToBeDeprecated != null && timeInWeeksSinceSkillUpdate >= 10) {
+        if (skillToBeDeprecated != null && timeInWeeksSinceSkillUpdate >= Constants.Defaults.Skill.SKILL_DEPRECATION_WEEKS) {
             List<PlayerSkillActivity> activityList = PlayerSkillActivity.loadPlayerSkillActivityOfSkillType(GameStateManager.instance.getGameData().Player.PlayerId, skillToBeDeprecated.Skill.SkillId);
             // The skill must have at least one activity; the first entry is the starting pick.
             PlayerSkillActivity deprecateSkillActivity = activityList[0];
@@ -313,7 +313,7 @@ public class StartMatchManager : MonoBehaviour {
             addNewsItemToList(newsItems, NewsItem.loadNewsItemOfTitle(NewsItem.News_Title.need_better_shoes, GameStateManager.instance.getGameData().Player.PlayerId));
         }
 
-        if (playerTrainer != null && player.Energy <= 50 && player.PlayerFitness == 1) {
+        if (playerTrainer != null && player.Energy <= Constants.NewsItem.Thresholds.ENERGY_LOW_FOR_HIGH_WORK_RATE_MATCH && player.PlayerFitness == Constants.PlayerFitness.PLAYING) {
             addNewsItemToList(newsItems, NewsItem.loadNewsItemOfTitle(NewsItem.News_Title.energy_low_to_play_at_full_work_rate, GameStateManager.instance.getGameData().Player.PlayerId));
         }
 
@@ -375,19 +375,19 @@ public class StartMatchManager : MonoBehaviour {
             GameStateManager.instance.getGameData().MyMatchData.simulateMatch = true;
 
             //determine the goal difference, if opposition score is higher than team score
-            int possibleGDW = Mathf.Abs(GameStateManager.instance.getGameData().MyMatchData.myTeam.TeamScore - GameStateManager.instance.getGameData().MyMatchData.otherTeam.TeamScore);
+            int teamScoreGap = Mathf.Abs(GameStateManager.instance.getGameData().MyMatchData.myTeam.TeamScore - GameStateManager.instance.getGameData().MyMatchData.otherTeam.TeamScore);
 
             //set score based on work rate selected for simulation
             if (workRateSelectedForSimulation == MyMatchData.WorkRate.EASY) {
                 // Builds on the base score from calculateSimulationInfo. EASY with base 80 and gap
                 // 20: floor(4 + 4) = 8, giving 88.
-                teamScore += Mathf.FloorToInt((possibleGDW * 0.2f) + (teamScore * 0.05f));
+                teamScore += Mathf.FloorToInt((teamScoreGap * 0.2f) + (teamScore * 0.05f));
             } else if (workRateSelectedForSimulation == MyMatchData.WorkRate.MEDIUM) {
-                teamScore += Mathf.FloorToInt((possibleGDW * 0.35f) + (teamScore * 0.075f));
+                teamScore += Mathf.FloorToInt((teamScoreGap * 0.35f) + (teamScore * 0.075f));
             } else if (workRateSelectedForSimulation == MyMatchData.WorkRate.HARD) {
                 // HARD with rating 80 has base ceil(120). With gap 20: floor(11 + 12) = 23, giving
                 // 143.
-                teamScore += Mathf.FloorToInt((possibleGDW * 0.55f) + (teamScore * 0.1f));
+                teamScore += Mathf.FloorToInt((teamScoreGap * 0.55f) + (teamScore * 0.1f));
             }
             LoggingUtils.LogTime("onSimulateButtonClick: SET BASE TEAM SCORE");
 
@@ -450,13 +450,13 @@ public class StartMatchManager : MonoBehaviour {
         // 88 or 105.
         if (workRateSelectedForSimulation == MyMatchData.WorkRate.EASY) {
             teamScore = GameStateManager.instance.getGameData().MyMatchData.myTeam.TeamScore;
-            energySpentOnMatchSimulation = 35;
+            energySpentOnMatchSimulation = Constants.Simulation.ENERGY_LOST_WITH_LOW_WORK_RATE_SIMULATION;
         } else if (workRateSelectedForSimulation == MyMatchData.WorkRate.MEDIUM) {
             teamScore = Mathf.CeilToInt(GameStateManager.instance.getGameData().MyMatchData.myTeam.TeamScore * 1.25f);
-            energySpentOnMatchSimulation = 55;
+            energySpentOnMatchSimulation = Constants.Simulation.ENERGY_LOST_WITH_MEDIUM_WORK_RATE_SIMULATION;
         } else if (workRateSelectedForSimulation == MyMatchData.WorkRate.HARD) {
             teamScore = Mathf.CeilToInt(GameStateManager.instance.getGameData().MyMatchData.myTeam.TeamScore * 1.5f);
-            energySpentOnMatchSimulation = 75;
+            energySpentOnMatchSimulation = Constants.Simulation.ENERGY_LOST_WITH_HIGH_WORK_RATE_SIMULATION;
         }
         
     }
