@@ -229,9 +229,9 @@ public class GameData : BaseGameData {
 	{
 		// Match settings are kept per player in local preferences; a stored int is cast straight
 		// to the enum, and 1 is used when no value exists.
-		lastSelectedWorkRate = (MyMatchData.WorkRate)PlayerPrefs.GetInt("NorvoRo:Match:WorkRate" + playerId, 1);
-		lastSelectedPlayingPosition = (MyMatchData.PlayingPosition)PlayerPrefs.GetInt("NorvoRo:Match:PlayingRole" + playerId, 1);
-		lastSelectedGameSpeed = (MyMatchData.GameSpeed)PlayerPrefs.GetInt("NorvoRo:Match:GameSpeed" + playerId, 1);
+		lastSelectedWorkRate = (MyMatchData.WorkRate)PlayerPrefs.GetInt(Constants.Simulation.MatchVariables.LAST_SELECTED_WORK_RATE + playerId, 1);
+		lastSelectedPlayingPosition = (MyMatchData.PlayingPosition)PlayerPrefs.GetInt(Constants.Simulation.MatchVariables.LAST_SELECTED_PLAYING_POSITION + playerId, 1);
+		lastSelectedGameSpeed = (MyMatchData.GameSpeed)PlayerPrefs.GetInt(Constants.Simulation.MatchVariables.LAST_SELECTED_GAME_SPEED + playerId, 1);
 	}
 
 	public PlayerSkillActivity getPlayerSkillActivity() {
